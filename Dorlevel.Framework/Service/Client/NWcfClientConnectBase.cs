@@ -46,9 +46,10 @@ namespace Dorlevel.Framework.Service.Client
 
         /// <summary>
         /// Runs the action on the channel. On an error the channel is dropped unless it is still
-        /// usable, onError gets the exception, and the exception goes on when throwsException is set.
+        /// usable, onError gets the exception, and the exception goes on only when throwsException
+        /// is set, so by default onError's answer is the call's answer.
         /// </summary>
-        protected void Call(Action<TInterface> action, Action<Exception> onError = null, TimeSpan? operationTimeout = null, bool throwsException = true)
+        protected void Call(Action<TInterface> action, Action<Exception> onError = null, TimeSpan? operationTimeout = null, bool throwsException = false)
         {
             try
             {

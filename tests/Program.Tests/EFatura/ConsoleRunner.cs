@@ -26,7 +26,7 @@ namespace Program.Tests.EFatura
 
         public static string RunTool(string file, IDictionary<string, string> environment, params string[] args)
         {
-            var info = new ProcessStartInfo(file, string.Join(" ", args.Select(a => "\"" + a + "\"")))
+            var info = new ProcessStartInfo(file, string.Join(" ", args.Select(a => "\"" + a.Replace("\"", "\\\"") + "\"")))
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
