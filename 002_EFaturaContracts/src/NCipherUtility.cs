@@ -25,8 +25,15 @@ namespace EFaturaContracts
             }
         }
 
+        /// <summary>
+        /// An empty value, which SaveEFaturaInfo stores for a missing integrator password, gives
+        /// an empty text.
+        /// </summary>
         public static string Decrypt<T>(string cipherText) where T : SymmetricAlgorithm, new()
         {
+            if (string.IsNullOrEmpty(cipherText))
+                return string.Empty;
+
             using (var algorithm = CreateAlgorithm<T>())
             using (var decryptor = algorithm.CreateDecryptor())
             {
