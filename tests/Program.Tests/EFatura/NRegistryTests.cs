@@ -37,7 +37,7 @@ namespace Program.Tests.EFatura
 
         private string Example(params string[] args)
         {
-            var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NRegistry.exe");
+            var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RegistrySettings.exe");
             return ConsoleRunner.RunTool("mono", _environment, new[] { path }.Concat(args).ToArray());
         }
 

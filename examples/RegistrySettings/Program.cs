@@ -7,7 +7,7 @@ using EFaturaContracts;
 using EFaturaContracts.Result;
 using Microsoft.Win32;
 
-namespace NRegistryExample
+namespace RegistrySettings
 {
     internal static class Program
     {
