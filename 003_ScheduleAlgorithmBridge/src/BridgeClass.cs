@@ -63,8 +63,8 @@ namespace ScheduleAlgorithmBridge
             // Released only after ExecuteAlgorithm returns, so the plug-in is done with both
             // lists. If no plug-in type was found, they are still released and 1 is still
             // returned.
-            Marshal.ReleaseComObject(ScheduleData);
-            Marshal.ReleaseComObject(ScheduleOptionList);
+            if (Marshal.IsComObject(ScheduleData)) Marshal.ReleaseComObject(ScheduleData);
+            if (Marshal.IsComObject(ScheduleOptionList)) Marshal.ReleaseComObject(ScheduleOptionList);
 
             GC.Collect();
 
@@ -184,7 +184,7 @@ namespace ScheduleAlgorithmBridge
 
                     _ScheduleAlgorithm.GetScheduleOptionList();
 
-                    Marshal.ReleaseComObject(pScheduleOptionList);
+                    if (Marshal.IsComObject(pScheduleOptionList)) Marshal.ReleaseComObject(pScheduleOptionList);
                     GC.Collect();
                 }
             }
