@@ -12,7 +12,7 @@ namespace BaseAlgorithm
     /// machines, DoExecuteAlgorithm assigns operations to the first free machine, and
     /// DoAfterExecuteAlgorithm clears state and returns errors.
     /// </summary>
-    public class AlgorithmImplementation : BaseScheduleAlgorithm
+    public partial class AlgorithmImplementation : BaseScheduleAlgorithm
     {
         protected override void GetScheduleOptions()
         {
@@ -148,7 +148,7 @@ namespace BaseAlgorithm
 
                     Utility.RangeDayCount = 365;
 
-                    Utility.EndlessLoopDayRange = Utils.GetEndLessLoopDayRange(ScheduleData);
+                    Utility.EndlessLoopDayRange = Utility.GetEndLessLoopDayRange(ScheduleData);
                 }
                 catch (Exception ex)
                 {

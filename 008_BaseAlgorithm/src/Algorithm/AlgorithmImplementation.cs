@@ -12,7 +12,7 @@ namespace Algorithm
     /// fuzzy tables, then picks one job at a time for the first available machine until no job or
     /// no machine is left.
     /// </summary>
-    public class AlgorithmImplementation : BaseScheduleAlgorithm
+    public partial class AlgorithmImplementation : BaseScheduleAlgorithm
     {
         protected override void GetScheduleOptions()
         {

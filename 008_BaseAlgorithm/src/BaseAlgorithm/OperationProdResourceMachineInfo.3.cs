@@ -14,7 +14,7 @@ namespace BaseAlgorithm
         /// and, when pUseCandidate is set, the consumption of prerequisite supplies. Passing false
         /// records time and quantity only.
         /// </summary>
-        public void Schedule(bool pUseCandidate)
+        public void Schedule(bool pUseCandidate = true)
         {
             try
             {
@@ -410,7 +410,7 @@ namespace BaseAlgorithm
         /// finds its slots. With pIsPreReqControl set, it only sets isPreRequirementDone and does
         /// not fill AvailableTimeItems.
         /// </summary>
-        public void CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(bool pIsPreReqControl, bool pAfterUnschedule)
+        public void CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(bool pIsPreReqControl = false, bool pAfterUnschedule = false)
         {
             try
             {

@@ -406,10 +406,10 @@ namespace BaseAlgorithm
                                 if (attachedSetupRunTime_ > 0)
                                 {
                                     fNotAvailableTimeFound = false;
-                                    List<AvailableTimeClass> tmpAvtItems = FindIntersectAvailableTimesOfRuntime(attachedSetupRunTime_, 0d, ref tMinStartTime, firstAvailableTimeFoundForSetup, ref fNotAvailableTimeFound, TScheduleInfoType.sitSetupTime, false);
+                                    List<AvailableTimeClass> tmpSetupAvtItems = FindIntersectAvailableTimesOfRuntime(attachedSetupRunTime_, 0d, ref tMinStartTime, firstAvailableTimeFoundForSetup, ref fNotAvailableTimeFound, TScheduleInfoType.sitSetupTime, false);
                                     if (!fNotAvailableTimeFound)
                                     {
-                                        AvailableTimeItemsTmp.AddRange(tmpAvtItems);
+                                        AvailableTimeItemsTmp.AddRange(tmpSetupAvtItems);
                                         // The first production slice starts where the setup ended.
                                         if (AvailableTimeItemsTmp.Count > 0) tMinStartTime = AvailableTimeItemsTmp.Last().EndTime;
                                         firstAvailableTimeFoundForSetup = false;

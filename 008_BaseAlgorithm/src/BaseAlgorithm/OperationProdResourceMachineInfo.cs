@@ -721,24 +721,4 @@ namespace BaseAlgorithm
 
 		Dictionary<string,bool> CanProducedTogetherDic;
 	}
-
-
-
-	public class BoilerStartEndDate
-	{
-		public DateTime StartDate;
-		public DateTime EndDate;
-		public bool Scheduled;
-
-
-		/// <summary>
-		/// A new boiler interval always starts unscheduled.
-		/// </summary>
-		public BoilerStartEndDate(DateTime dt1, DateTime dt2)
-		{
-			this.StartDate = dt1;
-			this.EndDate = dt2;
-			Scheduled = false;
-		}
-	}
 }

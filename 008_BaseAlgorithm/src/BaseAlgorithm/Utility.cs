@@ -17,7 +17,7 @@ namespace BaseAlgorithm
     /// the error list and the three lookup tables are shared by all callers in the AppDomain.
     /// Nothing in this class resets them between runs.
     /// </summary>
-    public static class Utility
+    public static partial class Utility
     {
         [ParameterInfo]
         public static bool IsemrindenOncelikOkunsun;
@@ -821,9 +821,9 @@ namespace BaseAlgorithm
                                 // the date reached after subtracting this one's run time. Example:
                                 // the end of the delivery day minus 3 h of trailing work lands at
                                 // 21:00 the same day, so the last operation is due that date.
-                                for (int i = job.OperationList.Count - 1; i >= 0; i--)
+                                for (int iOp = job.OperationList.Count - 1; iOp >= 0; iOp--)
                                 {
-                                    Operation clcOpr = job.OperationList.ElementAt(i);
+                                    Operation clcOpr = job.OperationList.ElementAt(iOp);
                                     OperationProdResourceMachineInfo oprmi = clcOpr.siblingOprmiList.FirstOrDefault();
                                     if (oprmi != null)
                                     {
@@ -1381,7 +1381,7 @@ namespace BaseAlgorithm
         /// <param name="SimultaneouslyProductJobOperationList"></param>
         /// <param name="forScheduledandNotFinished"></param>
         /// <param name="EmployeeUsages"></param>
-        public static void AfterSchedule(Dictionary<string, Job> JobList, List<Machine> MachineList, Dictionary<Machine, DateTime> PassiveMachineAndNewAvailabledatetimeDic, Machine firstAvailableMachine, List<OperationProdResourceMachineInfo> SimultaneouslyProductJobOperationList, bool forScheduledandNotFinished, List<EmployeeUsage> EmployeeUsages)
+        public static void AfterSchedule(Dictionary<string, Job> JobList, List<Machine> MachineList, Dictionary<Machine, DateTime> PassiveMachineAndNewAvailabledatetimeDic, Machine firstAvailableMachine, List<OperationProdResourceMachineInfo> SimultaneouslyProductJobOperationList, bool forScheduledandNotFinished = false, List<EmployeeUsage> EmployeeUsages = null)
         {
             try
             {
@@ -1400,7 +1400,7 @@ namespace BaseAlgorithm
                 foreach (OperationProdResourceMachineInfo oprmi in SimultaneouslyProductJobOperationList)
                 {
                     //Employee Usage listesi personel kullanımının update edileceği listedir.
-                    AddEmployeeUsage(oprmi, SimultaneouslyProductJobOperationList, firstAvailableMachine, EmployeeUsages);
+                    if (EmployeeUsages != null) AddEmployeeUsage(oprmi, SimultaneouslyProductJobOperationList, firstAvailableMachine, EmployeeUsages);
 
                     // Clean-up and rechecks run only once the whole operation is scheduled and
                     // this is not the pass for started work. A partly scheduled operation keeps
@@ -1421,7 +1421,7 @@ namespace BaseAlgorithm
                         foreach (var removeMachine in removeMachineList) PassiveMachineAndNewAvailabledatetimeDic.Remove(removeMachine);
 
                         //kaynak kapasite ve ömür işlemleri burada yapılacak.ProdResourceClass update edilecek
-                        AfterScheduleForProdResources(oprmi, MachineList, EmployeeUsages);
+                        AfterScheduleForProdResources(oprmi, MachineList, EmployeeUsages ?? new List<EmployeeUsage>());
 
                         // The last operation of a job frees the parent jobs waiting on it. Any
                         // other operation frees the job's next operation.

@@ -63,6 +63,5 @@ namespace Program.Tests.Scheduling
             var ex = Assert.Throws<BaseAlgorithmException>(() => bridge.GetAlgorithmList(iupDir));
             Assert.Equal("Algoritmanın kontrolu sırasında hata", ex.Message);
         }
-
     }
 }
