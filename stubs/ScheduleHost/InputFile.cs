@@ -57,7 +57,7 @@ namespace ScheduleHost
                 }
                 catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException || ex is ArgumentException)
                 {
-                    throw new FormatException(path + " satır " + (i + 1) + ": " + ex.Message, ex);
+                    throw new FormatException(path + " satır " + (i + 1) + ": " + ex.Message);
                 }
             }
             return input;
@@ -75,8 +75,12 @@ namespace ScheduleHost
                     break;
                 case "machine":
                     string[] window = f[7].Split('-');
+                    TimeSpan dayStart = TimeSpan.Parse(window[0], CultureInfo.InvariantCulture);
+                    TimeSpan dayEnd = TimeSpan.Parse(window[1], CultureInfo.InvariantCulture);
+                    if (dayStart >= dayEnd)
+                        throw new FormatException("'" + f[7] + "' çalışma saatleri geçerli değil");
                     Data.Machines.Add(new Machine(Data, f[1], f[2], ParseEnum<TMachineType>(f[3]), ParseNumber(f[4]), ParseEnum<TTimeUnit>(f[5]),
-                        ParseNumber(f[6]), TimeSpan.Parse(window[0], CultureInfo.InvariantCulture), TimeSpan.Parse(window[1], CultureInfo.InvariantCulture), ParseNumber(f[8])));
+                        ParseNumber(f[6]), dayStart, dayEnd, ParseNumber(f[8])));
                     break;
                 case "order":
                     ProductionOrder order = new ProductionOrder(f[1], f[2], ParseNumber(f[3]), Data.StartDate, ParseDate(f[4]), int.Parse(f[5], CultureInfo.InvariantCulture));

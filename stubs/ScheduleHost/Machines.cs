@@ -121,15 +121,16 @@ namespace ScheduleHost
             return fData.Records().Where(r => r.MachineCode == Code);
         }
 
-        /// <summary>The daily working windows from the schedule start to the schedule end.</summary>
+        /// <summary>
+        /// The daily working windows from the schedule start on. The shift calendar repeats every
+        /// day and does not stop at the schedule end: the plug-ins look for time until they find it.
+        /// </summary>
         public IEnumerable<AvailableTime> CalendarWindows()
         {
-            for (DateTime day = fData.StartDate.Date; day <= fData.EndDate; day = day.AddDays(1))
+            for (DateTime day = fData.StartDate.Date; ; day = day.AddDays(1))
             {
-                DateTime start = day + DayStart > fData.StartDate ? day + DayStart : fData.StartDate;
-                DateTime end = day + DayEnd < fData.EndDate ? day + DayEnd : fData.EndDate;
-                if (start < end)
-                    yield return new AvailableTime(start, end);
+                if (day + DayEnd > fData.StartDate)
+                    yield return new AvailableTime(day + DayStart > fData.StartDate ? day + DayStart : fData.StartDate, day + DayEnd);
             }
         }
 
@@ -181,8 +182,7 @@ namespace ScheduleHost
         }
 
         /// <summary>
-        /// The first free window that ends after the time, starting no earlier than the time;
-        /// null past the schedule end.
+        /// The first free window that ends after the time, starting no earlier than the time.
         /// </summary>
         public IAvailableTime GetNextAvailableTimeAfterTime(DateTime time)
         {
@@ -198,7 +198,7 @@ namespace ScheduleHost
         /// <summary>The last free window that starts before the time, cut at the time.</summary>
         public IAvailableTime GetPrevAvailableTimeBeforeTime(DateTime time)
         {
-            AvailableTime last = fMachine.FreeWindows().LastOrDefault(w => w.StartTime < time);
+            AvailableTime last = fMachine.FreeWindows().TakeWhile(w => w.StartTime < time).LastOrDefault();
             if (last == null)
                 return null;
             return new AvailableTime(last.StartTime, last.EndTime < time ? last.EndTime : time);

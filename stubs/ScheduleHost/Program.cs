@@ -47,12 +47,14 @@ namespace ScheduleHost
                 }
                 else if (command == "options" && args.Length == 3)
                 {
+                    OpenFolder(bridge, args[1], args[2]);
                     ScheduleOptionList options = new ScheduleOptionList();
                     bridge.GetAlgorithmScheduleOptionList(args[1], args[2], options);
                     WriteOptions(options, output);
                 }
                 else if (command == "run" && args.Length == 4)
                 {
+                    OpenFolder(bridge, args[1], args[2]);
                     return RunAlgorithm(bridge, args[1], args[2], InputFile.Read(args[3]), output);
                 }
                 else
@@ -68,6 +70,18 @@ namespace ScheduleHost
                     output.WriteLine("Hata: " + e.Message);
                 return 1;
             }
+        }
+
+        /// <summary>
+        /// As the application does before it offers an algorithm: lists the plug-ins of the
+        /// folder. This also loads every plug-in DLL of the folder, so a plug-in that builds on
+        /// another one (Algorithm on BaseAlgorithm) finds it: under Mono the bridge's
+        /// "folder\name.dll" path does not lead to the folder's other DLLs.
+        /// </summary>
+        private static void OpenFolder(BridgeClass bridge, string folder, string name)
+        {
+            if (!bridge.GetAlgorithmList(folder).Split(new[] { "|#|" }, StringSplitOptions.None).Contains(name))
+                throw new ArgumentException(folder + " klasöründe " + name + " adlı algoritma yok");
         }
 
         /// <summary>
@@ -87,9 +101,10 @@ namespace ScheduleHost
             ScheduleOptionList chosen = new ScheduleOptionList();
             foreach (ScheduleOption option in offered)
             {
+                // A combo box without a default shows its first value.
                 string value;
                 if (!input.Options.TryGetValue(option.Name, out value))
-                    value = option.DefaultValue;
+                    value = option.DefaultValue == "" && option.Values.Count > 0 ? option.Values[0].Value : option.DefaultValue;
                 if (option.Values.Count > 0 && !option.Values.Any(v => v.Value == value))
                     throw new ArgumentException("'" + option.Name + "' seçeneği için '" + value + "' değeri seçilemez");
                 ScheduleOptionValue offeredValue = option.Values.FirstOrDefault(v => v.Value == value);

@@ -65,8 +65,8 @@ namespace ScheduleHost
 
         /// <summary>
         /// Setup time in seconds of the operation on the machine at the time: the machine's setup
-        /// time unless the last production record before the time on the machine is of the same
-        /// operation or product.
+        /// time (a setup attached to the job; the input has no detached setups) unless the last
+        /// production record before the time on the machine is of the same operation or product.
         /// </summary>
         public double CalculateSetUpTime(ISetupTimeParams p)
         {
@@ -150,7 +150,7 @@ namespace ScheduleHost
         private double SetupSeconds(SetupTimeParams p, JobScheduleInfo neighbour)
         {
             Machine machine = GetMachine(p.MachineCode);
-            if (machine == null)
+            if (machine == null || p.SetupTimeType != TSetupTimeType.sttAttached)
                 return 0;
             if (neighbour != null && (neighbour.Operation == p.Operation || neighbour.Operation.GetJob().Product.Code == p.Operation.GetJob().Product.Code))
                 return 0;
