@@ -53,6 +53,7 @@ namespace ScheduleHost
 
         public IAvailableTimeList AvailableTimes { get; }
         public string Code { get; }
+        /// <summary>The input gives one run time; it is the cycle time too.</summary>
         public double CycleTime { get { return RunTime; } }
         public TTimeUnit CycleTimeUnit { get { return RunTimeUnit; } }
         public string Description { get; }
