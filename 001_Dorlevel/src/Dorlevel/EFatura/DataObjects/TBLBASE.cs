@@ -179,6 +179,8 @@ namespace Dorlevel.EFatura.DataObjects
                             // The parameter value is the whole zip file's bytes, read after the
                             // archive stream has been closed.
                             tempParameter.Value = File.ReadAllBytes(xmlTempBinary);
+                            File.Delete(xmlTempUtf);
+                            File.Delete(xmlTempBinary);
 
                         }
                     }

@@ -101,7 +101,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
 						// kept.
 						efatYanit.XMLVERI = reader["XMLVERI"].ToString().ConvertToTurkish().Trim();
 						efatYanit.DURUM = Convert.ToInt16(reader["DURUM"]);
-						efatYanit.REFZARFID = reader["ZARFID"].ToString();
+						efatYanit.REFZARFID = reader["REFZARFID"].ToString();
 						efatYanit.KAYITYAPANKUL = reader["KAYITYAPANKUL"] == DBNull.Value ? null : reader["KAYITYAPANKUL"].ToString().ConvertToTurkish();
 						// A missing KAYITTARIHI becomes DateTime.MinValue, not null, so callers
 						// can't tell it apart from a real minimum date.
@@ -167,7 +167,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
 						efatYanit.ZARFID = reader["ZARFID"].ToString();
 						efatYanit.XMLVERI = reader["XMLVERI"].ToString().ConvertToTurkish().Trim();
 						efatYanit.DURUM = Convert.ToInt16(reader["DURUM"]);
-						efatYanit.REFZARFID = reader["ZARFID"].ToString();
+						efatYanit.REFZARFID = reader["REFZARFID"].ToString();
 						efatYanit.KAYITYAPANKUL = reader["KAYITYAPANKUL"] == DBNull.Value ? null : reader["KAYITYAPANKUL"].ToString().ConvertToTurkish();
 						efatYanit.KAYITTARIHI = reader["KAYITTARIHI"] == DBNull.Value ? DateTime.MinValue : (DateTime)reader["KAYITTARIHI"];
 						efatYanit.DUZELTMEYAPANKUL = reader["DUZELTMEYAPANKUL"] == DBNull.Value ? null : reader["DUZELTMEYAPANKUL"].ToString().ConvertToTurkish();
@@ -230,7 +230,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
 						efatYanit.ZARFID = reader["ZARFID"].ToString();
 						efatYanit.XMLVERI = reader["XMLVERI"].ToString().ConvertToTurkish().Trim();
 						efatYanit.DURUM = Convert.ToInt16(reader["DURUM"]);
-						efatYanit.REFZARFID = reader["ZARFID"].ToString();
+						efatYanit.REFZARFID = reader["REFZARFID"].ToString();
 						efatYanit.KAYITYAPANKUL = reader["KAYITYAPANKUL"] == DBNull.Value ? null : reader["KAYITYAPANKUL"].ToString().ConvertToTurkish();
 						efatYanit.KAYITTARIHI = reader["KAYITTARIHI"] == DBNull.Value ? DateTime.MinValue : (DateTime)reader["KAYITTARIHI"];
 						efatYanit.DUZELTMEYAPANKUL = reader["DUZELTMEYAPANKUL"] == DBNull.Value ? null : reader["DUZELTMEYAPANKUL"].ToString().ConvertToTurkish();
