@@ -26,6 +26,14 @@ namespace Program.Tests.DataObjects
         }
 
         [Fact]
+        public void FailedRead_IsLoggedUnderItsOwnName()
+        {
+            // The stand-in has no INFORMATION_SCHEMA, so the query fails and the list stays empty.
+            Assert.Empty(BaseRepository.GetTableDefinition("TBLEFATZARF"));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM TBLEFATURALOG WHERE INFOLOG LIKE 'Error on GetTableDefinition:%'"));
+        }
+
+        [Fact]
         public void InsertEnvelope_StoresEnvelopeResponsesAndInvoicesOrNothing()
         {
             var zarf = Envelope("Z-IN", 2);

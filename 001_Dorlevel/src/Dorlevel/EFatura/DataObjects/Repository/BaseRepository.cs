@@ -84,7 +84,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             string version = string.Empty;
             try
             {
-                using (connection = CreateConnection())
+                if ((connection = CreateConnection()) != null)
                 {
                     connection.Open();
                     DbCommand cmd = connection.CreateCommand();
@@ -112,7 +112,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (connection != null && connection.State == ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on SetCollation:{0}", ex));
                 }
             }
             finally
@@ -141,7 +141,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             List<ColumnDefinition> lstColumns = new List<ColumnDefinition>();
             try
             {
-                using (connection = CreateConnection())
+                if ((connection = CreateConnection()) != null)
                 {
                     connection.Open();
                     DbCommand cmd = connection.CreateCommand();
@@ -171,7 +171,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (connection != null && connection.State == ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on GetTableDefinition:{0}", ex));
                 }
             }
             finally
@@ -492,7 +492,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             DbConnection connection = null;
             try
             {
-                using (connection = CreateConnection())
+                if ((connection = CreateConnection()) != null)
                 {
                     connection.Open();
                     DbCommand cmd = connection.CreateCommand();

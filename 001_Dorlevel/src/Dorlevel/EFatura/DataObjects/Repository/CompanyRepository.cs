@@ -285,7 +285,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             TBLEVRAK result = new TBLEVRAK();
             try
             {
-                using (connection = CreateConnection())
+                if ((connection = CreateConnection()) != null)
                 {
                     connection.Open();
                     DbCommand cmd = connection.CreateCommand();
@@ -310,7 +310,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (connection != null && connection.State == ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on GetDocument:{0}", ex));
                 }
             }
             finally

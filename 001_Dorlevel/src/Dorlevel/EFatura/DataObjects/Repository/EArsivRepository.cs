@@ -250,7 +250,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             DbConnection connection = null;
             try
             {
-                using (connection = CreateConnection())
+                if ((connection = CreateConnection()) != null)
                 {
                     connection.Open();
                     var cmd = connection.CreateCommand();
@@ -594,7 +594,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
 
             try
             {
-                using (connection = CreateConnection())
+                if ((connection = CreateConnection()) != null)
                 {
                     connection.Open();
                     var cmd = connection.CreateCommand();

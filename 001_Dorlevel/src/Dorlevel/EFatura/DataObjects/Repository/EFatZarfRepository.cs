@@ -85,7 +85,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -121,7 +121,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (fooConn != null && fooConn.State == System.Data.ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetNotDownloadedEnvelopeIds:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on GetNotDownloadedEnvelopes:{0}", ex));
                 }
             }
             finally
@@ -145,7 +145,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -198,7 +198,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -225,7 +225,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (fooConn != null && fooConn.State == System.Data.ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXmlByZarfId:{0}", ex));
                 }
             }
             finally
@@ -249,7 +249,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -268,7 +268,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (fooConn != null && fooConn.State == System.Data.ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on UpdateAsDownloaded:{0}", ex));
                 }
             }
             finally
@@ -290,7 +290,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             var result = string.Empty;
             try
             {
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -315,7 +315,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (fooConn != null && fooConn.State == System.Data.ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopePath:{0}", ex));
                 }
             }
             finally
@@ -339,7 +339,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             var result = string.Empty;
             try
             {
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -360,7 +360,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (fooConn != null && fooConn.State == System.Data.ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopePaths:{0}", ex));
                 }
             }
             finally
@@ -468,7 +468,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -538,7 +538,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             System.Data.Common.DbConnection fooConn = null;
             try
             {
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -760,7 +760,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();

@@ -99,7 +99,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
 			string serversql = string.Empty;
 			try
 			{
-				using (conn = CreateConnection())
+				if ((conn = CreateConnection()) != null)
 				{
 					conn.Open();
 
@@ -128,7 +128,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
 			{
 				if (conn != null && conn.State == ConnectionState.Open)
 				{
-					EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+					EFaturaRepository.InsertLog(string.Format("Error on SetCollation:{0}", ex));
 				}
 			}
 			finally
@@ -418,7 +418,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             List<TBLEFATZARF> envelopes = new List<TBLEFATZARF>();
             try
             {
-                using (conn = ServiceRepository.CreateConnection())
+                if ((conn = ServiceRepository.CreateConnection()) != null)
                 {
                     conn.Open();
 
@@ -468,7 +468,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             DbConnection conn = null;
             try
             {
-                using (conn = ServiceRepository.CreateConnection())
+                if ((conn = ServiceRepository.CreateConnection()) != null)
                 {
                     conn.Open();
                     DbCommand cmd = conn.CreateCommand();
@@ -531,7 +531,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             DbConnection conn = null;
             try
             {
-                using (conn = ServiceRepository.CreateConnection())
+                if ((conn = ServiceRepository.CreateConnection()) != null)
                 {
                     conn.Open();
                     DbCommand cmd = conn.CreateCommand();
