@@ -68,13 +68,12 @@ namespace Program.Tests.DataObjects
         }
 
         [Fact]
-        public void SafeSubstring_ClipsAndKeepsNull()
+        public void InvoiceLine_ClipsLimitedColumnsAndKeepsNull()
         {
-            Assert.Null(((string)null).SafeSubstring(0, 35));
-            Assert.Equal("abc", "abc".SafeSubstring(0, 35));
-            Assert.Equal(35, new string('x', 40).SafeSubstring(0, 35).Length);
-            var kalem = new TBLEFATKALEM { STOK_KODU = new string('S', 50) };
+            var kalem = new TBLEFATKALEM { STOK_KODU = new string('S', 50), SIPARISNO = null, ISKACIK = "kısa" };
             Assert.Equal(35, kalem.STOK_KODU.Length);
+            Assert.Null(kalem.SIPARISNO);
+            Assert.Equal("kısa", kalem.ISKACIK);
         }
 
         [Fact]
