@@ -19,7 +19,7 @@ namespace DbStandIn
         {
             if (File.Exists(databaseFile))
                 File.Delete(databaseFile);
-            using (var connection = new SqliteConnection("Data Source=" + databaseFile))
+            using (var connection = new SqliteConnection("Data Source=" + databaseFile + ";Enlist=False"))
             {
                 connection.Open();
                 using (SqliteCommand cmd = connection.CreateCommand())
