@@ -62,9 +62,6 @@ namespace DbStandIn
                     }
                     builder.Remove("Attach");
                 }
-                // The code enlists in no ambient transaction; this keeps a stray one of another part of the process out.
-                if (!builder.ContainsKey("Enlist"))
-                    builder["Enlist"] = "False";
                 _inner.ConnectionString = builder.ConnectionString;
             }
         }

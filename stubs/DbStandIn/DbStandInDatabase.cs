@@ -19,7 +19,7 @@ namespace DbStandIn
         {
             if (File.Exists(databaseFile))
                 File.Delete(databaseFile);
-            using (var connection = new SqliteConnection("Data Source=" + databaseFile + ";Enlist=False"))
+            using (var connection = new SqliteConnection("Data Source=" + databaseFile))
             {
                 connection.Open();
                 using (SqliteCommand cmd = connection.CreateCommand())
