@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using Dorlevel.Framework.SsoService.SsoContracts.Dto;
 using EFaturaContracts.Result;
 using Xunit;
 
@@ -35,9 +35,46 @@ namespace Program.Tests.EFatura
             return environment;
         }
 
-        private static IDisposable StandIn(string address, string proxyAddress)
+        /// <summary>
+        /// Starts SsoService.exe as its own process, as the README does, with a config of its own
+        /// (Mono's WCF dispatcher leaves a completed TransactionScope behind on the threads it uses).
+        /// </summary>
+        private IDisposable StandIn(string address, string proxyAddress)
         {
-            return (IDisposable)SsoService.SsoServiceStandIn.Open("net.tcp://" + address, new ProxySettingsDto { ProxyAddress = proxyAddress, Username = "vekil", Password = "gizli" });
+            var folder = Path.Combine(_folder, "sso-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            foreach (var file in new[] { "SsoService.exe", "Dorlevel.Framework.dll" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(folder, file));
+            File.WriteAllText(Path.Combine(folder, "SsoService.exe.config"),
+                "<?xml version=\"1.0\"?><configuration><appSettings>" +
+                "<add key=\"Address\" value=\"net.tcp://" + address + "\" />" +
+                "<add key=\"ProxyAddress\" value=\"" + proxyAddress + "\" />" +
+                "<add key=\"ProxyUsername\" value=\"vekil\" /><add key=\"ProxyPassword\" value=\"gizli\" />" +
+                "</appSettings></configuration>");
+            var process = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(folder, "SsoService.exe") + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            process.StandardOutput.ReadLine();
+            return new StandInProcess(process);
+        }
+
+        private sealed class StandInProcess : IDisposable
+        {
+            private readonly Process _process;
+
+            public StandInProcess(Process process)
+            {
+                _process = process;
+            }
+
+            public void Dispose()
+            {
+                _process.Kill();
+                _process.WaitForExit();
+                _process.Dispose();
+            }
         }
 
         [Fact]
