@@ -51,6 +51,25 @@ namespace Program.Tests.EFatura
             }
         }
 
+        /// <summary>
+        /// Runs C# code in Mono's csharp (the registry tool of the README); under load csharp now and
+        /// then aborts while it starts, so it gets three tries.
+        /// </summary>
+        public static void RunCsharp(IDictionary<string, string> environment, string code)
+        {
+            for (int attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    RunTool("csharp", environment, "-e", code);
+                    return;
+                }
+                catch (Exception) when (attempt < 3)
+                {
+                }
+            }
+        }
+
         public static string NewTempFolder()
         {
             var folder = Path.Combine(Path.GetTempPath(), "efatura-tests-" + Guid.NewGuid().ToString("N"));

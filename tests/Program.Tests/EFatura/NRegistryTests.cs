@@ -32,7 +32,7 @@ namespace Program.Tests.EFatura
 
         private void SetRegistry(string code)
         {
-            ConsoleRunner.RunTool("csharp", _environment, "-e", code);
+            ConsoleRunner.RunCsharp(_environment, code);
         }
 
         private string Example(params string[] args)

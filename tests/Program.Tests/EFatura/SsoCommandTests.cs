@@ -31,7 +31,7 @@ namespace Program.Tests.EFatura
                 { "HOME", Path.Combine(_folder, "home") }
             };
             var value = withSso ? ".SetValue(\"Sso\", \"" + address + "\")" : ".SetValue(\"KokDizin\", \"/tmp\")";
-            ConsoleRunner.RunTool("csharp", environment, "-e", "Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@\"Software\\Dorlevel\\9.0\")" + value + ";");
+            ConsoleRunner.RunCsharp(environment, "Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@\"Software\\Dorlevel\\9.0\")" + value + ";");
             return environment;
         }
 
