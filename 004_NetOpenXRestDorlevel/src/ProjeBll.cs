@@ -1,6 +1,6 @@
 using NetOpenX.Rest.Core.DB;
 using NetOpenX.Rest.Core.Helper;
-using NetOpenX.Rest.Core.Helper.ErrorHelper;
+using static NetOpenX.Rest.Core.Helper.ErrorHelper;
 using NetOpenX.Rest.Core.Models;
 using NetOpenX.Rest.Core.Models.DTO;
 using NetOpenX.Rest.Core.Models.OAuth;

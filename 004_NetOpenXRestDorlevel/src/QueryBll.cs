@@ -6,7 +6,7 @@ using NetOpenX.Rest.Core.Helper;
 using NetOpenX.Rest.Core.Models;
 using NetOpenX.Rest.Core.Models.DTO;
 using NetOpenX.Rest.Core.Models.OAuth;
-using NetOpenX.Rest.Core.Helper.ErrorHelper;
+using static NetOpenX.Rest.Core.Helper.ErrorHelper;
 using NetOpenX.Rest.Core.Helper.QueryBlackListHelper;
 using NetOpenX.Rest.Model.Custom;
 using NetOpenX.Rest.Utils;
