@@ -14,8 +14,7 @@ namespace NetOpenX.Rest.Core.DB
 
         public Conn(DbSettings settings)
         {
-            DbProviderFactory factory = DbProviderFactories.GetFactory(settings.ProviderName);
-            connection = factory.CreateConnection();
+            connection = settings.Factory.CreateConnection();
             connection.ConnectionString = settings.ConnectionString;
             connection.Open();
         }

@@ -1,21 +1,25 @@
 using System.Configuration;
+using System.Data.Common;
 
 namespace NetOpenX.Rest.Core.Data
 {
-    /// <summary>The database a call reads from: an ADO.NET provider invariant name and a connection string.</summary>
+    /// <summary>The database a call reads from: an ADO.NET provider and a connection string.</summary>
     public class DbSettings
     {
-        public DbSettings(string providerName, string connectionString)
+        public DbSettings(DbProviderFactory factory, string connectionString)
         {
-            ProviderName = providerName;
+            Factory = factory;
             ConnectionString = connectionString;
         }
 
-        public string ProviderName { get; }
+        public DbProviderFactory Factory { get; }
 
         public string ConnectionString { get; }
 
-        /// <summary>The settings of a named connection string of the program's configuration.</summary>
+        /// <summary>
+        /// The settings of a named connection string of the program's configuration; its provider is found by
+        /// its invariant name.
+        /// </summary>
         public static DbSettings FromConfig(string name)
         {
             ConnectionStringSettings cs = ConfigurationManager.ConnectionStrings[name];
@@ -23,7 +27,7 @@ namespace NetOpenX.Rest.Core.Data
             {
                 throw new ConfigurationErrorsException("Bağlantı ayarı bulunamadı: " + name);
             }
-            return new DbSettings(cs.ProviderName, cs.ConnectionString);
+            return new DbSettings(DbProviderFactories.GetFactory(cs.ProviderName), cs.ConnectionString);
         }
     }
 }
