@@ -29,7 +29,17 @@ namespace DbStandIn
             // Oracle: session settings have no meaning here.
             Rule(@"^\s*ALTER\s+SESSION\s+.*$", string.Empty),
             // Oracle: "... AND ROWNUM=1" limits the result to one row.
-            Rule(@"\s+AND\s+ROWNUM\s*=\s*1\b(.*)$", "$1 LIMIT 1")
+            Rule(@"\s+AND\s+ROWNUM\s*=\s*1\b(.*)$", "$1 LIMIT 1"),
+            // SQL Server: N'...' literals (string literals are skipped whole, so an N inside one stays).
+            Rule(@"('(?:[^']|'')*')|(?<![\w'])N(?=')", "$1"),
+            // SQL Server: table hints.
+            Rule(@"\s*(?:\bWITH\s*)?\(\s*NOLOCK\s*\)", string.Empty),
+            // SQL Server: database..table is the attached database's table.
+            Rule(@"\b([A-Za-z_]\w*)\.\.(?=[A-Za-z_\[])", "$1."),
+            // SQL Server paging: OFFSET n ROWS [FETCH NEXT m ROWS ONLY], and SELECT TOP n of one statement.
+            Rule(@"\bOFFSET\s+(\d+)\s+ROWS?\s+FETCH\s+(?:NEXT|FIRST)\s+(\d+)\s+ROWS?\s+ONLY\b", "LIMIT $2 OFFSET $1"),
+            Rule(@"\bOFFSET\s+(\d+)\s+ROWS?\b", "LIMIT -1 OFFSET $1"),
+            Rule(@"^(\s*SELECT\s+(?:DISTINCT\s+)?)TOP\s*\(?\s*(\d+)\s*\)?\s+([^;]*?)\s*;?\s*$", "$1$3 LIMIT $2")
         };
 
         /// <summary>
@@ -119,7 +129,7 @@ namespace DbStandIn
             SqliteCommand cmd = Build(out identity);
             if (cmd == null)
                 throw new InvalidOperationException("Nothing to run: " + CommandText);
-            return cmd.ExecuteReader(behavior);
+            return new DbStandInDataReader(cmd.ExecuteReader(behavior));
         }
 
         private SqliteCommand Build(out string identity)

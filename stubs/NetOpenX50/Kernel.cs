@@ -1,7 +1,9 @@
 // Stand-in for the ERP kernel COM library NetOpenX50: the Kernel object that opens companies and creates the
 // kernel's business objects. Plain in-process classes (no COM on Mono); records live in the stand-in database.
 using System;
+using System.Collections.Generic;
 using System.Configuration;
+using System.Data;
 using System.Data.Common;
 
 namespace NetOpenX50
@@ -55,6 +57,14 @@ namespace NetOpenX50
     /// <summary>An open company: its database, user and branch.</summary>
     public class Sirket
     {
+        private static readonly Dictionary<Type, DbType> DbTipleri = new Dictionary<Type, DbType>
+        {
+            { typeof(DateTime), DbType.DateTime }, { typeof(int), DbType.Int32 }, { typeof(long), DbType.Int64 },
+            { typeof(short), DbType.Int16 }, { typeof(byte), DbType.Byte }, { typeof(bool), DbType.Boolean },
+            { typeof(double), DbType.Double }, { typeof(float), DbType.Single }, { typeof(decimal), DbType.Decimal },
+            { typeof(byte[]), DbType.Binary }
+        };
+
         private readonly DbProviderFactory factory;
         private readonly string connectionString;
 
@@ -96,7 +106,15 @@ namespace NetOpenX50
         {
             DbParameter p = cmd.CreateParameter();
             p.ParameterName = ad;
+            if (deger is Enum)
+            {
+                deger = Convert.ToInt32(deger);
+            }
             p.Value = deger ?? DBNull.Value;
+            if (deger != null && DbTipleri.TryGetValue(deger.GetType(), out DbType tip))
+            {
+                p.DbType = tip;
+            }
             cmd.Parameters.Add(p);
         }
     }
