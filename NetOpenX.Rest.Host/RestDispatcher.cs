@@ -69,7 +69,7 @@ namespace NetOpenX.Rest.Host
             }
             string segment = parts.Length > 1 ? parts[1] : null;
             string method = OperationOf(httpMethod.ToUpperInvariant(), segment, out bool byId);
-            MethodInfo target = method == null ? null : FindMethod(bllType, method);
+            MethodInfo target = method == null ? null : FindMethod(bllType, method, httpMethod.ToUpperInvariant() == "POST" && segment != null);
             if (target == null)
             {
                 return Error(404, ErrorHelper.ErrorCode.UNSUPPORTED_METHOD, null);
@@ -119,19 +119,32 @@ namespace NetOpenX.Rest.Host
             }
         }
 
-        /// <summary>The public parameterless method of that name declared nearest to the class itself.</summary>
-        private static MethodInfo FindMethod(Type type, string name)
+        /// <summary>
+        /// The public parameterless method of that name declared nearest to the class itself; a named method must be
+        /// the class's own and answer a TResult or TSelectData.
+        /// </summary>
+        private static MethodInfo FindMethod(Type type, string name, bool named)
         {
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
             {
+                if (named && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(BaseBll<>))
+                {
+                    break;
+                }
                 MethodInfo m = t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase) && x.GetParameters().Length == 0 && !x.IsSpecialName);
+                    .FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase) && x.GetParameters().Length == 0 && !x.IsSpecialName
+                        && (!named || IsAnswer(x.ReturnType)));
                 if (m != null)
                 {
                     return m;
                 }
             }
             return null;
+        }
+
+        private static bool IsAnswer(Type type)
+        {
+            return type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(TResult<>) || type.GetGenericTypeDefinition() == typeof(TSelectData<>));
         }
 
         private TaskParams CreateParams(NameValueCollection query, string body)

@@ -64,6 +64,8 @@ namespace Program.Tests.Rest
                 Assert.Equal(404, s.LastStatus);
                 s.Call("POST", "Project/NoSuchMethod", "{}");
                 Assert.Equal(404, s.LastStatus);
+                s.Call("POST", "Project/GetConnection", "{}");
+                Assert.Equal(404, s.LastStatus);
             }
         }
 
