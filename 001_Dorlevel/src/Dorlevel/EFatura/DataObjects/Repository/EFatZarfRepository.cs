@@ -85,7 +85,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -121,7 +121,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (fooConn != null && fooConn.State == System.Data.ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetNotDownloadedEnvelopeIds:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on GetNotDownloadedEnvelopes:{0}", ex));
                 }
             }
             finally
@@ -145,7 +145,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -198,7 +198,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -225,7 +225,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (fooConn != null && fooConn.State == System.Data.ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXmlByZarfId:{0}", ex));
                 }
             }
             finally
@@ -249,7 +249,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -268,7 +268,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (fooConn != null && fooConn.State == System.Data.ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on UpdateAsDownloaded:{0}", ex));
                 }
             }
             finally
@@ -290,7 +290,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             var result = string.Empty;
             try
             {
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -315,7 +315,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (fooConn != null && fooConn.State == System.Data.ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopePath:{0}", ex));
                 }
             }
             finally
@@ -339,7 +339,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             var result = string.Empty;
             try
             {
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -360,7 +360,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             {
                 if (fooConn != null && fooConn.State == System.Data.ConnectionState.Open)
                 {
-                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopeXml:{0}", ex));
+                    EFaturaRepository.InsertLog(string.Format("Error on GetEnvelopePaths:{0}", ex));
                 }
             }
             finally
@@ -468,7 +468,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -538,7 +538,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             System.Data.Common.DbConnection fooConn = null;
             try
             {
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
@@ -730,6 +730,9 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             // The size is read from disk after the ZipFile and FileStream are disposed, so the zip
             // has been fully written out by then.
             var zipFileSize = new FileInfo(zipFilePath).Length;
+            // A refused envelope's zip is removed before the exception, as a passed one's is below.
+            if (zipFileSize >= 5242880)
+                File.Delete(zipFilePath);
             // 5242880 is 5 × 1024 × 1024 bytes. The limit applies to the whole zip file, headers
             // included, and uses >=, so a zip of exactly 5,242,880 bytes is already rejected.
             if (zipFileSize >= 5242880) throw new Exception(string.Format("Zarf boyutu({0}bytes) 5MB sınırını geçtiğinden oluşturulamadı. Zarf içerisindeki fatura sayısını azaltarak tekrar deneyiniz", zipFileSize));
@@ -757,7 +760,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             try
             {
 
-                using (fooConn = CreateConnection())
+                if ((fooConn = CreateConnection()) != null)
                 {
                     fooConn.Open();
                     var cmd = fooConn.CreateCommand();
