@@ -81,6 +81,9 @@ namespace Program.Tests.Rest
                 Assert.Equal("Birinci", (string)viaConn["Data"].Single()["PROJE_ACIKLAMA"]);
                 JObject viaNetRS = s.Call("POST", "Query/PostNetRS", sql);
                 Assert.Equal("Birinci", (string)viaNetRS["Data"].Single()["PROJE_ACIKLAMA"]);
+                JObject update = s.Call("POST", "Query/PostNetRS", "{\"TSql\":\"UPDATE TBLPROJE SET PROJE_ACIKLAMA = N'Güncel' WHERE PROJE_KODU = 'P1'\"}");
+                Assert.Empty(update["Data"]);
+                Assert.Equal("Güncel", (string)s.Call("GET", "Project/P1")["Data"]["PROJE_ACIKLAMA"]);
             }
         }
 
