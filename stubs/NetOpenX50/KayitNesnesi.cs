@@ -6,6 +6,7 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace NetOpenX50
 {
@@ -136,10 +137,45 @@ namespace NetOpenX50
             anahtar = null;
         }
 
-        private DataTable Oku(string filtre)
+        /// <summary>Opens the record whose key columns hold the values given and moves to it (the kernel's own reads).</summary>
+        internal bool AnahtarlaOku(params object[] degerler)
         {
+            secim = Oku(string.Join(" AND ", AnahtarAlanlar.Select((a, i) => $"{a} = @a{i}")), degerler);
+            konum = -1;
+            return Konumlan(0);
+        }
+
+        /// <summary>True while the object stands on a stored record.</summary>
+        internal bool Konumda
+        {
+            get { return anahtar != null; }
+        }
+
+        /// <summary>Empties the record's values and leaves the record it stood on.</summary>
+        internal void Temizle()
+        {
+            foreach (PropertyInfo p in Alanlar())
+            {
+                p.SetValue(this, Donustur(null, p.PropertyType));
+            }
+            anahtar = null;
+        }
+
+        private DbCommand Parametreli(DbCommand cmd, object[] degerler)
+        {
+            for (int i = 0; degerler != null && i < degerler.Length; i++)
+            {
+                Sirket.Parametre(cmd, "@a" + i, degerler[i]);
+            }
+            return cmd;
+        }
+
+        private DataTable Oku(string filtre, object[] degerler = null)
+        {
+            // All the kernel's tables stand in one database here: a "database.." prefix names none.
+            filtre = Regex.Replace(filtre ?? "", @"\b[A-Za-z_]\w*\.\.(?=[A-Za-z_\[])", "");
             using (DbConnection cnn = Sirket.Baglan())
-            using (DbCommand cmd = Sirket.Komut(cnn, $"SELECT * FROM {Tablo} {TakmaAd}" + (string.IsNullOrWhiteSpace(filtre) ? "" : " WHERE " + filtre)))
+            using (DbCommand cmd = Parametreli(Sirket.Komut(cnn, $"SELECT * FROM {Tablo} {TakmaAd}" + (string.IsNullOrWhiteSpace(filtre) ? "" : " WHERE " + filtre)), degerler))
             using (DbDataReader rdr = cmd.ExecuteReader())
             {
                 var dt = new DataTable();
