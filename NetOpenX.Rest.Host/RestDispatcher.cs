@@ -172,7 +172,8 @@ namespace NetOpenX.Rest.Host
             if (!string.IsNullOrWhiteSpace(body))
             {
                 JToken json = JToken.Parse(body);
-                prms.Data = json;
+                // A model is a JSON object; a named method's scalar "dto" (a date, a number) is no model.
+                prms.Data = json.Type == JTokenType.Object ? json : null;
                 prms.Params.Set("dto", json);
             }
             return prms;

@@ -158,7 +158,7 @@ namespace NetOpenX.Rest.Dorlevel
             }
             finally
             {
-                if (kur.isAssigned())
+                if (kur.isAssigned() && System.Runtime.InteropServices.Marshal.IsComObject(kur))
                 {
                     // Releases the runtime callable wrapper now rather than leaving the COM object
                     // alive until garbage collection.

@@ -13,5 +13,30 @@ namespace NetOpenX50
         {
             return new Stok(sirket);
         }
+
+        public MuPlan YeniMuPlan(Sirket sirket)
+        {
+            return new MuPlan(sirket);
+        }
+
+        public Doviz yeniDoviz(Sirket sirket)
+        {
+            return new Doviz(sirket);
+        }
+
+        public Kur yeniKur(Sirket sirket)
+        {
+            return new Kur(sirket);
+        }
+
+        public CariHareket yeniCariHareket(Sirket sirket)
+        {
+            return new CariHareket(sirket);
+        }
+
+        public StokHareket yeniStokHareket(Sirket sirket)
+        {
+            return new StokHareket(sirket);
+        }
     }
 }

@@ -110,6 +110,11 @@ namespace NetOpenX50
             {
                 deger = Convert.ToInt32(deger);
             }
+            // A date without time is kept as 'yyyy-MM-dd', so the kernel's filters match it as SQL Server does.
+            if (deger is DateTime gun && gun.TimeOfDay == TimeSpan.Zero)
+            {
+                deger = gun.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+            }
             p.Value = deger ?? DBNull.Value;
             if (deger != null && DbTipleri.TryGetValue(deger.GetType(), out DbType tip))
             {
