@@ -94,11 +94,19 @@ namespace NetOpenX.Rest.Host
                 res = new RestResponse(400, new { IsSuccessful = false, ErrorDesc = ex.Message });
             }
             byte[] bytes = Encoding.UTF8.GetBytes(res.Json);
-            ctx.Response.StatusCode = res.Status;
-            ctx.Response.ContentType = "application/json; charset=utf-8";
-            ctx.Response.ContentLength64 = bytes.Length;
-            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            ctx.Response.Close();
+            try
+            {
+                ctx.Response.StatusCode = res.Status;
+                ctx.Response.ContentType = "application/json; charset=utf-8";
+                ctx.Response.ContentLength64 = bytes.Length;
+                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                ctx.Response.Close();
+            }
+            catch (ObjectDisposedException)
+            {
+                // The listener has answered the request itself (411 for a POST that gives no length).
+                res = new RestResponse(411, null);
+            }
             Console.WriteLine(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + " -> " + res.Status);
         }
     }

@@ -33,7 +33,7 @@ namespace NetOpenX50
         /// </summary>
         public double RiskBul(bool ortakGruplarKumule, TCariRiskTipi riskTipi, string cariKodu, DateTime tarih, string belgeTipi, string belgeNo)
         {
-            string tutar = riskTipi == TCariRiskTipi.crtBorc ? "BORC" : riskTipi == TCariRiskTipi.crtAlacak ? "ALACAK" : "BORC - ALACAK";
+            string tutar = riskTipi == TCariRiskTipi.crtBorc ? "BORC" : riskTipi == TCariRiskTipi.crtAlacak ? "ALACAK" : "COALESCE(BORC, 0) - COALESCE(ALACAK, 0)";
             string hesaplar = ortakGruplarKumule
                 ? "CARI_KOD IN (SELECT G.CARI_KOD FROM TBLCASABIT G JOIN TBLCASABIT C ON G.GRUP_KODU = C.GRUP_KODU OR G.CARI_KOD = C.CARI_KOD WHERE C.CARI_KOD = @kod)"
                 : "CARI_KOD = @kod";

@@ -78,7 +78,7 @@ namespace Program.Tests.Rest
             {
                 s.Call("POST", "ARPs", "{\"CariTemelBilgi\":{\"CARI_KOD\":\"C1\",\"GRUP_KODU\":\"G\"}}");
                 s.Call("POST", "ARPs", "{\"CariTemelBilgi\":{\"CARI_KOD\":\"C2\",\"GRUP_KODU\":\"G\"}}");
-                s.Call("POST", "ARPTransactions", "{\"CARI_KOD\":\"C1\",\"TARIH\":\"2024-01-02\",\"BELGE_TIPI\":\"F\",\"BELGE_NO\":\"A1\",\"BORC\":100.0,\"ALACAK\":0.0}");
+                s.Call("POST", "ARPTransactions", "{\"CARI_KOD\":\"C1\",\"TARIH\":\"2024-01-02\",\"BELGE_TIPI\":\"F\",\"BELGE_NO\":\"A1\",\"BORC\":100.0}");
                 s.Call("POST", "ARPTransactions", "{\"CARI_KOD\":\"C1\",\"TARIH\":\"2024-01-05\",\"BELGE_NO\":\"T1\",\"BORC\":0.0,\"ALACAK\":30.0}");
                 s.Call("POST", "ARPTransactions", "{\"CARI_KOD\":\"C2\",\"TARIH\":\"2024-01-02\",\"BORC\":50.0,\"ALACAK\":0.0}");
 
