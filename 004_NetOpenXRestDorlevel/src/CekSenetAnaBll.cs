@@ -94,7 +94,7 @@ namespace NetOpenX.Rest.Dorlevel
                 // null BordroNo filters on an empty value.
                 Query.qpm.Filter = string.Format("SC_ALB_NO='{0}'", (p.BordroNo ?? "").Replace("'", "''"));
 
-                using (var dt = conn.ReadDataAsDT(Query.GenerateSelectQuery(typeof(CheckAndPNotes), EnumToDbDictionary[p.Tip.Value])))
+                using (var dt = conn.ReadDataAsDT(Query.GenerateSimpleQuery(typeof(CheckAndPNotes), EnumToDbDictionary[p.Tip.Value])))
                 {
                     if (dt.Rows.Count > 0)
                     {

@@ -120,7 +120,9 @@ namespace Program.Tests.Rest
                 JObject list = s.Call("GET", "CheckAndPNotesMain", "\"Cek\"");
                 Assert.True((bool)list["IsSuccessful"], (string)list["ErrorDesc"]);
                 Assert.Equal(2, (int)list["TotalCount"]);
-                Assert.Equal(2, list["Data"][1]["Evraklar"].Count());
+                JObject page = s.Call("GET", "CheckAndPNotesMain", "\"Cek\"", "offset=1");
+                Assert.Equal("000000000000002", (string)page["Data"].Single()["BordroNo"]);
+                Assert.Equal(2, page["Data"][0]["Evraklar"].Count());
                 Assert.Equal(0, (int)s.Call("GET", "CheckAndPNotesMain", "\"Senet\"")["TotalCount"]);
 
                 Assert.Equal(700.0, (double)s.Call("GET", "CheckAndPNotesMain/Cek;000000000000002")["Data"]["Evraklar"][1]["SC_TUTAR"]);
