@@ -172,8 +172,8 @@ namespace NetOpenX.Rest.Host
             if (!string.IsNullOrWhiteSpace(body))
             {
                 JToken json = JToken.Parse(body);
-                // A model is a JSON object; a named method's scalar "dto" (a date, a number) is no model.
-                prms.Data = json.Type == JTokenType.Object ? json : null;
+                // A plain value (a number, a name) is only a parameter, never a model body.
+                prms.Data = json is JValue ? null : json;
                 prms.Params.Set("dto", json);
             }
             return prms;
