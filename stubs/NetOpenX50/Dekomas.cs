@@ -135,7 +135,7 @@ namespace NetOpenX50
                 for (int i = 0; i < kalemler.Count; i++)
                 {
                     Dekont k = kalemler[i];
-                    k.SIRA = i + 1;
+                    k.Belge(seriNo, dekontNo, i + 1);
                     BelgeVeri.Yaz(sirket, cnn, tr, "INSERT INTO TBLDEKONT (SERI_NO, DEKONT_NO, SIRA, TARIH, DEKONT_TIP, KOD, ACIKLAMA, BORC, ALACAK, KAYITYAPANKUL, KAYITTARIHI) "
                         + "VALUES (@seri, @no, @sira, @tarih, @tip, @kod, @aciklama, @borc, @alacak, @kul, @kayit)",
                         seriNo, dekontNo, k.SIRA, Tarih, k.DekontTip, k.KOD, k.ACIKLAMA, k.BORC, k.ALACAK, sirket.KullaniciAdi, DateTime.Now);
@@ -153,6 +153,12 @@ namespace NetOpenX50
             DekontTip = tip;
         }
 
+        /// <summary>Series of the document the line belongs to (given when the document is completed).</summary>
+        public string Seri_No { get; private set; }
+
+        /// <summary>Number of the document the line belongs to (given when the document is completed).</summary>
+        public int Dekont_No { get; private set; }
+
         /// <summary>Kind of the account (set when the line is added).</summary>
         public TDekontTip DekontTip { get; private set; }
 
@@ -167,5 +173,12 @@ namespace NetOpenX50
         public double BORC { get; set; }
 
         public double ALACAK { get; set; }
+
+        internal void Belge(string seri, int no, int sira)
+        {
+            Seri_No = seri;
+            Dekont_No = no;
+            SIRA = sira;
+        }
     }
 }
