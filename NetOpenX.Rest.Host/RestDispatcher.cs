@@ -172,7 +172,8 @@ namespace NetOpenX.Rest.Host
             if (!string.IsNullOrWhiteSpace(body))
             {
                 JToken json = JToken.Parse(body);
-                prms.Data = json;
+                // A plain value (a number, a name) is only a parameter, never a model body.
+                prms.Data = json is JValue ? null : json;
                 prms.Params.Set("dto", json);
             }
             return prms;

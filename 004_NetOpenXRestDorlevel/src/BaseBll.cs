@@ -97,9 +97,6 @@ namespace NetOpenX.Rest.Dorlevel
                     return model;
                 case string json:
                     return JsonConvert.DeserializeObject<T>(json, JsonSettings.Default);
-                case JValue _:
-                    // A scalar body (an order number, a date) is a named method's dto, not a model.
-                    return default(T);
                 case JToken token:
                     return token.ToObject<T>(JsonSerializer.Create(JsonSettings.Default));
                 default:
