@@ -134,7 +134,7 @@ namespace NetOpenX50
             {
                 if (string.IsNullOrEmpty(Ust.FATIRS_NO))
                 {
-                    Ust.FATIRS_NO = BelgeNumarasi.Sonraki(sirket, cnn, UstTablo, "FATIRS_NO", "");
+                    Ust.FATIRS_NO = UretimBelgeNumarasi.Sonraki(sirket, cnn, UstTablo, "FATIRS_NO", "");
                 }
                 Ekle(cnn, tr, UstTablo, new Dictionary<string, object>
                 {

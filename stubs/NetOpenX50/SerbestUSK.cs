@@ -244,7 +244,7 @@ namespace NetOpenX50
         {
             using (DbConnection cnn = sirket.Baglan())
             {
-                return BelgeNumarasi.Sonraki(sirket, cnn, Baslik, "UretSon_FisNo", seri);
+                return UretimBelgeNumarasi.Sonraki(sirket, cnn, Baslik, "UretSon_FisNo", seri);
             }
         }
 
@@ -396,7 +396,7 @@ namespace NetOpenX50
                 {
                     if (string.IsNullOrEmpty(UretSon_FisNo))
                     {
-                        UretSon_FisNo = BelgeNumarasi.Sonraki(sirket, cnn, Baslik, "UretSon_FisNo", "");
+                        UretSon_FisNo = UretimBelgeNumarasi.Sonraki(sirket, cnn, Baslik, "UretSon_FisNo", "");
                     }
                     if (Calistir(cnn, tr, "SELECT COUNT(*) FROM " + Baslik + " WHERE UretSon_FisNo = @p0", UretSon_FisNo) > 0)
                     {
@@ -509,8 +509,8 @@ namespace NetOpenX50
         }
     }
 
-    /// <summary>Document numbers: a series followed by a zero-padded sequence, 15 characters in all.</summary>
-    internal static class BelgeNumarasi
+    /// <summary>Numbers of the production documents: a series followed by a zero-padded sequence, 15 characters in all.</summary>
+    internal static class UretimBelgeNumarasi
     {
         public const int Uzunluk = 15;
 
