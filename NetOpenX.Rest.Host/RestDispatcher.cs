@@ -172,7 +172,8 @@ namespace NetOpenX.Rest.Host
             if (!string.IsNullOrWhiteSpace(body))
             {
                 JToken json = JToken.Parse(body);
-                prms.Data = json;
+                // A bare value (a list's document type, a contract number) is a named parameter only, never a model.
+                prms.Data = json is JValue ? null : json;
                 prms.Params.Set("dto", json);
             }
             return prms;

@@ -289,7 +289,7 @@ namespace NetOpenX.Rest.Dorlevel
                         {
                             // Positions start at 1 and never go above 10. Position i takes list
                             // item i - 1, so list items past the tenth are never sent.
-                            for (int i = 1; i < (kalemR.SatirBaziAciks.Count > 11 ? 11 : kalemR.SatirBaziAciks.Count); i++)
+                            for (int i = 1; i <= (kalemR.SatirBaziAciks.Count > 10 ? 10 : kalemR.SatirBaziAciks.Count); i++)
                             {
                                 kalem.set_SatirBaziAcik(i, kalemR.SatirBaziAciks[i - 1]);
                             }
@@ -469,7 +469,7 @@ namespace NetOpenX.Rest.Dorlevel
                         //satır bazı açıklama
                         if (kalemR.SatirBaziAciks.isAssigned())
                         {
-                            for (int i = 1; i < (kalemR.SatirBaziAciks.Count > 11 ? 11 : kalemR.SatirBaziAciks.Count); i++)
+                            for (int i = 1; i <= (kalemR.SatirBaziAciks.Count > 10 ? 10 : kalemR.SatirBaziAciks.Count); i++)
                             {
                                 kalem.set_SatirBaziAcik(i, kalemR.SatirBaziAciks[i - 1]);
                             }
