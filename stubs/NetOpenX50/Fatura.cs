@@ -67,6 +67,12 @@ namespace NetOpenX50
             return tip == TFaturaTip.ftAmbarG ? "8" : tip == TFaturaTip.ftAmbarC ? "9" : ((int)tip).ToString(CultureInfo.InvariantCulture);
         }
 
+        /// <summary>Type code on lines, serials, row texts and collections: warehouse receipts and issues leave it empty.</summary>
+        internal static string KalemTipKodu(TFaturaTip tip)
+        {
+            return tip == TFaturaTip.ftAmbarG || tip == TFaturaTip.ftAmbarC ? "" : TipKodu(tip);
+        }
+
         /// <summary>The spare mark that tells warehouse slips apart (header YEDEK, line C_YEDEK6).</summary>
         internal static string YedekIsareti(TFaturaTip tip)
         {
@@ -76,6 +82,11 @@ namespace NetOpenX50
         internal static bool Siparis(TFaturaTip tip)
         {
             return tip == TFaturaTip.ftSSip || tip == TFaturaTip.ftASip;
+        }
+
+        internal static bool SatisTarafi(TFaturaTip tip)
+        {
+            return tip == TFaturaTip.ftSFat || tip == TFaturaTip.ftSIrs || tip == TFaturaTip.ftSSip;
         }
 
         internal static bool DepoFisi(TFaturaTip tip)
@@ -113,7 +124,20 @@ namespace NetOpenX50
 
         public FatKalem kalemYeni(string stokKodu)
         {
+            DataTable stok;
+            using (DbConnection cnn = sirket.Baglan())
+            {
+                stok = Sorgu(cnn, null, "SELECT SATIS_FIAT1, ALIS_FIAT1, KDV_ORANI, DEPO_KODU FROM TBLSTSABIT WHERE STOK_KODU = @p0", stokKodu);
+            }
+            if (stok.Rows.Count == 0)
+            {
+                throw new InvalidOperationException("Stok kartı bulunamadı: " + stokKodu);
+            }
+            DataRow kart = stok.Rows[0];
             var kalem = new FatKalem(sirket, this) { StokKodu = stokKodu, Sira = kalemler.Count + 1, STra_TAR = ust.Tarih };
+            kalem.STra_BF = Convert.ToDouble(KayitNesnesi.Donustur(kart[SatisTarafi(FaturaTip) ? "SATIS_FIAT1" : "ALIS_FIAT1"], typeof(double)));
+            kalem.STra_KDV = Convert.ToDouble(KayitNesnesi.Donustur(kart["KDV_ORANI"], typeof(double)));
+            kalem.DEPO_KODU = (int?)KayitNesnesi.Donustur(kart["DEPO_KODU"], typeof(int?));
             kalem.KoliStok = Convert.ToInt64(Deger("SELECT COUNT(*) FROM TBLKOLIICERIK WHERE KOLI_KODU = @p0", stokKodu)) > 0;
             kalemler.Add(kalem);
             return kalem;
@@ -212,6 +236,7 @@ namespace NetOpenX50
             {
                 throw new InvalidOperationException("Belgede kalem yok.");
             }
+            CariOlmali(ust.CariKod);
             HesaplamalariYap();
             ust.YEDEK = YedekIsareti(FaturaTip);
             ust.KAYITYAPANKUL = sirket.KullaniciAdi;
@@ -234,7 +259,7 @@ namespace NetOpenX50
                 foreach (HizliTahsilat t in tahsilatlar)
                 {
                     Dictionary<string, object> d = Alanlar(t);
-                    d["FTIRSIP"] = TipKodu(FaturaTip);
+                    d["FTIRSIP"] = KalemTipKodu(FaturaTip);
                     d["FATIRS_NO"] = ust.FATIRS_NO;
                     d["CARI_KOD"] = ust.CariKod;
                     Ekle(cnn, tx, "TBLFATTAHSILAT", d);
@@ -251,7 +276,7 @@ namespace NetOpenX50
             {
                 k.Sira = ++sira;
                 k.STra_FATIRSNO = ust.FATIRS_NO;
-                k.STra_FTIRSIP = TipKodu(FaturaTip);
+                k.STra_FTIRSIP = KalemTipKodu(FaturaTip);
                 k.STra_ACIK = ust.CariKod;
                 k.C_YEDEK6 = YedekIsareti(FaturaTip);
                 k.STra_TAR = k.STra_TAR ?? ust.Tarih;
@@ -305,6 +330,7 @@ namespace NetOpenX50
             using (DbConnection cnn = sirket.Baglan())
             {
                 object[] a = AnahtarDegerleri();
+                a[0] = KalemTipKodu(FaturaTip);
                 foreach (DataRow dr in Sorgu(cnn, null, $"SELECT * FROM {KalemTablo} WHERE {Anahtar("STra_FTIRSIP", "STra_FATIRSNO", "STra_ACIK")} ORDER BY Sira", a).Rows)
                 {
                     var k = new FatKalem(sirket, this);
@@ -335,6 +361,10 @@ namespace NetOpenX50
         public void NumaraDegistir(string yeniNumara, string yeniCariKod, bool teslimKoduDegismesin)
         {
             OkunmusOlmali();
+            if (!string.IsNullOrEmpty(yeniCariKod))
+            {
+                CariOlmali(yeniCariKod);
+            }
             AnahtarDegistir(string.IsNullOrEmpty(yeniNumara) ? ust.FATIRS_NO : yeniNumara, string.IsNullOrEmpty(yeniCariKod) ? ust.CariKod : yeniCariKod);
         }
 
@@ -346,7 +376,17 @@ namespace NetOpenX50
             {
                 throw new ArgumentException("Yeni cari kodu verilmedi.");
             }
+            CariOlmali(yeniCariKod);
             AnahtarDegistir(ust.FATIRS_NO, yeniCariKod);
+        }
+
+        /// <summary>A document other than a warehouse slip belongs to an existing customer.</summary>
+        private void CariOlmali(string cariKod)
+        {
+            if (!DepoFisi(FaturaTip) && Deger("SELECT CARI_KOD FROM TBLCASABIT WHERE CARI_KOD = @p0", cariKod) == null)
+            {
+                throw new InvalidOperationException("Cari bulunamadı: " + cariKod);
+            }
         }
 
         /// <summary>Rewrites the document's key in every table (a null number deletes it).</summary>
@@ -369,6 +409,7 @@ namespace NetOpenX50
                 }
                 foreach (string[] t in tablolar)
                 {
+                    a[0] = t[0] == UstTablo ? TipKodu(FaturaTip) : KalemTipKodu(FaturaTip);
                     string sql = numara == null
                         ? $"DELETE FROM {t[0]} WHERE {Anahtar(t[1], t[2], t[3])}"
                         : $"UPDATE {t[0]} SET {t[2]} = @p3, {t[3]} = @p4 WHERE {Anahtar(t[1], t[2], t[3])}";
@@ -511,7 +552,7 @@ namespace NetOpenX50
             {
                 Ekle(cnn, null, "TBLEPOSTAKUYRUK", new Dictionary<string, object>
                 {
-                    { "FTIRSIP", TipKodu(FaturaTip) }, { "FATIRS_NO", ust.FATIRS_NO }, { "CARI_KOD", ust.CariKod }, { "DIZAYN_NO", dizaynNo },
+                    { "FTIRSIP", KalemTipKodu(FaturaTip) }, { "FATIRS_NO", ust.FATIRS_NO }, { "CARI_KOD", ust.CariKod }, { "DIZAYN_NO", dizaynNo },
                     { "ICERIK", GetFaturaHTML(dizaynNo.ToString(CultureInfo.InvariantCulture)) }, { "KAYITTARIHI", DateTime.Now }
                 });
             }

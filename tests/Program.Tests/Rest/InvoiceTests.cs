@@ -9,8 +9,23 @@ namespace Program.Tests.Rest
     /// <summary>Documents (ItemSlips), batch invoicing, dynamic warehouse slips and e-documents through the host's dispatch.</summary>
     public class InvoiceTests
     {
-        private const string Lines = "\"Kalems\":[{\"StokKodu\":\"S1\",\"STra_GCMIK\":2,\"STra_BF\":10,\"STra_KDV\":20},"
+        private const string Lines = "\"Kalems\":[{\"StokKodu\":\"S1\",\"STra_GCMIK\":2},"
             + "{\"StokKodu\":\"S2\",\"STra_GCMIK\":1,\"STra_BF\":5.5,\"STra_KDV\":10,\"SeriTakibi\":\"E\",\"KalemSeri\":[{\"Seri1\":\"X1\",\"Miktar\":1}],\"SatirBaziAciks\":[\"bir\",\"iki\"]}]";
+
+        /// <summary>A session with customers C1, C2, C7, T1 and stock cards S1 (sales 10, purchase 8, VAT 20), S2 and pack K1 (S1 + 2 × S2).</summary>
+        private static RestSession Open()
+        {
+            var s = new RestSession();
+            foreach (string cari in new[] { "C1", "C2", "C7", "T1" })
+            {
+                Ok(s.Call("POST", "ARPs", "{\"CariTemelBilgi\":{\"CARI_KOD\":\"" + cari + "\"}}"));
+            }
+            Ok(s.Call("POST", "Items", "{\"StokTemelBilgi\":{\"Stok_Kodu\":\"S1\",\"SATIS_FIAT1\":10,\"ALIS_FIAT1\":8,\"KDV_ORANI\":20,\"DEPO_KODU\":1}}"));
+            Ok(s.Call("POST", "Items", "{\"StokTemelBilgi\":{\"Stok_Kodu\":\"S2\"}}"));
+            Ok(s.Call("POST", "Items", "{\"StokTemelBilgi\":{\"Stok_Kodu\":\"K1\",\"SATIS_FIAT1\":50,\"KDV_ORANI\":20}}"));
+            Ok(s.Call("POST", "Query/PostNetRS", "{\"TSql\":\"INSERT INTO TBLKOLIICERIK (KOLI_KODU, STOK_KODU, MIKTAR) SELECT 'K1', 'S1', 1 UNION ALL SELECT 'K1', 'S2', 2\"}"));
+            return s;
+        }
 
         private static JObject Ok(JObject res)
         {
@@ -28,7 +43,7 @@ namespace Program.Tests.Rest
         [Fact]
         public void SalesInvoice_IsNumberedSavedListedAndRead()
         {
-            using (var s = new RestSession())
+            using (RestSession s = Open())
             {
                 JObject created = NewDocument(s, "ftSFat", null, "C1");
                 Assert.Equal("A00000000000001", (string)created["Data"]["FatUst"]["FATIRS_NO"]);
@@ -50,9 +65,47 @@ namespace Program.Tests.Rest
         }
 
         [Fact]
+        public void Lines_TakeStockDefaults_MixedPacksAssortmentsAndCollections()
+        {
+            using (RestSession s = Open())
+            {
+                JObject res = Ok(s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftSFat\",\"Seri\":\"EFA\",\"FatUst\":{\"CariKod\":\"C1\",\"EfaturaCarisiMi\":true},"
+                    + "\"Kalems\":[{\"StokKodu\":\"K1\",\"STra_GCMIK\":3},{\"StokKodu\":\"S2\",\"Asorti\":[{\"AsortiKod\":\"A1\",\"AozDegerKod\":\"36\",\"SetMiktar\":4,\"Fiyat\":2.5}]}],"
+                    + "\"Tahsilats\":[{\"KasaKod\":\"K\",\"Tutar\":50}]}"));
+                Assert.StartsWith("EFA" + DateTime.Now.Year, (string)res["Data"]["FatUst"]["FATIRS_NO"]);
+                JArray k = (JArray)res["Data"]["Kalems"];
+                Assert.Equal(new[] { "K1", "S1", "S2", "S2" }, k.Select(x => (string)x["StokKodu"]));
+                Assert.Equal(new[] { 3.0, 3.0, 6.0, 4.0 }, k.Select(x => (double)x["STra_GCMIK"]));
+                Assert.Equal("K1", (string)k[2]["KOLI_KODU"]);
+                Assert.Equal(10.0, (double)k[3]["STra_TUTAR"], 2);
+                Assert.Equal(50, (double)Ok(s.Call("POST", "Query", "{\"TSql\":\"SELECT Tutar FROM TBLFATTAHSILAT\"}"))["Data"].Single()["Tutar"]);
+
+                Assert.Contains("S9", (string)s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftSFat\",\"FatUst\":{\"FATIRS_NO\":\"X\",\"CariKod\":\"C1\"},\"Kalems\":[{\"StokKodu\":\"S9\"}]}")["ErrorDesc"]);
+                Assert.Contains("C9", (string)s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftSFat\",\"FatUst\":{\"FATIRS_NO\":\"X\",\"CariKod\":\"C9\"}," + Lines + "}")["ErrorDesc"]);
+            }
+        }
+
+        [Fact]
+        public void WarehouseSlips_AreListedByTheirKindWithoutCustomer()
+        {
+            using (RestSession s = Open())
+            {
+                Ok(s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftDepo\",\"FatUst\":{\"FATIRS_NO\":\"D1\"}," + Lines + "}"));
+                Ok(s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftAmbarG\",\"FatUst\":{\"FATIRS_NO\":\"D1\"},\"Kalems\":[{\"StokKodu\":\"S1\"}]}"));
+                JObject depo = Ok(s.Call("GET", "ItemSlips", "\"ftDepo\""));
+                Assert.Equal(1, (int)depo["TotalCount"]);
+                Assert.Equal(2, depo["Data"][0]["Kalems"].Count());
+                JObject ambar = Ok(s.Call("GET", "ItemSlips", "\"ftAmbarG\""));
+                Assert.Equal("S1", (string)ambar["Data"].Single()["Kalems"].Single()["StokKodu"]);
+                Assert.Equal(0, (int)Ok(s.Call("GET", "ItemSlips", "\"ftLokalDepo\""))["TotalCount"]);
+                Assert.Equal("S2", (string)Ok(s.Call("GET", "ItemSlips/ftDepo;D1;"))["Data"]["Kalems"][1]["StokKodu"]);
+            }
+        }
+
+        [Fact]
         public void Calculate_GivesTotalsWithoutSaving()
         {
-            using (var s = new RestSession())
+            using (RestSession s = Open())
             {
                 JObject calc = Ok(s.Call("POST", "ItemSlips/Calculate", $"{{\"FaturaTip\":\"ftSFat\",\"FatUst\":{{\"CariKod\":\"C1\"}},{Lines}}}"));
                 Assert.Equal(25.5, (double)calc["Data"]["FatUst"]["BRUTTUTAR"], 2);
@@ -66,7 +119,7 @@ namespace Program.Tests.Rest
         [Fact]
         public void Invoice_GivesHtmlAndPrintOutput_AndNumbers()
         {
-            using (var s = new RestSession())
+            using (RestSession s = Open())
             {
                 NewDocument(s, "ftSFat", "F1", "C1");
                 const string key = "\"DocumentType\":\"ftSFat\",\"DocumentNumber\":\"F1\",\"CustomerCode\":\"C1\"";
@@ -85,7 +138,7 @@ namespace Program.Tests.Rest
         [Fact]
         public void Invoice_NumberAndCodeChange_ThenDelete()
         {
-            using (var s = new RestSession())
+            using (RestSession s = Open())
             {
                 NewDocument(s, "ftSFat", "F1", "C1");
                 NewDocument(s, "ftSFat", "F2", "C1");
@@ -104,7 +157,7 @@ namespace Program.Tests.Rest
         [Fact]
         public void PurchaseOrder_BecomesDispatch_AndDispatchBecomesInvoice_Once()
         {
-            using (var s = new RestSession())
+            using (RestSession s = Open())
             {
                 NewDocument(s, "ftASip", "S1", "T1");
                 Assert.Equal(1, (int)s.Call("GET", "ItemSlips", "\"ftASip\"")["TotalCount"]);
@@ -114,7 +167,7 @@ namespace Program.Tests.Rest
                 Assert.Equal(2, irs["Data"]["Kalems"].Count());
                 const string toInvoice = "{\"DocumentType\":\"ftAIrs\",\"DocumentNumber\":\"I1\",\"CustomerCode\":\"T1\",\"ItemSlip\":{\"FaturaTip\":\"ftAFat\",\"FatUst\":{\"FATIRS_NO\":\"AF1\"}}}";
                 JObject fat = Ok(s.Call("POST", "ItemSlips/IrsToFat", toInvoice));
-                Assert.Equal(30.05, (double)fat["Data"]["FatUst"]["GENELTOPLAM"], 2);
+                Assert.Equal(25.25, (double)fat["Data"]["FatUst"]["GENELTOPLAM"], 2);
                 Assert.Equal("AF1", (string)Ok(s.Call("GET", "ItemSlips/ftAIrs;I1;T1"))["Data"]["FatUst"]["HEDEF_BELGE_NO"]);
                 Assert.False((bool)s.Call("POST", "ItemSlips/IrsToFat", toInvoice.Replace("AF1", "AF2"))["IsSuccessful"]);
             }
@@ -123,11 +176,11 @@ namespace Program.Tests.Rest
         [Fact]
         public void ContractsOpenPrice_IsTheContractLessItsOrders()
         {
-            using (var s = new RestSession())
+            using (RestSession s = Open())
             {
                 Ok(s.Call("POST", "Query/PostNetRS", "{\"TSql\":\"INSERT INTO TBLBAGLANTI (BAGLANTI_NO, CARI_KOD, TUTAR) VALUES (5, 'T1', 100)\"}"));
                 Ok(s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftASip\",\"FatUst\":{\"FATIRS_NO\":\"S1\",\"CariKod\":\"T1\",\"BAGLANTI_NO\":5}," + Lines + "}"));
-                Assert.Equal(69.95, (double)Ok(s.Call("POST", "ItemSlips/ContractsOpenPrice", "5"))["Data"], 2);
+                Assert.Equal(74.75, (double)Ok(s.Call("POST", "ItemSlips/ContractsOpenPrice", "5"))["Data"], 2);
                 Assert.Equal("QUERY_ERROR", (string)s.Call("POST", "ItemSlips/ContractsOpenPrice", "6")["ErrorCode"]);
             }
         }
@@ -135,7 +188,7 @@ namespace Program.Tests.Rest
         [Fact]
         public void BatchInvoicing_InvoicesOpenDispatchesPerCustomer()
         {
-            using (var s = new RestSession())
+            using (RestSession s = Open())
             {
                 NewDocument(s, "ftSIrs", "I1", "C1");
                 NewDocument(s, "ftSIrs", "I2", "C1");
@@ -153,7 +206,7 @@ namespace Program.Tests.Rest
         [Fact]
         public void DynamicWarehouseSlip_PlacesDocumentLinesInCells()
         {
-            using (var s = new RestSession())
+            using (RestSession s = Open())
             {
                 NewDocument(s, "ftAFat", "F1", "T1");
                 string body = "{\"HareketTipi\":\"dhGiris\",\"BelgeTipi\":\"dbAlisFaturasi\",\"BelgeNo\":\"F1\",\"CariKod\":\"T1\",\"Harekets\":[{\"HucreHareketKalems\":["
@@ -170,7 +223,7 @@ namespace Program.Tests.Rest
         [Fact]
         public void EDocument_IsRecordedOncePerNumber()
         {
-            using (var s = new RestSession())
+            using (RestSession s = Open())
             {
                 JObject res = Ok(s.Call("POST", "EDocument", "{\"Tip\":\"ebEFatura\",\"BelgeNo\":\"EFA2026000000001\",\"CariKod\":\"C1\"}"));
                 Assert.Equal(36, ((string)res["Data"]["ETTN"]).Length);
