@@ -172,7 +172,7 @@ namespace NetOpenX.Rest.Host
             if (!string.IsNullOrWhiteSpace(body))
             {
                 JToken json = JToken.Parse(body);
-                // A bare value (a list's document type, a contract number) is a named parameter only, never a model.
+                // A plain value (a number, a name) is only a parameter, never a model body.
                 prms.Data = json is JValue ? null : json;
                 prms.Params.Set("dto", json);
             }

@@ -145,7 +145,7 @@ namespace NetOpenX50
 
         public HizliTahsilat tahsilatYeni()
         {
-            var t = new HizliTahsilat();
+            var t = new HizliTahsilat { SiraNo = tahsilatlar.Count + 1 };
             tahsilatlar.Add(t);
             return t;
         }

@@ -184,26 +184,4 @@ namespace NetOpenX.Rest.Model.NetOpenX
 
         public double Fiyat { get; set; }
     }
-
-    /// <summary>A quick collection taken with a document (kernel object HizliTahsilat).</summary>
-    public class MixedReceipts
-    {
-        public string KasaKod { get; set; }
-
-        public DateTime? Tarih { get; set; }
-
-        public double? Tutar { get; set; }
-
-        public string Aciklama { get; set; }
-
-        public void ToJson(HizliTahsilat com)
-        {
-            ModelCommon.FromCom(this, com);
-        }
-
-        public void ToCom(ref HizliTahsilat com)
-        {
-            ModelCommon.ToCom(this, com, false);
-        }
-    }
 }

@@ -71,7 +71,7 @@ namespace Program.Tests.Rest
             {
                 JObject res = Ok(s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftSFat\",\"Seri\":\"EFA\",\"FatUst\":{\"CariKod\":\"C1\",\"EfaturaCarisiMi\":true},"
                     + "\"Kalems\":[{\"StokKodu\":\"K1\",\"STra_GCMIK\":3},{\"StokKodu\":\"S2\",\"Asorti\":[{\"AsortiKod\":\"A1\",\"AozDegerKod\":\"36\",\"SetMiktar\":4,\"Fiyat\":2.5}]}],"
-                    + "\"Tahsilats\":[{\"KasaKod\":\"K\",\"Tutar\":50}]}"));
+                    + "\"Tahsilats\":[{\"TahsilatTipi\":\"N\",\"Tutar\":50}]}"));
                 Assert.StartsWith("EFA" + DateTime.Now.Year, (string)res["Data"]["FatUst"]["FATIRS_NO"]);
                 JArray k = (JArray)res["Data"]["Kalems"];
                 Assert.Equal(new[] { "K1", "S1", "S2", "S2" }, k.Select(x => (string)x["StokKodu"]));
