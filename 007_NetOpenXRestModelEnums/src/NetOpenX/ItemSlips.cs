@@ -154,25 +154,6 @@ namespace NetOpenX.Rest.Model.NetOpenX
         }
     }
 
-    /// <summary>A serial of a line (kernel object KalemSeri).</summary>
-    public class ItemSlipLineSeries
-    {
-        public string Seri1 { get; set; }
-
-        public string Seri2 { get; set; }
-
-        public string Aciklama1 { get; set; }
-
-        public string Aciklama2 { get; set; }
-
-        public double? Miktar { get; set; }
-
-        public void ToJson(KalemSeri com)
-        {
-            ModelCommon.FromCom(this, com);
-        }
-    }
-
     /// <summary>A set of an assortment booked on a line.</summary>
     public class ItemSlipLineAssortment
     {
