@@ -415,6 +415,14 @@ namespace NetOpenX50
                         : $"UPDATE {t[0]} SET {t[2]} = @p3, {t[3]} = @p4 WHERE {Anahtar(t[1], t[2], t[3])}";
                     Calistir(cnn, tx, sql, numara == null ? a : a.Concat(new object[] { numara, cariKod }).ToArray());
                 }
+                if (!string.IsNullOrEmpty(ust.KAYNAK_BELGE_NO))
+                {
+                    // The documents this one was converted from follow its new number, or are open again once it is deleted.
+                    foreach (string kaynak in new[] { "TBLFATUIRS", "TBLSIPAMAS" })
+                    {
+                        Calistir(cnn, tx, $"UPDATE {kaynak} SET HEDEF_BELGE_NO = @p0 WHERE HEDEF_BELGE_NO = @p1 AND CariKod = @p2", numara, ust.FATIRS_NO, ust.CariKod);
+                    }
+                }
                 tx.Commit();
             }
             ust.FATIRS_NO = numara;
@@ -611,7 +619,7 @@ namespace NetOpenX50
             return new object[] { TipKodu(FaturaTip), ust.FATIRS_NO, ust.CariKod };
         }
 
-        /// <summary>Key condition on type (@p0), number (@p1) and customer code (@p2); warehouse slips add their spare mark.</summary>
+        /// <summary>Key condition on type (@p0), number (@p1) and customer code (@p2, null for warehouse slips without one).</summary>
         private string Anahtar(string tip, string no, string cari)
         {
             return $"{tip} = @p0 AND {no} = @p1 AND ({cari} = @p2 OR ({cari} IS NULL AND @p2 IS NULL))";

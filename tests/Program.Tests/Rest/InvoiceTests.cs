@@ -170,6 +170,8 @@ namespace Program.Tests.Rest
                 Assert.Equal(25.25, (double)fat["Data"]["FatUst"]["GENELTOPLAM"], 2);
                 Assert.Equal("AF1", (string)Ok(s.Call("GET", "ItemSlips/ftAIrs;I1;T1"))["Data"]["FatUst"]["HEDEF_BELGE_NO"]);
                 Assert.False((bool)s.Call("POST", "ItemSlips/IrsToFat", toInvoice.Replace("AF1", "AF2"))["IsSuccessful"]);
+                Ok(s.Call("DELETE", "ItemSlips/ftAFat;AF1;T1"));
+                Ok(s.Call("POST", "ItemSlips/IrsToFat", toInvoice.Replace("AF1", "AF2")));
             }
         }
 
