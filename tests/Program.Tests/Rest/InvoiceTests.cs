@@ -229,7 +229,7 @@ namespace Program.Tests.Rest
             {
                 JObject res = Ok(s.Call("POST", "EDocument", "{\"Tip\":\"ebEFatura\",\"BelgeNo\":\"EFA2026000000001\",\"CariKod\":\"C1\"}"));
                 Assert.Equal(36, ((string)res["Data"]["ETTN"]).Length);
-                Assert.Equal("NETSIS", (string)res["Data"]["KAYITYAPANKUL"]);
+                Assert.Equal("ADMIN", (string)res["Data"]["KAYITYAPANKUL"]);
                 Assert.Equal("GeneralSql", (string)s.Call("POST", "EDocument", "{\"Tip\":\"ebEFatura\",\"BelgeNo\":\"EFA2026000000001\"}")["ErrorCode"]);
                 Assert.Equal("GeneralSql", (string)s.Call("POST", "EDocument", "{\"BelgeNo\":\"X\"}")["ErrorCode"]);
             }

@@ -50,7 +50,7 @@ namespace Program.Tests.Rest
             {
                 JObject created = s.Call("POST", "Items", "{\"StokTemelBilgi\":{\"Stok_Kodu\":\"S1\",\"STOK_ADI\":\"Vida\",\"SATIS_FIAT1\":2.5},\"StokEkBilgi\":{\"KULL1S\":\"ek\"}}");
                 Assert.True((bool)created["IsSuccessful"], (string)created["ErrorDesc"]);
-                Assert.Equal("NETSIS", (string)created["Data"]["StokTemelBilgi"]["KAYITYAPANKUL"]);
+                Assert.Equal("ADMIN", (string)created["Data"]["StokTemelBilgi"]["KAYITYAPANKUL"]);
                 Assert.Equal("S1", (string)created["Data"]["StokEkBilgi"]["Stok_Kodu"]);
                 s.Call("POST", "Items", "{\"StokTemelBilgi\":{\"Stok_Kodu\":\"S2\",\"STOK_ADI\":\"Somun\"}}");
 

@@ -43,7 +43,7 @@ namespace Program.Tests.Rest
                 JToken read = Ok(s.Call("GET", Receipt + "/000000000000001"))["Data"];
                 Assert.Equal(new[] { "HAM1:42:H-2", "HAM2:5:" }, read["Kalem"].Select(k => $"{k["StokKodu"]}:{k["Miktar"]}:{k["KalemSeri"]?[0]["Seri1"]}"));
                 Assert.Equal((int)made["Kalem"][0]["IncKeyNo"], (int)read["Kalem"][0]["IncKeyNo"]);
-                Assert.Equal("NETSIS", (string)read["DuzeltmeYapanKul"]);
+                Assert.Equal("ADMIN", (string)read["DuzeltmeYapanKul"]);
             }
         }
 

@@ -30,7 +30,7 @@ namespace Program.Tests.Rest
             {
                 Assert.True((bool)s.Call("POST", "Project", "{\"PROJE_KODU\":\"P1\",\"PROJE_ACIKLAMA\":\"Birinci\"}")["IsSuccessful"]);
                 JObject created = s.Call("POST", "Project", "{\"PROJE_KODU\":\"P2\",\"PROJE_ACIKLAMA\":\"İkinci\"}");
-                Assert.Equal("NETSIS", (string)created["Data"]["KAYITYAPANKUL"]);
+                Assert.Equal("ADMIN", (string)created["Data"]["KAYITYAPANKUL"]);
 
                 JObject filtered = s.Call("GET", "Project", query: "q=PROJE_ACIKLAMA LIKE 'İk%'");
                 Assert.Equal(1, (int)filtered["TotalCount"]);

@@ -24,7 +24,7 @@ namespace Program.Tests.Rest
             string cs = "Data Source=" + Path.Combine(dir, "erp.db");
             DbProviderFactory factory = StandInDb.Create(cs);
             var kernel = new Kernel();
-            Sirket sirket = kernel.yeniSirket(TVTTipi.vtMSSQL, "DEMO", "NETSIS", 0, factory, cs);
+            Sirket sirket = kernel.yeniSirket(TVTTipi.vtMSSQL, "DEMO", "ADMIN", 0, factory, cs);
             var auth = new JLogin { NKernel = kernel, NSirket = sirket, NNetRS = kernel.yeniNetRS(sirket), DbType = dbType };
             dispatcher = new RestDispatcher(auth, new DbSettings(factory, cs), false);
         }
