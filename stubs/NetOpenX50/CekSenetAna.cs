@@ -22,7 +22,7 @@ namespace NetOpenX50
     /// </summary>
     public class CekSenetAna : KayitNesnesi
     {
-        private static readonly string[] Tablolar = { "TBLMCEK", "TBLMSEN", "TBLBCEK", "TBLBSEN" };
+        internal static readonly string[] Tablolar = { "TBLMCEK", "TBLMSEN", "TBLBCEK", "TBLBSEN" };
 
         private readonly List<CekSenet> evraklar = new List<CekSenet>();
 
