@@ -120,7 +120,7 @@ namespace Program.Tests.Rest
                 Assert.Equal(1, (int)run["Data"]["ADIM"]);
                 Assert.Equal("D", (string)run["Data"]["DURUM"]);
                 Assert.Equal("T", (string)Ok(s.Call("POST", "WorkFlow", "{\"ISAKIS_KODU\":\"SATINALMA\"}"))["Data"]["DURUM"]);
-                Assert.Equal("NETSIS", (string)Ok(s.Call("GET", "WorkFlow", query: "q=DURUM = 'T'"))["Data"].Single()["CALISTIRAN"]);
+                Assert.Equal("ADMIN", (string)Ok(s.Call("GET", "WorkFlow", query: "q=DURUM = 'T'"))["Data"].Single()["CALISTIRAN"]);
                 Assert.Equal("ERR_DORLEVEL", (string)s.Call("POST", "WorkFlow", "{\"ISAKIS_KODU\":\"SATINALMA\"}")["ErrorCode"]);
                 Assert.Equal("ERR_DORLEVEL", (string)s.Call("POST", "WorkFlow", "{\"ISAKIS_KODU\":\"YOK\"}")["ErrorCode"]);
                 Assert.Equal("ERR_NOTSUPPORTED", (string)s.Call("PUT", "WorkFlow/SATINALMA", "{}")["ErrorCode"]);
