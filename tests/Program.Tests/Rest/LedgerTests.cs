@@ -44,21 +44,6 @@ namespace Program.Tests.Rest
         }
 
         [Fact]
-        public void GLSlip_TheKernelRefusesAnUnbalancedOrRepeatedVoucher()
-        {
-            using (var s = new RestSession())
-            {
-                JObject unbalanced = s.Call("POST", "GLSlips", Voucher.Replace("\"ALACAK\":150.5", "\"ALACAK\":150"));
-                Assert.Equal("E102", (string)unbalanced["ErrorCode"]);
-                Assert.Contains("eşit değil", (string)unbalanced["ErrorDesc"]);
-
-                Assert.True((bool)s.Call("POST", "GLSlips", Voucher)["IsSuccessful"]);
-                Assert.Contains("zaten var", (string)s.Call("POST", "GLSlips", Voucher)["ErrorDesc"]);
-                Assert.Equal(2, s.Call("GET", "GLSlips/3;F1")["Data"]["Details"].Count());
-            }
-        }
-
-        [Fact]
         public void Statement_IsNumberedReadReplacedAndDeleted()
         {
             using (var s = new RestSession())

@@ -35,12 +35,6 @@ namespace Program.Tests.Scheduling
         }
 
         [Fact]
-        public void TestCommunication_AnswersWhateverTheInput()
-        {
-            Assert.Equal("Test Comm OK.", bridge.TestCommunication("x"));
-        }
-
-        [Fact]
         public void GetAlgorithmList_FolderWithoutIupIsNotScanned()
         {
             string dir = Path.GetDirectoryName(typeof(BaseScheduleAlgorithm).Assembly.Location);

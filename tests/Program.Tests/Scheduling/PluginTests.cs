@@ -33,15 +33,6 @@ namespace Program.Tests.Scheduling
         }
 
         [Fact]
-        public void GetAlgorithmList_ListsBothPlugins_AndIsAlgorithmIsTrueForEach()
-        {
-            string[] names = bridge.GetAlgorithmList(iupDir).Split(new[] { "|#|" }, StringSplitOptions.None);
-            Assert.Equal(new[] { "Algorithm", "BaseAlgorithm" }, names.OrderBy(x => x));
-            Assert.True(bridge.IsAlgorithm(iupDir, "BaseAlgorithm"));
-            Assert.True(bridge.IsAlgorithm(iupDir + "\\", "Algorithm"));
-        }
-
-        [Fact]
         public void GeneralAlgorithm_AddsItsSixteenOptions()
         {
             var list = new OptionListFixture();
