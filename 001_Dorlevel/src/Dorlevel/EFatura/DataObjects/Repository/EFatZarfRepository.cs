@@ -730,14 +730,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             // The size is read from disk after the ZipFile and FileStream are disposed, so the zip
             // has been fully written out by then.
             var zipFileSize = new FileInfo(zipFilePath).Length;
-            // A refused envelope's zip is removed before the exception, as a passed one's is below.
-            if (zipFileSize >= 5242880)
-                File.Delete(zipFilePath);
-            // 5242880 is 5 × 1024 × 1024 bytes. The limit applies to the whole zip file, headers
-            // included, and uses >=, so a zip of exactly 5,242,880 bytes is already rejected.
-            if (zipFileSize >= 5242880) throw new Exception(string.Format("Zarf boyutu({0}bytes) 5MB sınırını geçtiğinden oluşturulamadı. Zarf içerisindeki fatura sayısını azaltarak tekrar deneyiniz", zipFileSize));
-
-            // A failed delete is ignored; the size check has already passed at this point.
+            // The zip is removed once its size is read, whether it passes or not; a failed delete is ignored.
             try
             {
                 File.Delete(zipFilePath);
@@ -745,6 +738,9 @@ namespace Dorlevel.EFatura.DataObjects.Repository
             catch
             {
             }
+            // 5242880 is 5 × 1024 × 1024 bytes. The limit applies to the whole zip file, headers
+            // included, and uses >=, so a zip of exactly 5,242,880 bytes is already rejected.
+            if (zipFileSize >= 5242880) throw new Exception(string.Format("Zarf boyutu({0}bytes) 5MB sınırını geçtiğinden oluşturulamadı. Zarf içerisindeki fatura sayısını azaltarak tekrar deneyiniz", zipFileSize));
 
         }
 
