@@ -54,11 +54,11 @@ namespace NetOpenX50
             for (int i = 0; i < fis.detaySayisi(); i++)
             {
                 FisAnaDetay d = fis.detayOku(i);
-                sb.AppendLine($"{d.HESAP_KODU,-20} {d.ACIKLAMA,-30} {Sayi(d.BORC),14} {Sayi(d.ALACAK),14}");
+                sb.AppendLine($"{d.HESAP_KODU,-20} {d.ACIKLAMA,-30} {Fatura.Sayi(d.BORC),14} {Fatura.Sayi(d.ALACAK),14}");
                 borc += d.BORC;
                 alacak += d.ALACAK;
             }
-            sb.AppendLine($"Toplam borç: {Sayi(borc)}  Toplam alacak: {Sayi(alacak)}");
+            sb.AppendLine($"Toplam borç: {Fatura.Sayi(borc)}  Toplam alacak: {Fatura.Sayi(alacak)}");
             Yaz(sb.ToString());
         }
 
@@ -91,10 +91,10 @@ namespace NetOpenX50
             foreach (DataRow r in evraklar.Rows)
             {
                 double tutar = r["SC_TUTAR"] is DBNull ? 0 : Convert.ToDouble(r["SC_TUTAR"]);
-                sb.AppendLine($"{r["SC_NO"],-15} {r["SC_SERINO"],-20} {r["SC_VERENK"],-20} {Tarih(KayitNesnesi.Donustur(r["SC_VADE"], typeof(DateTime?)) as DateTime?),10} {Sayi(tutar),14}");
+                sb.AppendLine($"{r["SC_NO"],-15} {r["SC_SERINO"],-20} {r["SC_VERENK"],-20} {Tarih(KayitNesnesi.Donustur(r["SC_VADE"], typeof(DateTime?)) as DateTime?),10} {Fatura.Sayi(tutar),14}");
                 toplam += tutar;
             }
-            sb.AppendLine($"Evrak sayısı: {evraklar.Rows.Count}  Toplam: {Sayi(toplam)}");
+            sb.AppendLine($"Evrak sayısı: {evraklar.Rows.Count}  Toplam: {Fatura.Sayi(toplam)}");
             Yaz(sb.ToString());
         }
 
@@ -113,9 +113,9 @@ namespace NetOpenX50
             for (int i = 0; i < kasa.KdvKalemAdedi; i++)
             {
                 KasaKdv k = kasa.get_KdvKalem(i);
-                sb.AppendLine($"KDV %{Sayi(k.KDV_ORANI)}  Matrah: {Sayi(k.MATRAH)}  KDV: {Sayi(k.KDV_TUTARI)}");
+                sb.AppendLine($"KDV %{Fatura.Sayi(k.KDV_ORANI)}  Matrah: {Fatura.Sayi(k.MATRAH)}  KDV: {Fatura.Sayi(k.KDV_TUTARI)}");
             }
-            sb.AppendLine($"Tutar: {Sayi(kasa.TUTAR)}");
+            sb.AppendLine($"Tutar: {Fatura.Sayi(kasa.TUTAR)}");
             Yaz(sb.ToString());
         }
 
@@ -131,11 +131,11 @@ namespace NetOpenX50
             for (int i = 0; i < dekont.KalemAdedi; i++)
             {
                 Dekont k = dekont.Kalem(i);
-                sb.AppendLine($"{k.DekontTip,-12} {k.KOD,-20} {k.ACIKLAMA,-30} {Sayi(k.BORC),14} {Sayi(k.ALACAK),14}");
+                sb.AppendLine($"{k.DekontTip,-12} {k.KOD,-20} {k.ACIKLAMA,-30} {Fatura.Sayi(k.BORC),14} {Fatura.Sayi(k.ALACAK),14}");
                 borc += k.BORC;
                 alacak += k.ALACAK;
             }
-            sb.AppendLine($"Toplam borç: {Sayi(borc)}  Toplam alacak: {Sayi(alacak)}");
+            sb.AppendLine($"Toplam borç: {Fatura.Sayi(borc)}  Toplam alacak: {Fatura.Sayi(alacak)}");
             sb.AppendLine($"Hazırlayan: {hazirlayan}  Kontrol eden: {kontrolEden}  Onaylayan: {onaylayan}");
             Yaz(sb.ToString());
         }
@@ -151,11 +151,6 @@ namespace NetOpenX50
             {
                 File.WriteAllText(PDFPath, belge, Encoding.UTF8);
             }
-        }
-
-        private static string Sayi(double d)
-        {
-            return d.ToString("0.00", CultureInfo.InvariantCulture);
         }
 
         private static string Tarih(DateTime? t)

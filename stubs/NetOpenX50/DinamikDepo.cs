@@ -76,7 +76,6 @@ namespace NetOpenX50
         /// <summary>Writes the cell movements; each line's cell quantities must not exceed its quantity.</summary>
         public void HareketleriIsle()
         {
-            var yazici = new Fatura(sirket, BelgeFaturaTipi());
             using (DbConnection cnn = sirket.Baglan())
             using (DbTransaction tx = cnn.BeginTransaction())
             {
@@ -88,7 +87,7 @@ namespace NetOpenX50
                     }
                     foreach (HucreHareketKalem k in h.Kalemler)
                     {
-                        yazici.Ekle(cnn, tx, "TBLHUCREHAR", new Dictionary<string, object>
+                        KayitYazici.Ekle(sirket, cnn, tx, "TBLHUCREHAR", new Dictionary<string, object>
                         {
                             { "BELGE_TIPI", (int)BelgeTipi }, { "BELGE_NO", BelgeNo }, { "CARI_KOD", CariKod }, { "KALEM_SIRA", h.Sira },
                             { "HAREKET_TIPI", HareketTipi == TDepoHareketTipi.dhGiris ? "G" : "C" }, { "STOK_KODU", h.StokKodu },

@@ -56,10 +56,9 @@ namespace NetOpenX50
             Durum = string.IsNullOrEmpty(Durum) ? "Gönderilecek" : Durum;
             KAYITYAPANKUL = sirket.KullaniciAdi;
             KAYITTARIHI = DateTime.Now;
-            var yazici = new Fatura(sirket, TFaturaTip.ftSFat);
             using (DbConnection cnn = sirket.Baglan())
             {
-                yazici.Ekle(cnn, null, "TBLEBELGE", new Dictionary<string, object>
+                KayitYazici.Ekle(sirket, cnn, null, "TBLEBELGE", new Dictionary<string, object>
                 {
                     { "TIP", (int)Tip }, { "BELGE_NO", BelgeNo }, { "CARI_KOD", CariKod }, { "TARIH", Tarih }, { "ETTN", ETTN },
                     { "SENARYO", Senaryo }, { "DURUM", Durum }, { "KAYITYAPANKUL", KAYITYAPANKUL }, { "KAYITTARIHI", KAYITTARIHI }

@@ -125,9 +125,11 @@ namespace NetOpenX50
         public FatKalem kalemYeni(string stokKodu)
         {
             DataTable stok;
+            bool koli;
             using (DbConnection cnn = sirket.Baglan())
             {
-                stok = Sorgu(cnn, null, "SELECT SATIS_FIAT1, ALIS_FIAT1, KDV_ORANI, DEPO_KODU FROM TBLSTSABIT WHERE STOK_KODU = @p0", stokKodu);
+                stok = KayitYazici.Sorgu(sirket, cnn, null, "SELECT SATIS_FIAT1, ALIS_FIAT1, KDV_ORANI, DEPO_KODU FROM TBLSTSABIT WHERE STOK_KODU = @p0", stokKodu);
+                koli = Convert.ToInt64(KayitYazici.Calistir(sirket, cnn, null, "SELECT COUNT(*) FROM TBLKOLIICERIK WHERE KOLI_KODU = @p0", stokKodu)) > 0;
             }
             if (stok.Rows.Count == 0)
             {
@@ -138,7 +140,7 @@ namespace NetOpenX50
             kalem.STra_BF = Convert.ToDouble(KayitNesnesi.Donustur(kart[SatisTarafi(FaturaTip) ? "SATIS_FIAT1" : "ALIS_FIAT1"], typeof(double)));
             kalem.STra_KDV = Convert.ToDouble(KayitNesnesi.Donustur(kart["KDV_ORANI"], typeof(double)));
             kalem.DEPO_KODU = (int?)KayitNesnesi.Donustur(kart["DEPO_KODU"], typeof(int?));
-            kalem.KoliStok = Convert.ToInt64(Deger("SELECT COUNT(*) FROM TBLKOLIICERIK WHERE KOLI_KODU = @p0", stokKodu)) > 0;
+            kalem.KoliStok = koli;
             kalemler.Add(kalem);
             return kalem;
         }
@@ -248,13 +250,13 @@ namespace NetOpenX50
             using (DbConnection cnn = sirket.Baglan())
             using (DbTransaction tx = cnn.BeginTransaction())
             {
-                if (Sorgu(cnn, tx, $"SELECT 1 FROM {UstTablo} WHERE {Anahtar("Tip", "FATIRS_NO", "CariKod")}", AnahtarDegerleri()).Rows.Count > 0)
+                if (KayitYazici.Sorgu(sirket, cnn, tx, $"SELECT 1 FROM {UstTablo} WHERE {Anahtar("Tip", "FATIRS_NO", "CariKod")}", AnahtarDegerleri()).Rows.Count > 0)
                 {
                     throw new InvalidOperationException("Bu numarayla belge zaten var: " + ust.FATIRS_NO);
                 }
                 Dictionary<string, object> u = Alanlar(ust);
                 u["Tip"] = TipKodu(FaturaTip);
-                Ekle(cnn, tx, UstTablo, u);
+                KayitYazici.Ekle(sirket, cnn, tx, UstTablo, u);
                 KalemleriYaz(cnn, tx);
                 foreach (HizliTahsilat t in tahsilatlar)
                 {
@@ -262,7 +264,7 @@ namespace NetOpenX50
                     d["FTIRSIP"] = KalemTipKodu(FaturaTip);
                     d["FATIRS_NO"] = ust.FATIRS_NO;
                     d["CARI_KOD"] = ust.CariKod;
-                    Ekle(cnn, tx, "TBLFATTAHSILAT", d);
+                    KayitYazici.Ekle(sirket, cnn, tx, "TBLFATTAHSILAT", d);
                 }
                 tx.Commit();
             }
@@ -280,7 +282,7 @@ namespace NetOpenX50
                 k.STra_ACIK = ust.CariKod;
                 k.C_YEDEK6 = YedekIsareti(FaturaTip);
                 k.STra_TAR = k.STra_TAR ?? ust.Tarih;
-                Ekle(cnn, tx, KalemTablo, Alanlar(k));
+                KayitYazici.Ekle(sirket, cnn, tx, KalemTablo, Alanlar(k));
                 foreach (KalemSeri s in k.Seriler)
                 {
                     Dictionary<string, object> d = Alanlar(s);
@@ -288,13 +290,13 @@ namespace NetOpenX50
                     d["FATIRS_NO"] = ust.FATIRS_NO;
                     d["CARI_KOD"] = ust.CariKod;
                     d["SIRA"] = k.Sira;
-                    Ekle(cnn, tx, "TBLSERITRA", d);
+                    KayitYazici.Ekle(sirket, cnn, tx, "TBLSERITRA", d);
                 }
                 for (int i = 1; i <= 10; i++)
                 {
                     if (!string.IsNullOrEmpty(k.get_SatirBaziAcik(i)))
                     {
-                        Ekle(cnn, tx, "TBLFATACIK", new Dictionary<string, object>
+                        KayitYazici.Ekle(sirket, cnn, tx, "TBLFATACIK", new Dictionary<string, object>
                         {
                             { "FTIRSIP", k.STra_FTIRSIP }, { "FATIRS_NO", ust.FATIRS_NO }, { "CARI_KOD", ust.CariKod },
                             { "SIRA", k.Sira }, { "NO", i }, { "ACIKLAMA", k.get_SatirBaziAcik(i) }
@@ -311,12 +313,12 @@ namespace NetOpenX50
             ust.CariKod = DepoFisi(FaturaTip) && string.IsNullOrEmpty(cariKod) ? null : cariKod;
             using (DbConnection cnn = sirket.Baglan())
             {
-                DataTable dt = Sorgu(cnn, null, $"SELECT * FROM {UstTablo} WHERE {Anahtar("Tip", "FATIRS_NO", "CariKod")}", AnahtarDegerleri());
+                DataTable dt = KayitYazici.Sorgu(sirket, cnn, null, $"SELECT * FROM {UstTablo} WHERE {Anahtar("Tip", "FATIRS_NO", "CariKod")}", AnahtarDegerleri());
                 if (dt.Rows.Count == 0)
                 {
                     throw new InvalidOperationException("Belge bulunamadı: " + numara);
                 }
-                Doldur(ust, dt.Rows[0]);
+                BelgeVeri.Doldur(ust, dt.Rows[0]);
                 ust.tip = FaturaTip;
             }
             okundu = true;
@@ -331,17 +333,17 @@ namespace NetOpenX50
             {
                 object[] a = AnahtarDegerleri();
                 a[0] = KalemTipKodu(FaturaTip);
-                foreach (DataRow dr in Sorgu(cnn, null, $"SELECT * FROM {KalemTablo} WHERE {Anahtar("STra_FTIRSIP", "STra_FATIRSNO", "STra_ACIK")} ORDER BY Sira", a).Rows)
+                foreach (DataRow dr in KayitYazici.Sorgu(sirket, cnn, null, $"SELECT * FROM {KalemTablo} WHERE {Anahtar("STra_FTIRSIP", "STra_FATIRSNO", "STra_ACIK")} ORDER BY Sira", a).Rows)
                 {
                     var k = new FatKalem(sirket, this);
-                    Doldur(k, dr);
-                    foreach (DataRow s in Sorgu(cnn, null, $"SELECT * FROM TBLSERITRA WHERE {Anahtar("FTIRSIP", "FATIRS_NO", "CARI_KOD")} AND SIRA = @p3 ORDER BY rowid", a.Concat(new object[] { k.Sira }).ToArray()).Rows)
+                    BelgeVeri.Doldur(k, dr);
+                    foreach (DataRow s in KayitYazici.Sorgu(sirket, cnn, null, $"SELECT * FROM TBLSERITRA WHERE {Anahtar("FTIRSIP", "FATIRS_NO", "CARI_KOD")} AND SIRA = @p3 ORDER BY rowid", a.Concat(new object[] { k.Sira }).ToArray()).Rows)
                     {
                         var seri = new KalemSeri();
-                        Doldur(seri, s);
+                        BelgeVeri.Doldur(seri, s);
                         k.Seriler.Add(seri);
                     }
-                    foreach (DataRow s in Sorgu(cnn, null, $"SELECT NO, ACIKLAMA FROM TBLFATACIK WHERE {Anahtar("FTIRSIP", "FATIRS_NO", "CARI_KOD")} AND SIRA = @p3", a.Concat(new object[] { k.Sira }).ToArray()).Rows)
+                    foreach (DataRow s in KayitYazici.Sorgu(sirket, cnn, null, $"SELECT NO, ACIKLAMA FROM TBLFATACIK WHERE {Anahtar("FTIRSIP", "FATIRS_NO", "CARI_KOD")} AND SIRA = @p3", a.Concat(new object[] { k.Sira }).ToArray()).Rows)
                     {
                         k.set_SatirBaziAcik(Convert.ToInt32(s["NO"]), Convert.ToString(s["ACIKLAMA"]));
                     }
@@ -403,7 +405,7 @@ namespace NetOpenX50
             using (DbTransaction tx = cnn.BeginTransaction())
             {
                 if (numara != null && (numara != ust.FATIRS_NO || cariKod != ust.CariKod)
-                    && Sorgu(cnn, tx, $"SELECT 1 FROM {UstTablo} WHERE {Anahtar("Tip", "FATIRS_NO", "CariKod")}", TipKodu(FaturaTip), numara, cariKod).Rows.Count > 0)
+                    && KayitYazici.Sorgu(sirket, cnn, tx, $"SELECT 1 FROM {UstTablo} WHERE {Anahtar("Tip", "FATIRS_NO", "CariKod")}", TipKodu(FaturaTip), numara, cariKod).Rows.Count > 0)
                 {
                     throw new InvalidOperationException("Bu numarayla belge zaten var: " + numara);
                 }
@@ -413,14 +415,14 @@ namespace NetOpenX50
                     string sql = numara == null
                         ? $"DELETE FROM {t[0]} WHERE {Anahtar(t[1], t[2], t[3])}"
                         : $"UPDATE {t[0]} SET {t[2]} = @p3, {t[3]} = @p4 WHERE {Anahtar(t[1], t[2], t[3])}";
-                    Calistir(cnn, tx, sql, numara == null ? a : a.Concat(new object[] { numara, cariKod }).ToArray());
+                    KayitYazici.Calistir(sirket, cnn, tx, sql, numara == null ? a : a.Concat(new object[] { numara, cariKod }).ToArray());
                 }
                 if (!string.IsNullOrEmpty(ust.KAYNAK_BELGE_NO))
                 {
                     // The documents this one was converted from follow its new number, or are open again once it is deleted.
                     foreach (string kaynak in new[] { "TBLFATUIRS", "TBLSIPAMAS" })
                     {
-                        Calistir(cnn, tx, $"UPDATE {kaynak} SET HEDEF_BELGE_NO = @p0 WHERE HEDEF_BELGE_NO = @p1 AND CariKod = @p2", numara, ust.FATIRS_NO, ust.CariKod);
+                        KayitYazici.Calistir(sirket, cnn, tx, $"UPDATE {kaynak} SET HEDEF_BELGE_NO = @p0 WHERE HEDEF_BELGE_NO = @p1 AND CariKod = @p2", numara, ust.FATIRS_NO, ust.CariKod);
                     }
                 }
                 tx.Commit();
@@ -500,7 +502,7 @@ namespace NetOpenX50
         {
             using (DbConnection cnn = sirket.Baglan())
             {
-                Calistir(cnn, null, $"UPDATE {UstTablo} SET HEDEF_BELGE_NO = @p3 WHERE {Anahtar("Tip", "FATIRS_NO", "CariKod")}", AnahtarDegerleri().Concat(new object[] { hedefNo }).ToArray());
+                KayitYazici.Calistir(sirket, cnn, null, $"UPDATE {UstTablo} SET HEDEF_BELGE_NO = @p3 WHERE {Anahtar("Tip", "FATIRS_NO", "CariKod")}", AnahtarDegerleri().Concat(new object[] { hedefNo }).ToArray());
             }
             ust.HEDEF_BELGE_NO = hedefNo;
         }
@@ -558,7 +560,7 @@ namespace NetOpenX50
             OkunmusOlmali();
             using (DbConnection cnn = sirket.Baglan())
             {
-                Ekle(cnn, null, "TBLEPOSTAKUYRUK", new Dictionary<string, object>
+                KayitYazici.Ekle(sirket, cnn, null, "TBLEPOSTAKUYRUK", new Dictionary<string, object>
                 {
                     { "FTIRSIP", KalemTipKodu(FaturaTip) }, { "FATIRS_NO", ust.FATIRS_NO }, { "CARI_KOD", ust.CariKod }, { "DIZAYN_NO", dizaynNo },
                     { "ICERIK", GetFaturaHTML(dizaynNo.ToString(CultureInfo.InvariantCulture)) }, { "KAYITTARIHI", DateTime.Now }
@@ -597,7 +599,7 @@ namespace NetOpenX50
             return System.Net.WebUtility.HtmlEncode(s ?? "");
         }
 
-        private static string Sayi(double d)
+        internal static string Sayi(double d)
         {
             return d.ToString("0.00", CultureInfo.InvariantCulture);
         }
@@ -632,63 +634,19 @@ namespace NetOpenX50
                 .ToDictionary(p => p.Name, p => p.GetValue(nesne), StringComparer.OrdinalIgnoreCase);
         }
 
-        internal static void Doldur(object nesne, DataRow dr)
-        {
-            foreach (PropertyInfo p in nesne.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (p.GetSetMethod() != null && p.GetIndexParameters().Length == 0 && dr.Table.Columns.Contains(p.Name))
-                {
-                    p.SetValue(nesne, KayitNesnesi.Donustur(dr[p.Name], p.PropertyType));
-                }
-            }
-        }
 
         /// <summary>First value of a query (null when there is none).</summary>
         internal object Deger(string sql, params object[] degerler)
         {
             using (DbConnection cnn = sirket.Baglan())
             {
-                DataTable dt = Sorgu(cnn, null, sql, degerler);
+                DataTable dt = KayitYazici.Sorgu(sirket, cnn, null, sql, degerler);
                 return dt.Rows.Count == 0 || dt.Rows[0][0] is DBNull ? null : dt.Rows[0][0];
             }
         }
 
-        internal void Ekle(DbConnection cnn, DbTransaction tx, string tablo, Dictionary<string, object> degerler)
-        {
-            var adlar = degerler.Keys.Select((k, i) => "@p" + i).ToArray();
-            Calistir(cnn, tx, $"INSERT INTO {tablo} ({string.Join(", ", degerler.Keys)}) VALUES ({string.Join(", ", adlar)})", degerler.Values.ToArray());
-        }
 
-        internal void Calistir(DbConnection cnn, DbTransaction tx, string sql, params object[] degerler)
-        {
-            using (DbCommand cmd = sirket.Komut(cnn, sql))
-            {
-                cmd.Transaction = tx;
-                for (int i = 0; i < degerler.Length; i++)
-                {
-                    sirket.Parametre(cmd, "@p" + i, degerler[i]);
-                }
-                cmd.ExecuteNonQuery();
-            }
-        }
 
-        internal DataTable Sorgu(DbConnection cnn, DbTransaction tx, string sql, params object[] degerler)
-        {
-            using (DbCommand cmd = sirket.Komut(cnn, sql))
-            {
-                cmd.Transaction = tx;
-                for (int i = 0; i < degerler.Length; i++)
-                {
-                    sirket.Parametre(cmd, "@p" + i, degerler[i]);
-                }
-                using (DbDataReader rdr = cmd.ExecuteReader())
-                {
-                    var dt = new DataTable();
-                    dt.Load(rdr);
-                    return dt;
-                }
-            }
-        }
 
         #endregion
     }
@@ -846,7 +804,7 @@ namespace NetOpenX50
         {
             using (DbConnection cnn = sirket.Baglan())
             {
-                foreach (DataRow dr in Belge.Sorgu(cnn, null, "SELECT STOK_KODU, MIKTAR FROM TBLKOLIICERIK WHERE KOLI_KODU = @p0 ORDER BY rowid", StokKodu).Rows)
+                foreach (DataRow dr in KayitYazici.Sorgu(sirket, cnn, null, "SELECT STOK_KODU, MIKTAR FROM TBLKOLIICERIK WHERE KOLI_KODU = @p0 ORDER BY rowid", StokKodu).Rows)
                 {
                     FatKalem icerik = Belge.kalemYeni(Convert.ToString(dr["STOK_KODU"]));
                     icerik.STra_GCMIK = STra_GCMIK * Convert.ToDouble(dr["MIKTAR"]);

@@ -159,18 +159,8 @@ namespace NetOpenX50
         private DataTable Sec(string tablo, string sirala)
         {
             using (DbConnection cnn = sirket.Baglan())
-            using (DbCommand cmd = sirket.Komut(cnn, $"SELECT * FROM {tablo} WHERE {Anahtar}{sirala}"))
             {
-                for (int i = 0; i < 4; i++)
-                {
-                    sirket.Parametre(cmd, "@p" + i, AnahtarDegerleri[i]);
-                }
-                using (DbDataReader rdr = cmd.ExecuteReader())
-                {
-                    var dt = new DataTable();
-                    dt.Load(rdr);
-                    return dt;
-                }
+                return KayitYazici.Sorgu(sirket, cnn, null, $"SELECT * FROM {tablo} WHERE {Anahtar}{sirala}", AnahtarDegerleri);
             }
         }
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
-using System.Reflection;
 
 namespace NetOpenX50
 {
@@ -88,22 +87,12 @@ namespace NetOpenX50
             if (okundu && tip != TOkumaTipi.otAc)
             {
                 using (DbConnection cnn = Sirket.Baglan())
-                using (DbCommand cmd = Sirket.Komut(cnn, $"SELECT * FROM {KdvTablo} WHERE KASA_SIRA = @p0 ORDER BY SIRA_NO"))
                 {
-                    Sirket.Parametre(cmd, "@p0", SIRA);
-                    using (DbDataReader rdr = cmd.ExecuteReader())
+                    foreach (DataRow dr in KayitYazici.Sorgu(Sirket, cnn, null, $"SELECT * FROM {KdvTablo} WHERE KASA_SIRA = @p0 ORDER BY SIRA_NO", SIRA).Rows)
                     {
-                        var dt = new DataTable();
-                        dt.Load(rdr);
-                        foreach (DataRow dr in dt.Rows)
-                        {
-                            var kalem = new KasaKdv();
-                            foreach (PropertyInfo p in typeof(KasaKdv).GetProperties())
-                            {
-                                p.SetValue(kalem, Donustur(dr[p.Name], p.PropertyType));
-                            }
-                            kdvKalemler.Add(kalem);
-                        }
+                        var kalem = new KasaKdv();
+                        BelgeVeri.Doldur(kalem, dr);
+                        kdvKalemler.Add(kalem);
                     }
                 }
             }

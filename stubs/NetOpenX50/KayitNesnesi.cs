@@ -90,16 +90,8 @@ namespace NetOpenX50
         {
             Dictionary<string, object> degerler = Degerler();
             using (DbConnection cnn = Sirket.Baglan())
-            using (DbCommand cmd = Sirket.Komut(cnn, ""))
             {
-                var adlar = new List<string>();
-                foreach (var d in degerler)
-                {
-                    adlar.Add("@p" + adlar.Count);
-                    Sirket.Parametre(cmd, adlar[adlar.Count - 1], d.Value);
-                }
-                cmd.CommandText = $"INSERT INTO {Tablo} ({string.Join(", ", degerler.Keys)}) VALUES ({string.Join(", ", adlar)})";
-                cmd.ExecuteNonQuery();
+                KayitYazici.Ekle(Sirket, cnn, null, Tablo, degerler);
             }
             anahtar = AnahtarAlanlar.Select(a => degerler[a]).ToArray();
         }

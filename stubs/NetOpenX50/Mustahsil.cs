@@ -136,7 +136,7 @@ namespace NetOpenX50
                 {
                     Ust.FATIRS_NO = UretimBelgeNumarasi.Sonraki(sirket, cnn, UstTablo, "FATIRS_NO", "");
                 }
-                Ekle(cnn, tr, UstTablo, new Dictionary<string, object>
+                KayitYazici.Ekle(sirket, cnn, tr, UstTablo, new Dictionary<string, object>
                 {
                     { "FATIRS_NO", Ust.FATIRS_NO }, { "Cari_Kodu", Ust.Cari_Kodu }, { "Tarih", Ust.Tarih }, { "Aciklama", Ust.Aciklama },
                     { "StopajOrani", Ust.StopajOrani }, { "BrutTutar", Ust.BrutTutar }, { "StopajTutari", Ust.StopajTutari },
@@ -145,7 +145,7 @@ namespace NetOpenX50
                 for (int i = 0; i < kalemler.Count; i++)
                 {
                     MustahsilKalem k = kalemler[i];
-                    Ekle(cnn, tr, KalemTablo, new Dictionary<string, object>
+                    KayitYazici.Ekle(sirket, cnn, tr, KalemTablo, new Dictionary<string, object>
                     {
                         { "FATIRS_NO", Ust.FATIRS_NO }, { "SIRA", i + 1 }, { "Stra_Kod", k.Stra_Kod }, { "Stra_Miktar", k.Stra_Miktar },
                         { "Stra_Fiyat", k.Stra_Fiyat }, { "Stra_Depo", k.Stra_Depo }, { "Stra_StopajOrani", k.Stra_StopajOrani },
@@ -153,21 +153,6 @@ namespace NetOpenX50
                     });
                 }
                 tr?.Commit();
-            }
-        }
-
-        private void Ekle(DbConnection cnn, DbTransaction tr, string tablo, Dictionary<string, object> degerler)
-        {
-            using (DbCommand cmd = sirket.Komut(cnn, "INSERT INTO " + tablo + " (" + string.Join(", ", degerler.Keys) + ") VALUES ("
-                + string.Join(", ", degerler.Keys.Select((a, i) => "@p" + i)) + ")"))
-            {
-                cmd.Transaction = tr;
-                int n = 0;
-                foreach (object deger in degerler.Values)
-                {
-                    sirket.Parametre(cmd, "@p" + n++, deger);
-                }
-                cmd.ExecuteNonQuery();
             }
         }
     }

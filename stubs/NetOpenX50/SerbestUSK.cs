@@ -398,7 +398,7 @@ namespace NetOpenX50
                     {
                         UretSon_FisNo = UretimBelgeNumarasi.Sonraki(sirket, cnn, Baslik, "UretSon_FisNo", "");
                     }
-                    if (Calistir(cnn, tr, "SELECT COUNT(*) FROM " + Baslik + " WHERE UretSon_FisNo = @p0", UretSon_FisNo) > 0)
+                    if (Convert.ToInt64(KayitYazici.Calistir(sirket, cnn, tr, "SELECT COUNT(*) FROM " + Baslik + " WHERE UretSon_FisNo = @p0", UretSon_FisNo)) > 0)
                     {
                         return Hata(5, "Bu numarada üretim sonu kaydı var: " + UretSon_FisNo);
                     }
@@ -413,34 +413,34 @@ namespace NetOpenX50
                 object[] degerler = BaslikAlanlari.Select(a => GetType().GetProperty(a).GetValue(this)).ToArray();
                 if (yeni)
                 {
-                    Calistir(cnn, tr, "INSERT INTO " + Baslik + " (" + string.Join(", ", BaslikAlanlari) + ") VALUES ("
+                    KayitYazici.Calistir(sirket, cnn, tr, "INSERT INTO " + Baslik + " (" + string.Join(", ", BaslikAlanlari) + ") VALUES ("
                         + string.Join(", ", BaslikAlanlari.Select((a, i) => "@p" + i)) + ")", degerler);
-                    incKeyNo = (int)Calistir(cnn, tr, "SELECT last_insert_rowid()");
+                    incKeyNo = Convert.ToInt32(KayitYazici.Calistir(sirket, cnn, tr, "SELECT last_insert_rowid()"));
                 }
                 else
                 {
-                    Calistir(cnn, tr, "UPDATE " + Baslik + " SET " + string.Join(", ", BaslikAlanlari.Select((a, i) => a + " = @p" + i))
+                    KayitYazici.Calistir(sirket, cnn, tr, "UPDATE " + Baslik + " SET " + string.Join(", ", BaslikAlanlari.Select((a, i) => a + " = @p" + i))
                         + " WHERE INCKEYNO = @p" + BaslikAlanlari.Length, degerler.Concat(new object[] { incKeyNo }).ToArray());
-                    Calistir(cnn, tr, "UPDATE " + KalemTablo + " SET UretSon_FisNo = @p0 WHERE UretSon_FisNo = @p1", UretSon_FisNo, yukluFisNo);
-                    Calistir(cnn, tr, "DELETE FROM " + SeriTablo + " WHERE UretSon_FisNo = @p0", yukluFisNo);
+                    KayitYazici.Calistir(sirket, cnn, tr, "UPDATE " + KalemTablo + " SET UretSon_FisNo = @p0 WHERE UretSon_FisNo = @p1", UretSon_FisNo, yukluFisNo);
+                    KayitYazici.Calistir(sirket, cnn, tr, "DELETE FROM " + SeriTablo + " WHERE UretSon_FisNo = @p0", yukluFisNo);
                 }
                 foreach (int silinen in silinenKalemler)
                 {
-                    Calistir(cnn, tr, "DELETE FROM " + KalemTablo + " WHERE INCKEYNO = @p0", silinen);
+                    KayitYazici.Calistir(sirket, cnn, tr, "DELETE FROM " + KalemTablo + " WHERE INCKEYNO = @p0", silinen);
                 }
                 for (int i = 0; i < Kalemler.Count; i++)
                 {
                     SerbestUSKKalem k = Kalemler[i];
                     if (k.IncKeyNo > 0)
                     {
-                        Calistir(cnn, tr, "UPDATE " + KalemTablo + " SET SIRA = @p0, StokKodu = @p1, Miktar = @p2, DepoKodu = @p3, Aciklama = @p4 WHERE INCKEYNO = @p5",
+                        KayitYazici.Calistir(sirket, cnn, tr, "UPDATE " + KalemTablo + " SET SIRA = @p0, StokKodu = @p1, Miktar = @p2, DepoKodu = @p3, Aciklama = @p4 WHERE INCKEYNO = @p5",
                             i, k.StokKodu, k.Miktar, k.DepoKodu, k.Aciklama, k.IncKeyNo);
                     }
                     else
                     {
-                        Calistir(cnn, tr, "INSERT INTO " + KalemTablo + " (UretSon_FisNo, SIRA, StokKodu, Miktar, DepoKodu, Aciklama) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                        KayitYazici.Calistir(sirket, cnn, tr, "INSERT INTO " + KalemTablo + " (UretSon_FisNo, SIRA, StokKodu, Miktar, DepoKodu, Aciklama) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
                             UretSon_FisNo, i, k.StokKodu, k.Miktar, k.DepoKodu, k.Aciklama);
-                        k.IncKeyNo = (int)Calistir(cnn, tr, "SELECT last_insert_rowid()");
+                        k.IncKeyNo = Convert.ToInt32(KayitYazici.Calistir(sirket, cnn, tr, "SELECT last_insert_rowid()"));
                     }
                 }
                 int sira = 0;
@@ -448,7 +448,7 @@ namespace NetOpenX50
                     .Concat(Kalemler.SelectMany(k => k.Seriler.Select(s => new { Kalem = k.IncKeyNo, Seri = s }))))
                 {
                     SerbestUSKSeri s = kalemSeri.Seri;
-                    Calistir(cnn, tr, "INSERT INTO " + SeriTablo + " (UretSon_FisNo, KALEM_INCKEYNO, SIRA, Seri1, Seri2, Aciklama1, Aciklama2, Miktar) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)",
+                    KayitYazici.Calistir(sirket, cnn, tr, "INSERT INTO " + SeriTablo + " (UretSon_FisNo, KALEM_INCKEYNO, SIRA, Seri1, Seri2, Aciklama1, Aciklama2, Miktar) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)",
                         UretSon_FisNo, kalemSeri.Kalem, sira++, s.Seri1, s.Seri2, s.Aciklama1, s.Aciklama2, s.Miktar);
                 }
                 tr?.Commit();
@@ -468,9 +468,9 @@ namespace NetOpenX50
             using (DbConnection cnn = sirket.Baglan())
             using (DbTransaction tr = TransactSupport ? cnn.BeginTransaction() : null)
             {
-                Calistir(cnn, tr, "DELETE FROM " + SeriTablo + " WHERE UretSon_FisNo = @p0", yukluFisNo);
-                Calistir(cnn, tr, "DELETE FROM " + KalemTablo + " WHERE UretSon_FisNo = @p0", yukluFisNo);
-                Calistir(cnn, tr, "DELETE FROM " + Baslik + " WHERE UretSon_FisNo = @p0", yukluFisNo);
+                KayitYazici.Calistir(sirket, cnn, tr, "DELETE FROM " + SeriTablo + " WHERE UretSon_FisNo = @p0", yukluFisNo);
+                KayitYazici.Calistir(sirket, cnn, tr, "DELETE FROM " + KalemTablo + " WHERE UretSon_FisNo = @p0", yukluFisNo);
+                KayitYazici.Calistir(sirket, cnn, tr, "DELETE FROM " + Baslik + " WHERE UretSon_FisNo = @p0", yukluFisNo);
                 tr?.Commit();
             }
             yukluFisNo = null;
@@ -483,19 +483,6 @@ namespace NetOpenX50
             HataKodu = kod;
             HataMesaji = mesaj;
             return kod == 0;
-        }
-
-        private long Calistir(DbConnection cnn, DbTransaction tr, string sql, params object[] degerler)
-        {
-            using (DbCommand cmd = sirket.Komut(cnn, sql))
-            {
-                cmd.Transaction = tr;
-                for (int i = 0; i < degerler.Length; i++)
-                {
-                    sirket.Parametre(cmd, "@p" + i, degerler[i]);
-                }
-                return sql.StartsWith("SELECT", StringComparison.OrdinalIgnoreCase) ? Convert.ToInt64(cmd.ExecuteScalar()) : cmd.ExecuteNonQuery();
-            }
         }
 
         private static DataTable Oku(DbCommand cmd)

@@ -69,12 +69,11 @@ namespace NetOpenX50
         public void IrsaliyeleriFaturalastir()
         {
             TFaturaTip irsTip = FaturaTip == TFaturaTip.ftSFat ? TFaturaTip.ftSIrs : TFaturaTip.ftAIrs;
-            var okuyucu = new Fatura(sirket, irsTip);
             var kosul = "Tip = @p0 AND HEDEF_BELGE_NO IS NULL AND (@p1 IS NULL OR CariKod = @p1) AND (@p2 IS NULL OR Tarih >= @p2) AND (@p3 IS NULL OR Tarih <= @p3)";
             DataTable acik;
             using (DbConnection cnn = sirket.Baglan())
             {
-                acik = okuyucu.Sorgu(cnn, null, "SELECT FATIRS_NO, CariKod FROM TBLFATUIRS WHERE " + kosul + " ORDER BY CariKod, Tarih, FATIRS_NO",
+                acik = KayitYazici.Sorgu(sirket, cnn, null, "SELECT FATIRS_NO, CariKod FROM TBLFATUIRS WHERE " + kosul + " ORDER BY CariKod, Tarih, FATIRS_NO",
                     Fatura.TipKodu(irsTip), string.IsNullOrEmpty(CariKod) ? null : CariKod, BaslangicTarihi, BitisTarihi);
             }
             Faturalasanlar.Items.Clear();
