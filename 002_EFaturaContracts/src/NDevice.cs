@@ -41,18 +41,14 @@ namespace EFaturaContracts
 
         public static GetSlotInfoResult GetSlotInfo(string path, string password, int slotId)
         {
-            try
+            return Run(() =>
             {
                 using (var library = LoadLibrary(path))
                 {
                     var slot = ReadSlotObjects(FindSlot(library, slotId), password, (s, session) => s.FindSignatureObjects(session));
                     return new GetSlotInfoResult { ResultCode = ResultCodes.Success, Slot = slot };
                 }
-            }
-            catch (Exception ex)
-            {
-                return new GetSlotInfoResult { ResultCode = ResultCodes.Error, ResultMessage = ex.Message };
-            }
+            });
         }
 
         /// <summary>
@@ -84,7 +80,7 @@ namespace EFaturaContracts
             if (settings == null)
                 return new SignDataResult { ResultCode = ResultCodes.Error, ResultMessage = "İmza ayarları okunamadı" };
 
-            try
+            return Run(() =>
             {
                 using (var library = LoadLibrary(settings.LibraryPath))
                 using (var session = new Session(FindSlot(library, settings.SlotId).OpenSession(SessionType.ReadOnly)))
@@ -105,25 +101,30 @@ namespace EFaturaContracts
                         session.Inner.Logout();
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                return new SignDataResult { ResultCode = ResultCodes.Error, ResultMessage = ex.Message };
-            }
+            });
         }
 
         private static GetDeviceInfoResult GetDevice(string path, Func<IPkcs11Library, DeviceInfo> read)
         {
-            try
+            return Run(() =>
             {
                 using (var library = LoadLibrary(path))
                 {
                     return new GetDeviceInfoResult { ResultCode = ResultCodes.Success, DeviceInfo = read(library) };
                 }
+            });
+        }
+
+        /// <summary>The result that read gives, or an Error result with the message of what it threw.</summary>
+        private static T Run<T>(Func<T> read) where T : BaseResult, new()
+        {
+            try
+            {
+                return read();
             }
             catch (Exception ex)
             {
-                return new GetDeviceInfoResult { ResultCode = ResultCodes.Error, ResultMessage = ex.Message };
+                return new T { ResultCode = ResultCodes.Error, ResultMessage = ex.Message };
             }
         }
 
