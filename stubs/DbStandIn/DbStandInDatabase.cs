@@ -13,19 +13,22 @@ namespace DbStandIn
     public static class DbStandInDatabase
     {
         /// <summary>
-        /// Creates (or replaces) databaseFile and runs the script in it.
+        /// Creates (or replaces) databaseFile and runs the scripts in it, in order.
         /// </summary>
-        public static void Create(string databaseFile, string scriptFile)
+        public static void Create(string databaseFile, params string[] scriptFiles)
         {
             if (File.Exists(databaseFile))
                 File.Delete(databaseFile);
             using (var connection = new SqliteConnection("Data Source=" + databaseFile))
             {
                 connection.Open();
-                using (SqliteCommand cmd = connection.CreateCommand())
+                foreach (string scriptFile in scriptFiles)
                 {
-                    cmd.CommandText = File.ReadAllText(scriptFile);
-                    cmd.ExecuteNonQuery();
+                    using (SqliteCommand cmd = connection.CreateCommand())
+                    {
+                        cmd.CommandText = File.ReadAllText(scriptFile);
+                        cmd.ExecuteNonQuery();
+                    }
                 }
             }
         }

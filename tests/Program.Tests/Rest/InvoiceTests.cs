@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Program.Tests.Rest.RestSession;
 
 namespace Program.Tests.Rest
 {
@@ -25,12 +26,6 @@ namespace Program.Tests.Rest
             Ok(s.Call("POST", "Items", "{\"StokTemelBilgi\":{\"Stok_Kodu\":\"K1\",\"SATIS_FIAT1\":50,\"KDV_ORANI\":20}}"));
             Ok(s.Call("POST", "Query/PostNetRS", "{\"TSql\":\"INSERT INTO TBLKOLIICERIK (KOLI_KODU, STOK_KODU, MIKTAR) SELECT 'K1', 'S1', 1 UNION ALL SELECT 'K1', 'S2', 2\"}"));
             return s;
-        }
-
-        private static JObject Ok(JObject res)
-        {
-            Assert.True((bool)res["IsSuccessful"], (string)res["ErrorDesc"]);
-            return res;
         }
 
         private static JObject NewDocument(RestSession s, string type, string number, string cari)

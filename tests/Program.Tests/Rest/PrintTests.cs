@@ -3,18 +3,13 @@ using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Program.Tests.Rest.RestSession;
 
 namespace Program.Tests.Rest
 {
     /// <summary>Printing saved documents by design number (Print) and running workflow objects (WorkFlow) through the host's dispatch.</summary>
     public class PrintTests
     {
-        private static JObject Ok(JObject res)
-        {
-            Assert.True((bool)res["IsSuccessful"], (string)res["ErrorDesc"]);
-            return res;
-        }
-
         /// <summary>The printed document a print call answered, decoded from Base64.</summary>
         private static string Printed(JObject res)
         {

@@ -1,18 +1,13 @@
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Program.Tests.Rest.RestSession;
 
 namespace Program.Tests.Rest
 {
     public class ProductionTests
     {
         private const string Receipt = "FinishedGoodsReceiptWChanges";
-
-        private static JObject Ok(JObject res)
-        {
-            Assert.True((bool)res["IsSuccessful"], (string)res["ErrorDesc"]);
-            return res;
-        }
 
         [Fact]
         public void FinishedGoodsReceipt_IsProducedFromAnOrder_ThenALineAndItsSerialAreChanged()

@@ -3,11 +3,13 @@ using System.Collections.Specialized;
 using System.Data.Common;
 using System.IO;
 using System.Linq;
+using DbStandIn;
 using NetOpenX.Rest.Core.Data;
 using NetOpenX.Rest.Core.Models.OAuth;
 using NetOpenX.Rest.Host;
 using NetOpenX50;
 using Newtonsoft.Json.Linq;
+using Xunit;
 
 namespace Program.Tests.Rest
 {
@@ -21,12 +23,21 @@ namespace Program.Tests.Rest
         {
             dir = Path.Combine(Path.GetTempPath(), "rest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            string cs = "Data Source=" + Path.Combine(dir, "erp.db");
-            DbProviderFactory factory = StandInDb.Create(cs);
+            string db = Path.Combine(dir, "erp.db");
+            DbStandInDatabase.Create(db, Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "schema"), "netopenx-*.sql"));
+            string cs = "Data Source=" + db;
+            DbProviderFactory factory = DbStandInFactory.Instance;
             var kernel = new Kernel();
             Sirket sirket = kernel.yeniSirket(TVTTipi.vtMSSQL, "DEMO", "ADMIN", 0, factory, cs);
             var auth = new JLogin { NKernel = kernel, NSirket = sirket, NNetRS = kernel.yeniNetRS(sirket), DbType = dbType };
             dispatcher = new RestDispatcher(auth, new DbSettings(factory, cs), false);
+        }
+
+        /// <summary>Asserts that the answer is successful (showing its error otherwise) and returns it.</summary>
+        public static JObject Ok(JObject res)
+        {
+            Assert.True((bool)res["IsSuccessful"], (string)res["ErrorDesc"]);
+            return res;
         }
 
         public int LastStatus { get; private set; }
