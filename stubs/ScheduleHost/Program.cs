@@ -105,9 +105,9 @@ namespace ScheduleHost
                 string value;
                 if (!input.Options.TryGetValue(option.Name, out value))
                     value = option.DefaultValue == "" && option.Values.Count > 0 ? option.Values[0].Value : option.DefaultValue;
-                if (option.Values.Count > 0 && !option.Values.Any(v => v.Value == value))
-                    throw new ArgumentException("'" + option.Name + "' seçeneği için '" + value + "' değeri seçilemez");
                 ScheduleOptionValue offeredValue = option.Values.FirstOrDefault(v => v.Value == value);
+                if (option.Values.Count > 0 && offeredValue == null)
+                    throw new ArgumentException("'" + option.Name + "' seçeneği için '" + value + "' değeri seçilemez");
                 chosen.AddScheduleOption(option.Name, option.Title, option.DefaultValue, option.ValueType);
                 chosen.Last().Values.AddScheduleOptionValue(offeredValue != null ? offeredValue.Name : value, offeredValue != null ? offeredValue.Title : option.Title, value);
             }
