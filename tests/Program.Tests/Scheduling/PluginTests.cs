@@ -4,6 +4,7 @@ using System.Linq;
 using Dorlevel.Schedule;
 using ScheduleAlgorithmBridge;
 using ScheduleDataModel;
+using ScheduleHost;
 using Xunit;
 
 namespace Program.Tests.Scheduling
@@ -32,37 +33,42 @@ namespace Program.Tests.Scheduling
             Directory.Delete(iupDir, true);
         }
 
+        private static ScheduleOption Option(ScheduleOptionList list, string name)
+        {
+            return list.Single(o => o.Name == name);
+        }
+
         [Fact]
         public void GeneralAlgorithm_AddsItsSixteenOptions()
         {
-            var list = new OptionListFixture();
+            var list = new ScheduleOptionList();
             bridge.GetAlgorithmScheduleOptionList(iupDir, "BaseAlgorithm", list);
 
             Assert.Equal(16, list.ScheduleOptionCount);
-            var first = list["SiralamaKriteri"];
+            var first = Option(list, "SiralamaKriteri");
             Assert.Equal(TValueType.vtComboBox, first.ValueType);
-            Assert.Equal(Enum.GetNames(typeof(BaseAlgorithm.TAlgorithmSortType)), first.Values.Select(x => x.Key));
-            Assert.Equal("NONE", list["SiralamaKriteri5"].Values.First().Key);
-            Assert.Equal(11, list["SiralamaKriteri5"].Values.Count);
-            Assert.Contains("jsSplittingToAllAlternative", list["IsBolmePolitikasi"].Values.Select(x => x.Value));
-            Assert.Equal("H", list["DontCheckPreReqQuantiy"].Default);
-            Assert.Equal(TValueType.vtCheckBox, list["OmruBitenKaynaginBakimPlaniYapilsin"].ValueType);
-            Assert.Equal("E", list["OmruBitenKaynaginBakimPlaniYapilsin"].Default);
+            Assert.Equal(Enum.GetNames(typeof(BaseAlgorithm.TAlgorithmSortType)), first.Values.Select(x => x.Name));
+            Assert.Equal("NONE", Option(list, "SiralamaKriteri5").Values.First().Name);
+            Assert.Equal(11, Option(list, "SiralamaKriteri5").Values.Count);
+            Assert.Contains("jsSplittingToAllAlternative", Option(list, "IsBolmePolitikasi").Values.Select(x => x.Value));
+            Assert.Equal("H", Option(list, "DontCheckPreReqQuantiy").DefaultValue);
+            Assert.Equal(TValueType.vtCheckBox, Option(list, "OmruBitenKaynaginBakimPlaniYapilsin").ValueType);
+            Assert.Equal("E", Option(list, "OmruBitenKaynaginBakimPlaniYapilsin").DefaultValue);
         }
 
         [Fact]
         public void InjectionAlgorithm_AddsItsTenOptions()
         {
-            var list = new OptionListFixture();
+            var list = new ScheduleOptionList();
             bridge.GetAlgorithmScheduleOptionList(iupDir, "Algorithm", list);
 
             Assert.Equal(10, list.ScheduleOptionCount);
-            Assert.Equal("prpMergedPairs", list["Kaynaklar"].Default);
-            Assert.Contains("prpMachineProdResourcePairs", list["Kaynaklar"].Values.Select(x => x.Key));
-            Assert.Equal("H", list["DontCheckPreReqQuantiy"].Default);
-            Assert.Equal("E", list["HazirlikSuresi"].Default);
-            Assert.Equal(TValueType.vtInteger, list["DayRange"].ValueType);
-            Assert.Equal("7", list["DayRange"].Default);
+            Assert.Equal("prpMergedPairs", Option(list, "Kaynaklar").DefaultValue);
+            Assert.Contains("prpMachineProdResourcePairs", Option(list, "Kaynaklar").Values.Select(x => x.Name));
+            Assert.Equal("H", Option(list, "DontCheckPreReqQuantiy").DefaultValue);
+            Assert.Equal("E", Option(list, "HazirlikSuresi").DefaultValue);
+            Assert.Equal(TValueType.vtInteger, Option(list, "DayRange").ValueType);
+            Assert.Equal("7", Option(list, "DayRange").DefaultValue);
         }
 
         [Fact]
