@@ -10,6 +10,72 @@ namespace BaseAlgorithm
 {
     public static partial class Utility
     {
+         /// <summary>
+         /// Runs after prodRes has been taken between pStartTime and pCompletionTime. Every
+         /// unscheduled option that needs the same resource code, and more units than remain in
+         /// that window, has its resource-based minimum moved to the next time after pStartTime
+         /// when its required count is available. prodResourceOprmiListHash must already hold this
+         /// code; a missing entry ends in the wrapped exception.
+         /// </summary>
+         private static void FindProdReaourceRemainingQuantityAndUpdateMinStartTime(ProdResourceClass prodRes, DateTime pStartTime, DateTime pCompletionTime)
+        {
+            try
+            {
+                ProfilerStart("FindProdReaourceRemainingQuantityAndUpdateMinStartTime");
+                ProdResource pprt = (ProdResource)Utility.prodResourceOprmiListHash[prodRes.ProdResourceCode];
+                // Counted once for the window, so all candidate options are compared with this
+                // same figure.
+                double pPrCount = prodRes.ProdResource.HowManyAvailableBetween(pStartTime, pCompletionTime);
+
+                foreach (OperationProdResourceMachineInfo oprmie in pprt.OperationProdResourceMachineInfos)
+                {
+                    if (!oprmie.Operation.IsScheduled)
+                    {
+                        foreach (ProdResourceClass pprt2 in oprmie.ProdResourceItems)
+                        {
+                            if ((prodRes.ProdResourceCode == pprt2.ProdResourceCode) && (pPrCount < pprt2.RequiredProdResourceCount))
+                            {
+                                IAvailableTimeList pAvaliableTimeList = prodRes.ProdResource.AvailableTimesForQuantity(pprt2.RequiredProdResourceCount);
+
+                                if (pAvaliableTimeList != null)
+                                {
+                                    IAvailableTime pAvaliabletime = null;
+                                    try
+                                    {
+                                        pAvaliabletime = pAvaliableTimeList.GetNextAvailableTimeAfterTime(pStartTime);
+
+                                    }
+                                    catch (Exception ex) // bu Exception cok onemli. Cunku baslangic zamaninda bulamayinca BaseAlgorithmException olarak gonderir.
+                                    {
+                                        throw new Dorlevel.Schedule.BaseAlgorithmException(prodRes.ProdResource.ProductionResourceInfo.Name + " kaynağı için " + pStartTime.ToString() + " zamanından sonraki uygun zamanın bulunması işleminde hata", "KaynaginKalanMiktariniBulVeUpdateMinStartTime", ex);
+                                    }
+
+                                    if ((pAvaliabletime != null))
+                                    {
+                                        // A null result leaves the option's minimum as it was.
+                                        oprmie.MinStartTimeForProdResourcesAvailablity.UpdateValue(pAvaliabletime.StartTime, false);
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                // Failures from the inner lookup arrive here already wrapped, so callers can see
+                // two nested BaseAlgorithmException levels.
+                throw new Dorlevel.Schedule.BaseAlgorithmException(prodRes.ProdResource.ProductionResourceInfo.Name + " kaynağı için kalan kaynak miktarının bulunması ve bu kaynakla yapılabilecek diğer işlerin başlayabileceği zamanın yeniden hesaplanması işleminde hata", "KaynaginKalanMiktariniBulVeUpdateMinStartTime", ex);
+            }
+            finally
+            {
+                // Runs on both success and failure, so every ProfilerStart here is paired with a
+                // stop.
+                ProfilerStop("FindProdReaourceRemainingQuantityAndUpdateMinStartTime");
+            }
+
+        }
+
         /// <summary>
         /// For each work order and document used by oprmi's operation, re-evaluates the other jobs
         /// whose prerequisites refer to them. Work order keys missing from JobList are skipped,
