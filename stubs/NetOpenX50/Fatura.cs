@@ -183,25 +183,10 @@ namespace NetOpenX50
 
         private string SonrakiNumara(string onek, int hane)
         {
-            long son = 0;
             using (DbConnection cnn = sirket.Baglan())
-            using (DbCommand cmd = sirket.Komut(cnn, $"SELECT FATIRS_NO FROM {UstTablo} WHERE Tip = @p0 AND FATIRS_NO LIKE @p1"))
             {
-                sirket.Parametre(cmd, "@p0", TipKodu(FaturaTip));
-                sirket.Parametre(cmd, "@p1", onek + "%");
-                using (DbDataReader rdr = cmd.ExecuteReader())
-                {
-                    while (rdr.Read())
-                    {
-                        string kalan = rdr.GetString(0).Substring(onek.Length);
-                        if (kalan.Length == hane && long.TryParse(kalan, NumberStyles.None, CultureInfo.InvariantCulture, out long n))
-                        {
-                            son = Math.Max(son, n);
-                        }
-                    }
-                }
+                return KayitYazici.SonrakiNumara(sirket, cnn, onek, hane, $"SELECT FATIRS_NO FROM {UstTablo} WHERE Tip = @p0 AND FATIRS_NO LIKE @p1", TipKodu(FaturaTip), onek + "%");
             }
-            return onek + (son + 1).ToString(CultureInfo.InvariantCulture).PadLeft(hane, '0');
         }
 
         #endregion

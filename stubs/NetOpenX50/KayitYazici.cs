@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 using System.Linq;
 
 namespace NetOpenX50
@@ -59,6 +60,24 @@ namespace NetOpenX50
                     return dt;
                 }
             }
+        }
+
+        /// <summary>
+        /// The next number after a prefix: one more than the highest of the numbers that the query gives (the prefix
+        /// and then hane digits), padded to hane digits.
+        /// </summary>
+        public static string SonrakiNumara(Sirket sirket, DbConnection cnn, string onek, int hane, string sql, params object[] degerler)
+        {
+            long son = 0;
+            foreach (DataRow r in Sorgu(sirket, cnn, null, sql, degerler).Rows)
+            {
+                string kalan = Convert.ToString(r[0], CultureInfo.InvariantCulture).Substring(onek.Length);
+                if (kalan.Length == hane && long.TryParse(kalan, NumberStyles.None, CultureInfo.InvariantCulture, out long n))
+                {
+                    son = Math.Max(son, n);
+                }
+            }
+            return onek + (son + 1).ToString(CultureInfo.InvariantCulture).PadLeft(hane, '0');
         }
 
         /// <summary>The values of an object's plain read/write properties, under column names.</summary>

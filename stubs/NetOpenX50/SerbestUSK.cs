@@ -505,23 +505,7 @@ namespace NetOpenX50
         public static string Sonraki(Sirket sirket, DbConnection cnn, string tablo, string alan, string seri)
         {
             seri = seri ?? "";
-            long son = 0;
-            using (DbCommand cmd = sirket.Komut(cnn, "SELECT " + alan + " FROM " + tablo + " WHERE " + alan + " LIKE @s"))
-            {
-                sirket.Parametre(cmd, "@s", seri + "%");
-                using (DbDataReader rdr = cmd.ExecuteReader())
-                {
-                    while (rdr.Read())
-                    {
-                        string no = rdr.GetString(0);
-                        if (no.Length == Uzunluk && long.TryParse(no.Substring(seri.Length), NumberStyles.None, CultureInfo.InvariantCulture, out long n))
-                        {
-                            son = Math.Max(son, n);
-                        }
-                    }
-                }
-            }
-            return seri + (son + 1).ToString(CultureInfo.InvariantCulture).PadLeft(Uzunluk - seri.Length, '0');
+            return KayitYazici.SonrakiNumara(sirket, cnn, seri, Uzunluk - seri.Length, "SELECT " + alan + " FROM " + tablo + " WHERE " + alan + " LIKE @p0", seri + "%");
         }
     }
 }
