@@ -1,14 +1,19 @@
+using System.Text;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
 namespace NetOpenX.Rest.Core.Helper.QueryBlackListHelper
 {
-    /// <summary>Prints a parsed T-SQL fragment back as text.</summary>
+    /// <summary>Gives a parsed T-SQL fragment back as the text it was parsed from, every clause included.</summary>
     public static class SqlPrint
     {
         public static string GetString(TSqlFragment fragment)
         {
-            new Sql110ScriptGenerator().GenerateScript(fragment, out string script);
-            return script;
+            var script = new StringBuilder();
+            for (var i = fragment.FirstTokenIndex; i <= fragment.LastTokenIndex; i++)
+            {
+                script.Append(fragment.ScriptTokenStream[i].Text);
+            }
+            return script.ToString();
         }
     }
 

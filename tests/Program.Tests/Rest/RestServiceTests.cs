@@ -75,15 +75,19 @@ namespace Program.Tests.Rest
             using (var s = new RestSession())
             {
                 s.Call("POST", "Project", "{\"PROJE_KODU\":\"P1\",\"PROJE_ACIKLAMA\":\"Birinci\"}");
+                s.Call("POST", "Project", "{\"PROJE_KODU\":\"P2\",\"PROJE_ACIKLAMA\":\"İkinci\"}");
                 const string sql = "{\"TSql\":\"SELECT TOP 5 PROJE_KODU, PROJE_ACIKLAMA FROM TBLPROJE WITH (NOLOCK) WHERE PROJE_KODU = N'P1'\"}";
                 JObject viaConn = s.Call("POST", "Query", sql);
                 Assert.True((bool)viaConn["IsSuccessful"], (string)viaConn["ErrorDesc"]);
                 Assert.Equal("Birinci", (string)viaConn["Data"].Single()["PROJE_ACIKLAMA"]);
                 JObject viaNetRS = s.Call("POST", "Query/PostNetRS", sql);
                 Assert.Equal("Birinci", (string)viaNetRS["Data"].Single()["PROJE_ACIKLAMA"]);
+                JObject ordered = s.Call("POST", "Query", "{\"TSql\":\"SELECT PROJE_KODU FROM TBLPROJE ORDER BY PROJE_KODU DESC\"}");
+                Assert.Equal(new[] { "P2", "P1" }, ordered["Data"].Select(r => (string)r["PROJE_KODU"]));
                 JObject update = s.Call("POST", "Query/PostNetRS", "{\"TSql\":\"UPDATE TBLPROJE SET PROJE_ACIKLAMA = N'Güncel' WHERE PROJE_KODU = 'P1'\"}");
                 Assert.Empty(update["Data"]);
                 Assert.Equal("Güncel", (string)s.Call("GET", "Project/P1")["Data"]["PROJE_ACIKLAMA"]);
+                Assert.Equal("İkinci", (string)s.Call("GET", "Project/P2")["Data"]["PROJE_ACIKLAMA"]);
             }
         }
 
