@@ -26,15 +26,20 @@ namespace EFaturaContracts
 
         /// <summary>
         /// As GetLibraryInfo, with the signing objects of every initialized token; with a pin the
-        /// private keys are found too.
+        /// private keys are found too. A token the pin does not open is listed without its private
+        /// keys; when the pin opens none of them, the login's error is the result.
         /// </summary>
         public static GetDeviceInfoResult GetDeviceInfo(string path, string password)
         {
             return GetDevice(path, library =>
             {
+                var refusals = new List<Pkcs11Exception>();
                 var slots = library.GetSlotList(SlotsType.WithTokenPresent)
                     .Where(s => s.GetTokenInfo().TokenFlags.TokenInitialized)
-                    .Select(s => ReadSlotObjects(s, password, (slot, session) => slot.FindSignatureObjects(session)));
+                    .Select(s => ReadSlotObjects(s, password, (slot, session) => slot.FindSignatureObjects(session), refusals.Add))
+                    .ToList();
+                if (refusals.Count > 0 && refusals.Count == slots.Count)
+                    throw refusals[0];
                 return ReadDeviceInfo(path, library, slots);
             });
         }
@@ -168,15 +173,26 @@ namespace EFaturaContracts
 
         /// <summary>
         /// Reads the slot, then opens a read-only session, logs in when a pin is given and lets
-        /// find fill the slot's object lists.
+        /// find fill the slot's object lists. With refused given, a failed login is handed to it and
+        /// the objects are found without the pin.
         /// </summary>
-        private static NSlot ReadSlotObjects(ISlot slot, string password, Action<NSlot, Session> find)
+        private static NSlot ReadSlotObjects(ISlot slot, string password, Action<NSlot, Session> find, Action<Pkcs11Exception> refused = null)
         {
             var result = ReadSlot(slot);
             using (var session = new Session(slot.OpenSession(SessionType.ReadOnly)))
             {
                 if (password != null)
-                    session.Inner.Login(CKU.CKU_USER, password);
+                {
+                    try
+                    {
+                        session.Inner.Login(CKU.CKU_USER, password);
+                    }
+                    catch (Pkcs11Exception ex) when (refused != null)
+                    {
+                        refused(ex);
+                        password = null;
+                    }
+                }
                 find(result, session);
                 if (password != null)
                     session.Inner.Logout();

@@ -27,7 +27,7 @@ namespace EFaturaConsole
                 var transform = new XslTransform();
                 using (var xslt = new MemoryStream(GetEmbeddedXslt(invoice)))
                 {
-                    transform.Load(new XPathDocument(xslt));
+                    transform.Load(new XPathDocument(XmlReader.Create(xslt), XmlSpace.Preserve));
                 }
                 using (var output = File.Create(htmlPath))
                 {

@@ -74,6 +74,25 @@ namespace Program.Tests.EFatura
         }
 
         [Fact]
+        public void GetDeviceInfoByPassword_ListsATokenThePinDoesNotOpenWithoutItsPrivateKeys()
+        {
+            using (var token = new SoftHsmToken())
+            {
+                ConsoleRunner.RunTool("softhsm2-util", token.Environment, "--init-token", "--free", "--label", "OTHER", "--so-pin", "87654321", "--pin", "654321");
+
+                var result = ConsoleRunner.RunAndDecode<GetDeviceInfoResult>(token.Environment, "getdeviceinfobypassword", SoftHsmToken.LibraryPath, SoftHsmToken.Pin);
+                var noToken = ConsoleRunner.RunAndDecode<GetDeviceInfoResult>(token.Environment, "getdeviceinfobypassword", SoftHsmToken.LibraryPath, "111111");
+
+                Assert.Equal(ResultCodes.Success, result.ResultCode);
+                Assert.Equal(2, result.DeviceInfo.Slots.Count);
+                Assert.Equal("signkey", result.DeviceInfo.Slots.Single(s => s.SlotId == token.SlotId).SignerPrivateKeys.Single().Label);
+                Assert.Empty(result.DeviceInfo.Slots.Single(s => s.SlotId != token.SlotId).SignerPrivateKeys);
+                Assert.Equal(ResultCodes.Error, noToken.ResultCode);
+                Assert.Contains("CKR_PIN_INCORRECT", noToken.ResultMessage);
+            }
+        }
+
+        [Fact]
         public void GetSlotInfo_WrongPinGivesTheTokensError()
         {
             var result = ConsoleRunner.RunAndDecode<GetSlotInfoResult>(_token.Environment, "getslotInfo", SoftHsmToken.LibraryPath, "000000", _token.SlotId.ToString());

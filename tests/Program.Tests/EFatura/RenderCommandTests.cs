@@ -18,6 +18,7 @@ namespace Program.Tests.EFatura
 
             Assert.Equal(ResultCodes.Success, result.ResultCode);
             Assert.Contains("<h1>e-Fatura ABC2026000000001</h1>", File.ReadAllText(html));
+            Assert.Contains("120.00 TRY", File.ReadAllText(html));
             File.Delete(html);
         }
 
