@@ -158,8 +158,8 @@ namespace DataObjectsExample
                     }
                 case "envelope-id" when a.Length == 1:
                     {
-                        var zarf = zarfRepo.GetEnvelopeXmlByZarfId(a[0]);
-                        o.WriteLine(zarf == null ? "Zarf bulunamadı." : zarf.ConvertXmlBytesToXmlVeri());
+                        var xml = zarfRepo.GetEnvelopeXmlByZarfId(a[0]).ConvertXmlBytesToXmlVeri();
+                        o.WriteLine(string.IsNullOrEmpty(xml) ? "Zarf bulunamadı." : xml);
                         return true;
                     }
                 case "pending" when a.Length == 1:
@@ -188,7 +188,10 @@ namespace DataObjectsExample
                         byte profileId;
                         var faturalar = zarfRepo.GetEnvelopeInvoices(int.Parse(a[0]), out profileId);
                         zarfRepo.PrepareResendEnvelope(int.Parse(a[0]), faturalar);
-                        o.WriteLine("Zarf {0} silindi, {1} fatura yeniden gönderime hazır.", a[0], faturalar.Length);
+                        if (faturalar.Length == 0)
+                            o.WriteLine("Zarf {0}: yeniden gönderilecek fatura yok.", a[0]);
+                        else
+                            o.WriteLine("Zarf {0} silindi, {1} fatura yeniden gönderime hazır.", a[0], faturalar.Length);
                         return true;
                     }
                 case "response" when a.Length == 3:

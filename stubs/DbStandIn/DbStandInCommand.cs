@@ -28,6 +28,11 @@ namespace DbStandIn
         {
             // Oracle: session settings have no meaning here.
             Rule(@"^\s*ALTER\s+SESSION\s+.*$", string.Empty),
+            // A table constraint written before the columns goes after them, where SQLite takes it.
+            Rule(@"(\bCREATE\s+TABLE\s+[\w.]+\s*\()\s*(CONSTRAINT\s+\w+\s+[^(]+\([^)]*\))\s*,(.*)\)", "$1$3, $2)"),
+            // Oracle NUMBER columns of a new table: with a scale they are read as decimal, without as int.
+            Rule(@"(?<=\bCREATE\s+TABLE\b.*)\bNUMBER(?=\s*\(\s*\d+\s*,)", "DECIMAL"),
+            Rule(@"(?<=\bCREATE\s+TABLE\b.*)\bNUMBER\b", "INT"),
             // Oracle: "... AND ROWNUM=1" limits the result to one row.
             Rule(@"\s+AND\s+ROWNUM\s*=\s*1\b(.*)$", "$1 LIMIT 1"),
             // SQL Server: N'...' literals (string literals are skipped whole, so an N inside one stays).
