@@ -249,6 +249,7 @@ namespace NetOpenX50
                     d["FTIRSIP"] = KalemTipKodu(FaturaTip);
                     d["FATIRS_NO"] = ust.FATIRS_NO;
                     d["CARI_KOD"] = ust.CariKod;
+                    d["C_YEDEK6"] = YedekIsareti(FaturaTip);
                     KayitYazici.Ekle(sirket, cnn, tx, "TBLFATTAHSILAT", d);
                 }
                 tx.Commit();
@@ -275,6 +276,7 @@ namespace NetOpenX50
                     d["FATIRS_NO"] = ust.FATIRS_NO;
                     d["CARI_KOD"] = ust.CariKod;
                     d["SIRA"] = k.Sira;
+                    d["C_YEDEK6"] = k.C_YEDEK6;
                     KayitYazici.Ekle(sirket, cnn, tx, "TBLSERITRA", d);
                 }
                 for (int i = 1; i <= 10; i++)
@@ -284,7 +286,7 @@ namespace NetOpenX50
                         KayitYazici.Ekle(sirket, cnn, tx, "TBLFATACIK", new Dictionary<string, object>
                         {
                             { "FTIRSIP", k.STra_FTIRSIP }, { "FATIRS_NO", ust.FATIRS_NO }, { "CARI_KOD", ust.CariKod },
-                            { "SIRA", k.Sira }, { "NO", i }, { "ACIKLAMA", k.get_SatirBaziAcik(i) }
+                            { "SIRA", k.Sira }, { "NO", i }, { "ACIKLAMA", k.get_SatirBaziAcik(i) }, { "C_YEDEK6", k.C_YEDEK6 }
                         });
                     }
                 }
@@ -316,19 +318,18 @@ namespace NetOpenX50
             kalemler.Clear();
             using (DbConnection cnn = sirket.Baglan())
             {
-                object[] a = AnahtarDegerleri();
-                a[0] = KalemTipKodu(FaturaTip);
-                foreach (DataRow dr in KayitYazici.Sorgu(sirket, cnn, null, $"SELECT * FROM {KalemTablo} WHERE {Anahtar("STra_FTIRSIP", "STra_FATIRSNO", "STra_ACIK")} ORDER BY Sira", a).Rows)
+                object[] a = { KalemTipKodu(FaturaTip), ust.FATIRS_NO, ust.CariKod, YedekIsareti(FaturaTip) };
+                foreach (DataRow dr in KayitYazici.Sorgu(sirket, cnn, null, $"SELECT * FROM {KalemTablo} WHERE {Anahtar("STra_FTIRSIP", "STra_FATIRSNO", "STra_ACIK", "C_YEDEK6")} ORDER BY Sira", a).Rows)
                 {
                     var k = new FatKalem(sirket, this);
                     BelgeVeri.Doldur(k, dr);
-                    foreach (DataRow s in KayitYazici.Sorgu(sirket, cnn, null, $"SELECT * FROM TBLSERITRA WHERE {Anahtar("FTIRSIP", "FATIRS_NO", "CARI_KOD")} AND SIRA = @p3 ORDER BY rowid", a.Concat(new object[] { k.Sira }).ToArray()).Rows)
+                    foreach (DataRow s in KayitYazici.Sorgu(sirket, cnn, null, $"SELECT * FROM TBLSERITRA WHERE {Anahtar("FTIRSIP", "FATIRS_NO", "CARI_KOD", "C_YEDEK6")} AND SIRA = @p4 ORDER BY rowid", a.Concat(new object[] { k.Sira }).ToArray()).Rows)
                     {
                         var seri = new KalemSeri();
                         BelgeVeri.Doldur(seri, s);
                         k.Seriler.Add(seri);
                     }
-                    foreach (DataRow s in KayitYazici.Sorgu(sirket, cnn, null, $"SELECT NO, ACIKLAMA FROM TBLFATACIK WHERE {Anahtar("FTIRSIP", "FATIRS_NO", "CARI_KOD")} AND SIRA = @p3", a.Concat(new object[] { k.Sira }).ToArray()).Rows)
+                    foreach (DataRow s in KayitYazici.Sorgu(sirket, cnn, null, $"SELECT NO, ACIKLAMA FROM TBLFATACIK WHERE {Anahtar("FTIRSIP", "FATIRS_NO", "CARI_KOD", "C_YEDEK6")} AND SIRA = @p4", a.Concat(new object[] { k.Sira }).ToArray()).Rows)
                     {
                         k.set_SatirBaziAcik(Convert.ToInt32(s["NO"]), Convert.ToString(s["ACIKLAMA"]));
                     }
@@ -379,12 +380,12 @@ namespace NetOpenX50
         /// <summary>Rewrites the document's key in every table (a null number deletes it).</summary>
         private void AnahtarDegistir(string numara, string cariKod)
         {
-            object[] a = AnahtarDegerleri();
+            object[] a = AnahtarDegerleri().Concat(new object[] { YedekIsareti(FaturaTip) }).ToArray();
             var tablolar = new[]
             {
-                new[] { UstTablo, "Tip", "FATIRS_NO", "CariKod" }, new[] { KalemTablo, "STra_FTIRSIP", "STra_FATIRSNO", "STra_ACIK" },
-                new[] { "TBLSERITRA", "FTIRSIP", "FATIRS_NO", "CARI_KOD" }, new[] { "TBLFATACIK", "FTIRSIP", "FATIRS_NO", "CARI_KOD" },
-                new[] { "TBLFATTAHSILAT", "FTIRSIP", "FATIRS_NO", "CARI_KOD" }
+                new[] { UstTablo, "Tip", "FATIRS_NO", "CariKod", null }, new[] { KalemTablo, "STra_FTIRSIP", "STra_FATIRSNO", "STra_ACIK", "C_YEDEK6" },
+                new[] { "TBLSERITRA", "FTIRSIP", "FATIRS_NO", "CARI_KOD", "C_YEDEK6" }, new[] { "TBLFATACIK", "FTIRSIP", "FATIRS_NO", "CARI_KOD", "C_YEDEK6" },
+                new[] { "TBLFATTAHSILAT", "FTIRSIP", "FATIRS_NO", "CARI_KOD", "C_YEDEK6" }
             };
             using (DbConnection cnn = sirket.Baglan())
             using (DbTransaction tx = cnn.BeginTransaction())
@@ -398,8 +399,8 @@ namespace NetOpenX50
                 {
                     a[0] = t[0] == UstTablo ? TipKodu(FaturaTip) : KalemTipKodu(FaturaTip);
                     string sql = numara == null
-                        ? $"DELETE FROM {t[0]} WHERE {Anahtar(t[1], t[2], t[3])}"
-                        : $"UPDATE {t[0]} SET {t[2]} = @p3, {t[3]} = @p4 WHERE {Anahtar(t[1], t[2], t[3])}";
+                        ? $"DELETE FROM {t[0]} WHERE {Anahtar(t[1], t[2], t[3], t[4])}"
+                        : $"UPDATE {t[0]} SET {t[2]} = @p4, {t[3]} = @p5 WHERE {Anahtar(t[1], t[2], t[3], t[4])}";
                     KayitYazici.Calistir(sirket, cnn, tx, sql, numara == null ? a : a.Concat(new object[] { numara, cariKod }).ToArray());
                 }
                 if (!string.IsNullOrEmpty(ust.KAYNAK_BELGE_NO))
@@ -606,10 +607,14 @@ namespace NetOpenX50
             return new object[] { TipKodu(FaturaTip), ust.FATIRS_NO, ust.CariKod };
         }
 
-        /// <summary>Key condition on type (@p0), number (@p1) and customer code (@p2, null for warehouse slips without one).</summary>
-        private string Anahtar(string tip, string no, string cari)
+        /// <summary>
+        /// Key condition on type (@p0), number (@p1), customer code (@p2, null for warehouse slips without one) and, when
+        /// its column is named, the spare mark (@p3) that tells a warehouse receipt's lines from an issue's.
+        /// </summary>
+        private string Anahtar(string tip, string no, string cari, string isaret = null)
         {
-            return $"{tip} = @p0 AND {no} = @p1 AND ({cari} = @p2 OR ({cari} IS NULL AND @p2 IS NULL))";
+            return $"{tip} = @p0 AND {no} = @p1 AND ({cari} = @p2 OR ({cari} IS NULL AND @p2 IS NULL))"
+                + (isaret == null ? "" : $" AND ({isaret} = @p3 OR ({isaret} IS NULL AND @p3 IS NULL))");
         }
 
         internal static Dictionary<string, object> Alanlar(object nesne)

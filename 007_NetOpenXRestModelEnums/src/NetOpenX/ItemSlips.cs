@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using NetOpenX.Rest.Core.Attributes;
 using NetOpenX.Rest.Model.Enums;
 using NetOpenX.Rest.Utils;
@@ -74,6 +75,19 @@ namespace NetOpenX.Rest.Model.NetOpenX
         public string KAYITYAPANKUL { get; set; }
 
         public DateTime? KAYITTARIHI { get; set; }
+
+        /// <summary>
+        /// Fills the header from a row. Warehouse slips store the type codes 8 and 9; the spare mark YEDEK names them
+        /// ('D' a warehouse receipt, none a warehouse issue, 'X' a warehouse transfer), as the list filters them.
+        /// </summary>
+        public new void ToJson(DataRow row)
+        {
+            base.ToJson(row);
+            if (Tip == TFaturaTip.ftLokalDepo || Tip == TFaturaTip.ftDepo)
+            {
+                Tip = YEDEK == "D" ? TFaturaTip.ftAmbarG : YEDEK == null ? TFaturaTip.ftAmbarC : Tip;
+            }
+        }
 
         public void ToJson(FatUst com)
         {

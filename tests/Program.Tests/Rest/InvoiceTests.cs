@@ -98,6 +98,28 @@ namespace Program.Tests.Rest
         }
 
         [Fact]
+        public void WarehouseReceiptAndIssue_OfOneNumber_KeepTheirOwnLines()
+        {
+            using (RestSession s = Open())
+            {
+                Ok(s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftAmbarG\",\"FatUst\":{\"FATIRS_NO\":\"W1\"}," + Lines + "}"));
+                Ok(s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftAmbarC\",\"FatUst\":{\"FATIRS_NO\":\"W1\"}," + Lines.Replace("X1", "Y1") + "}"));
+                foreach (string tip in new[] { "ftAmbarG", "ftAmbarC" })
+                {
+                    JToken slip = Ok(s.Call("GET", "ItemSlips", $"\"{tip}\""))["Data"].Single();
+                    Assert.Equal(tip, (string)slip["FatUst"]["Tip"]);
+                    Assert.Equal(2, slip["Kalems"].Count());
+                    Assert.Equal(tip == "ftAmbarG" ? "X1" : "Y1", (string)Ok(s.Call("GET", $"ItemSlips/{tip};W1;"))["Data"]["Kalems"].Single(x => (string)x["StokKodu"] == "S2")["KalemSeri"].Single()["Seri1"]);
+                }
+                Ok(s.Call("DELETE", "ItemSlips/ftAmbarC;W1;"));
+                JArray kept = (JArray)Ok(s.Call("GET", "ItemSlips/ftAmbarG;W1;"))["Data"]["Kalems"];
+                Assert.Equal(new[] { "S1", "S2" }, kept.Select(x => (string)x["StokKodu"]));
+                Assert.Equal("X1", (string)kept[1]["KalemSeri"].Single()["Seri1"]);
+                Assert.Equal(new[] { "bir", "iki" }, kept[1]["SatirBaziAciks"].Select(x => (string)x));
+            }
+        }
+
+        [Fact]
         public void Calculate_GivesTotalsWithoutSaving()
         {
             using (RestSession s = Open())
