@@ -205,7 +205,7 @@ namespace NetOpenX50
             }
             ust.BRUTTUTAR = Math.Round(kalemler.Sum(k => k.STra_TUTAR), 2);
             ust.KDV = Math.Round(kalemler.Sum(k => k.STra_TUTAR * k.STra_KDV / 100.0), 2);
-            ust.GENELTOPLAM = ust.BRUTTUTAR + ust.KDV;
+            ust.GENELTOPLAM = Math.Round(ust.BRUTTUTAR + ust.KDV, 2);
         }
 
         #endregion
