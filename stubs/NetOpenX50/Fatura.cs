@@ -124,6 +124,14 @@ namespace NetOpenX50
 
         public FatKalem kalemYeni(string stokKodu)
         {
+            FatKalem kalem = StokKartindan(new FatKalem(sirket, this) { Sira = kalemler.Count + 1, STra_TAR = ust.Tarih }, stokKodu);
+            kalemler.Add(kalem);
+            return kalem;
+        }
+
+        /// <summary>Gives a line a stock card: its code, price, VAT rate and warehouse, and whether it is a mixed pack.</summary>
+        internal FatKalem StokKartindan(FatKalem kalem, string stokKodu)
+        {
             DataTable stok;
             bool koli;
             using (DbConnection cnn = sirket.Baglan())
@@ -136,12 +144,11 @@ namespace NetOpenX50
                 throw new InvalidOperationException("Stok kartı bulunamadı: " + stokKodu);
             }
             DataRow kart = stok.Rows[0];
-            var kalem = new FatKalem(sirket, this) { StokKodu = stokKodu, Sira = kalemler.Count + 1, STra_TAR = ust.Tarih };
+            kalem.StokKodu = stokKodu;
             kalem.STra_BF = Convert.ToDouble(KayitNesnesi.Donustur(kart[SatisTarafi(FaturaTip) ? "SATIS_FIAT1" : "ALIS_FIAT1"], typeof(double)));
             kalem.STra_KDV = Convert.ToDouble(KayitNesnesi.Donustur(kart["KDV_ORANI"], typeof(double)));
             kalem.DEPO_KODU = (int?)KayitNesnesi.Donustur(kart["DEPO_KODU"], typeof(int?));
             kalem.KoliStok = koli;
-            kalemler.Add(kalem);
             return kalem;
         }
 
@@ -792,15 +799,22 @@ namespace NetOpenX50
         /// <summary>Sells a mixed pack: the line becomes its first content item and the others follow as lines, each for the pack quantity times its content quantity.</summary>
         public void KarmaKoliIsle()
         {
+            string koli = StokKodu;
+            double miktar = STra_GCMIK;
+            int? depo = DEPO_KODU;
+            double kdv = STra_KDV;
+            bool ilk = true;
             using (DbConnection cnn = sirket.Baglan())
             {
-                foreach (DataRow dr in KayitYazici.Sorgu(sirket, cnn, null, "SELECT STOK_KODU, MIKTAR FROM TBLKOLIICERIK WHERE KOLI_KODU = @p0 ORDER BY rowid", StokKodu).Rows)
+                foreach (DataRow dr in KayitYazici.Sorgu(sirket, cnn, null, "SELECT STOK_KODU, MIKTAR FROM TBLKOLIICERIK WHERE KOLI_KODU = @p0 ORDER BY rowid", koli).Rows)
                 {
-                    FatKalem icerik = Belge.kalemYeni(Convert.ToString(dr["STOK_KODU"]));
-                    icerik.STra_GCMIK = STra_GCMIK * Convert.ToDouble(dr["MIKTAR"]);
-                    icerik.DEPO_KODU = DEPO_KODU;
-                    icerik.STra_KDV = STra_KDV;
-                    icerik.KOLI_KODU = StokKodu;
+                    string stokKodu = Convert.ToString(dr["STOK_KODU"]);
+                    FatKalem icerik = ilk ? Belge.StokKartindan(this, stokKodu) : Belge.kalemYeni(stokKodu);
+                    ilk = false;
+                    icerik.STra_GCMIK = miktar * Convert.ToDouble(dr["MIKTAR"]);
+                    icerik.DEPO_KODU = depo;
+                    icerik.STra_KDV = kdv;
+                    icerik.KOLI_KODU = koli;
                 }
             }
         }

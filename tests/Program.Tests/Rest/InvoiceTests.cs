@@ -69,10 +69,10 @@ namespace Program.Tests.Rest
                     + "\"Tahsilats\":[{\"TahsilatTipi\":\"N\",\"Tutar\":50}]}"));
                 Assert.StartsWith("EFA" + DateTime.Now.Year, (string)res["Data"]["FatUst"]["FATIRS_NO"]);
                 JArray k = (JArray)res["Data"]["Kalems"];
-                Assert.Equal(new[] { "K1", "S1", "S2", "S2" }, k.Select(x => (string)x["StokKodu"]));
-                Assert.Equal(new[] { 3.0, 3.0, 6.0, 4.0 }, k.Select(x => (double)x["STra_GCMIK"]));
-                Assert.Equal("K1", (string)k[2]["KOLI_KODU"]);
-                Assert.Equal(10.0, (double)k[3]["STra_TUTAR"], 2);
+                Assert.Equal(new[] { "S1", "S2", "S2" }, k.Select(x => (string)x["StokKodu"]));
+                Assert.Equal(new[] { 3.0, 6.0, 4.0 }, k.Select(x => (double)x["STra_GCMIK"]));
+                Assert.Equal(new[] { "K1", "K1", null }, k.Select(x => (string)x["KOLI_KODU"]));
+                Assert.Equal(10.0, (double)k[2]["STra_TUTAR"], 2);
                 Assert.Equal(50, (double)Ok(s.Call("POST", "Query", "{\"TSql\":\"SELECT Tutar FROM TBLFATTAHSILAT\"}"))["Data"].Single()["Tutar"]);
 
                 Assert.Contains("S9", (string)s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftSFat\",\"FatUst\":{\"FATIRS_NO\":\"X\",\"CariKod\":\"C1\"},\"Kalems\":[{\"StokKodu\":\"S9\"}]}")["ErrorDesc"]);
