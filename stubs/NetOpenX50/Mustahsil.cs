@@ -90,13 +90,12 @@ namespace NetOpenX50
             return k;
         }
 
-        /// <summary>The last producer receipt number given ("" when there is none).</summary>
+        /// <summary>The last producer receipt number given to the receipt's account ("" when there is none).</summary>
         public string SonNumaraOku()
         {
             using (DbConnection cnn = sirket.Baglan())
-            using (DbCommand cmd = sirket.Komut(cnn, "SELECT MAX(FATIRS_NO) FROM " + UstTablo))
             {
-                return Convert.ToString(cmd.ExecuteScalar()) ?? "";
+                return Convert.ToString(KayitYazici.Calistir(sirket, cnn, null, "SELECT MAX(FATIRS_NO) FROM " + UstTablo + " WHERE Cari_Kodu = @p0", Ust.Cari_Kodu));
             }
         }
 
