@@ -369,9 +369,9 @@ namespace NetOpenX50
         }
 
         /// <summary>
-        /// Writes the receipt: a new one gets its number (from the empty series when none was given), a loaded one
-        /// is updated, its removed lines deleted and its serials rewritten. False with HataKodu/HataMesaji when it
-        /// is not valid.
+        /// Writes the receipt: a new one gets its number (from the empty series when none was given), one without a
+        /// date the day's date, a loaded one is updated, its removed lines deleted and its serials rewritten. False
+        /// with HataKodu/HataMesaji when it is not valid.
         /// </summary>
         public bool Kaydet()
         {
@@ -388,6 +388,7 @@ namespace NetOpenX50
             {
                 return Hata(4, "Kalem stok kodu boş.");
             }
+            UretSon_Tarih = UretSon_Tarih ?? DateTime.Today;
             using (DbConnection cnn = sirket.Baglan())
             using (DbTransaction tr = TransactSupport ? cnn.BeginTransaction() : null)
             {

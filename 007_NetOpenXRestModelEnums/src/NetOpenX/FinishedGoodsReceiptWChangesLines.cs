@@ -25,9 +25,10 @@ namespace NetOpenX.Rest.Model.NetOpenX
             ModelCommon.FromCom(this, com);
         }
 
+        /// <summary>Fills a new line: what the line does not give (its warehouse) stays as the kernel made it, the receipt's.</summary>
         public void ToCom(ref SerbestUSKKalem com)
         {
-            ModelCommon.ToCom(this, com, false);
+            ModelCommon.ToCom(this, com, true);
         }
 
         public void ToComUpdated(ref SerbestUSKKalem com)
