@@ -73,7 +73,7 @@ namespace NetOpenX50
             }
         }
 
-        /// <summary>Writes the cell movements; each line's cell quantities must not exceed its quantity.</summary>
+        /// <summary>Writes the cell movements; each line's cell quantities, with those of earlier slips, must not exceed its quantity.</summary>
         public void HareketleriIsle()
         {
             using (DbConnection cnn = sirket.Baglan())
@@ -81,7 +81,9 @@ namespace NetOpenX50
             {
                 foreach (DepoHareket h in hareketler)
                 {
-                    if (h.Kalemler.Sum(k => k.Miktar) > h.Miktar + 1e-9)
+                    object onceki = KayitYazici.Calistir(sirket, cnn, tx, "SELECT SUM(MIKTAR) FROM TBLHUCREHAR WHERE BELGE_TIPI = @p0 AND BELGE_NO = @p1"
+                        + " AND (CARI_KOD = @p2 OR (CARI_KOD IS NULL AND @p2 IS NULL)) AND KALEM_SIRA = @p3", (int)BelgeTipi, BelgeNo, CariKod, h.Sira);
+                    if (Convert.ToDouble(onceki) + h.Kalemler.Sum(k => k.Miktar) > h.Miktar + 1e-9)
                     {
                         throw new InvalidOperationException($"Hücre miktarları kalem miktarını aşıyor: {h.StokKodu}");
                     }
