@@ -69,10 +69,10 @@ namespace Program.Tests.Rest
                     + "\"Tahsilats\":[{\"TahsilatTipi\":\"N\",\"Tutar\":50}]}"));
                 Assert.StartsWith("EFA" + DateTime.Now.Year, (string)res["Data"]["FatUst"]["FATIRS_NO"]);
                 JArray k = (JArray)res["Data"]["Kalems"];
-                Assert.Equal(new[] { "K1", "S1", "S2", "S2" }, k.Select(x => (string)x["StokKodu"]));
-                Assert.Equal(new[] { 3.0, 3.0, 6.0, 4.0 }, k.Select(x => (double)x["STra_GCMIK"]));
-                Assert.Equal("K1", (string)k[2]["KOLI_KODU"]);
-                Assert.Equal(10.0, (double)k[3]["STra_TUTAR"], 2);
+                Assert.Equal(new[] { "S1", "S2", "S2" }, k.Select(x => (string)x["StokKodu"]));
+                Assert.Equal(new[] { 3.0, 6.0, 4.0 }, k.Select(x => (double)x["STra_GCMIK"]));
+                Assert.Equal(new[] { "K1", "K1", null }, k.Select(x => (string)x["KOLI_KODU"]));
+                Assert.Equal(10.0, (double)k[2]["STra_TUTAR"], 2);
                 Assert.Equal(50, (double)Ok(s.Call("POST", "Query", "{\"TSql\":\"SELECT Tutar FROM TBLFATTAHSILAT\"}"))["Data"].Single()["Tutar"]);
 
                 Assert.Contains("S9", (string)s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftSFat\",\"FatUst\":{\"FATIRS_NO\":\"X\",\"CariKod\":\"C1\"},\"Kalems\":[{\"StokKodu\":\"S9\"}]}")["ErrorDesc"]);
@@ -94,6 +94,28 @@ namespace Program.Tests.Rest
                 Assert.Equal("S1", (string)ambar["Data"].Single()["Kalems"].Single()["StokKodu"]);
                 Assert.Equal(0, (int)Ok(s.Call("GET", "ItemSlips", "\"ftLokalDepo\""))["TotalCount"]);
                 Assert.Equal("S2", (string)Ok(s.Call("GET", "ItemSlips/ftDepo;D1;"))["Data"]["Kalems"][1]["StokKodu"]);
+            }
+        }
+
+        [Fact]
+        public void WarehouseReceiptAndIssue_OfOneNumber_KeepTheirOwnLines()
+        {
+            using (RestSession s = Open())
+            {
+                Ok(s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftAmbarG\",\"FatUst\":{\"FATIRS_NO\":\"W1\"}," + Lines + "}"));
+                Ok(s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftAmbarC\",\"FatUst\":{\"FATIRS_NO\":\"W1\"}," + Lines.Replace("X1", "Y1") + "}"));
+                foreach (string tip in new[] { "ftAmbarG", "ftAmbarC" })
+                {
+                    JToken slip = Ok(s.Call("GET", "ItemSlips", $"\"{tip}\""))["Data"].Single();
+                    Assert.Equal(tip, (string)slip["FatUst"]["Tip"]);
+                    Assert.Equal(2, slip["Kalems"].Count());
+                    Assert.Equal(tip == "ftAmbarG" ? "X1" : "Y1", (string)Ok(s.Call("GET", $"ItemSlips/{tip};W1;"))["Data"]["Kalems"].Single(x => (string)x["StokKodu"] == "S2")["KalemSeri"].Single()["Seri1"]);
+                }
+                Ok(s.Call("DELETE", "ItemSlips/ftAmbarC;W1;"));
+                JArray kept = (JArray)Ok(s.Call("GET", "ItemSlips/ftAmbarG;W1;"))["Data"]["Kalems"];
+                Assert.Equal(new[] { "S1", "S2" }, kept.Select(x => (string)x["StokKodu"]));
+                Assert.Equal("X1", (string)kept[1]["KalemSeri"].Single()["Seri1"]);
+                Assert.Equal(new[] { "bir", "iki" }, kept[1]["SatirBaziAciks"].Select(x => (string)x));
             }
         }
 
