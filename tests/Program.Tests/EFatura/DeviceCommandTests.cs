@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -76,19 +78,29 @@ namespace Program.Tests.EFatura
         [Fact]
         public void GetDeviceInfoByPassword_ListsATokenThePinDoesNotOpenWithoutItsPrivateKeys()
         {
-            using (var token = new SoftHsmToken())
+            // A copy of the fixture's tokens with a second token beside it, so that SoftHSM is loaded in this process once.
+            var folder = ConsoleRunner.NewTempFolder();
+            try
             {
-                ConsoleRunner.RunTool("softhsm2-util", token.Environment, "--init-token", "--free", "--label", "OTHER", "--so-pin", "87654321", "--pin", "654321");
+                ConsoleRunner.RunTool("cp", null, "-r", Path.Combine(_token.Folder, "tokens"), folder);
+                var config = Path.Combine(folder, "softhsm2.conf");
+                File.WriteAllText(config, "directories.tokendir = " + Path.Combine(folder, "tokens") + "\nobjectstore.backend = file\nlog.level = ERROR\n");
+                var environment = new Dictionary<string, string> { { "SOFTHSM2_CONF", config } };
+                ConsoleRunner.RunTool("softhsm2-util", environment, "--init-token", "--free", "--label", "OTHER", "--so-pin", "87654321", "--pin", "654321");
 
-                var result = ConsoleRunner.RunAndDecode<GetDeviceInfoResult>(token.Environment, "getdeviceinfobypassword", SoftHsmToken.LibraryPath, SoftHsmToken.Pin);
-                var noToken = ConsoleRunner.RunAndDecode<GetDeviceInfoResult>(token.Environment, "getdeviceinfobypassword", SoftHsmToken.LibraryPath, "111111");
+                var result = ConsoleRunner.RunAndDecode<GetDeviceInfoResult>(environment, "getdeviceinfobypassword", SoftHsmToken.LibraryPath, SoftHsmToken.Pin);
+                var noToken = ConsoleRunner.RunAndDecode<GetDeviceInfoResult>(environment, "getdeviceinfobypassword", SoftHsmToken.LibraryPath, "111111");
 
                 Assert.Equal(ResultCodes.Success, result.ResultCode);
                 Assert.Equal(2, result.DeviceInfo.Slots.Count);
-                Assert.Equal("signkey", result.DeviceInfo.Slots.Single(s => s.SlotId == token.SlotId).SignerPrivateKeys.Single().Label);
-                Assert.Empty(result.DeviceInfo.Slots.Single(s => s.SlotId != token.SlotId).SignerPrivateKeys);
+                Assert.Equal("signkey", result.DeviceInfo.Slots.Single(s => s.SlotId == _token.SlotId).SignerPrivateKeys.Single().Label);
+                Assert.Empty(result.DeviceInfo.Slots.Single(s => s.SlotId != _token.SlotId).SignerPrivateKeys);
                 Assert.Equal(ResultCodes.Error, noToken.ResultCode);
                 Assert.Contains("CKR_PIN_INCORRECT", noToken.ResultMessage);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
             }
         }
 
