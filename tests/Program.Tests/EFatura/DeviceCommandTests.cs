@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -83,9 +82,7 @@ namespace Program.Tests.EFatura
             try
             {
                 ConsoleRunner.RunTool("cp", null, "-r", Path.Combine(_token.Folder, "tokens"), folder);
-                var config = Path.Combine(folder, "softhsm2.conf");
-                File.WriteAllText(config, "directories.tokendir = " + Path.Combine(folder, "tokens") + "\nobjectstore.backend = file\nlog.level = ERROR\n");
-                var environment = new Dictionary<string, string> { { "SOFTHSM2_CONF", config } };
+                var environment = SoftHsmToken.Configure(folder);
                 ConsoleRunner.RunTool("softhsm2-util", environment, "--init-token", "--free", "--label", "OTHER", "--so-pin", "87654321", "--pin", "654321");
 
                 var result = ConsoleRunner.RunAndDecode<GetDeviceInfoResult>(environment, "getdeviceinfobypassword", SoftHsmToken.LibraryPath, SoftHsmToken.Pin);

@@ -21,9 +21,7 @@ namespace Program.Tests.EFatura
         {
             Folder = ConsoleRunner.NewTempFolder();
             Directory.CreateDirectory(Path.Combine(Folder, "tokens"));
-            var config = Path.Combine(Folder, "softhsm2.conf");
-            File.WriteAllText(config, "directories.tokendir = " + Path.Combine(Folder, "tokens") + "\nobjectstore.backend = file\nlog.level = ERROR\n");
-            Environment = new Dictionary<string, string> { { "SOFTHSM2_CONF", config } };
+            Environment = Configure(Folder);
 
             var init = ConsoleRunner.RunTool("softhsm2-util", Environment, "--init-token", "--free", "--label", "EFTEST", "--so-pin", "87654321", "--pin", Pin);
             SlotId = unchecked((int)uint.Parse(Regex.Match(init, @"slot (\d+)").Groups[1].Value));
@@ -35,7 +33,15 @@ namespace Program.Tests.EFatura
             ConsoleRunner.RunTool("openssl", null, "pkcs8", "-topk8", "-nocrypt", "-in", key, "-out", key + ".p8");
             ConsoleRunner.RunTool("softhsm2-util", Environment, "--import", key + ".p8", "--token", "EFTEST", "--label", "signkey", "--id", "01", "--pin", Pin);
             Certificate = File.ReadAllBytes(cert);
-            WriteCertificate(config);
+            WriteCertificate(Environment["SOFTHSM2_CONF"]);
+        }
+
+        /// <summary>Writes a SoftHSM configuration for the tokens in folder/tokens; gives the environment that names it.</summary>
+        public static Dictionary<string, string> Configure(string folder)
+        {
+            var config = Path.Combine(folder, "softhsm2.conf");
+            File.WriteAllText(config, "directories.tokendir = " + Path.Combine(folder, "tokens") + "\nobjectstore.backend = file\nlog.level = ERROR\n");
+            return new Dictionary<string, string> { { "SOFTHSM2_CONF", config } };
         }
 
         public string Folder { get; }
