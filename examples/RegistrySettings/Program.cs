@@ -76,7 +76,7 @@ namespace RegistrySettings
             }
             else
             {
-                Console.WriteLine("Kullanım: NRegistry.exe save <etiket> <kütüphane> <slot> <pin> [<sertifika> <özel anahtar> <açık anahtar> [<entegratör şifresi>]]");
+                Console.WriteLine("Kullanım: RegistrySettings.exe save <etiket> <kütüphane> <slot> <pin> [<sertifika> <özel anahtar> <açık anahtar> [<entegratör şifresi>]]");
                 Console.WriteLine("          | get <etiket> | list | setup | delete <etiket> | settings <etiket>");
                 return 2;
             }

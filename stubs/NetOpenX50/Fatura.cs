@@ -275,7 +275,20 @@ namespace NetOpenX50
                 k.STra_ACIK = ust.CariKod;
                 k.C_YEDEK6 = YedekIsareti(FaturaTip);
                 k.STra_TAR = k.STra_TAR ?? ust.Tarih;
-                KayitYazici.Ekle(sirket, cnn, tx, KalemTablo, Alanlar(k));
+                Dictionary<string, object> satir = Alanlar(k);
+                if (!Siparis(FaturaTip))
+                {
+                    // A document line in TBLSTHAR is a stock movement too: ItemTransactions reads its movement columns.
+                    satir["STOK_KODU"] = k.StokKodu;
+                    satir["STHAR_TARIH"] = k.STra_TAR;
+                    satir["STHAR_GCMIK"] = k.STra_GCMIK;
+                    satir["STHAR_NF"] = k.STra_NF;
+                    satir["FISNO"] = ust.FATIRS_NO;
+                    satir["STHAR_FTIRSIP"] = k.STra_FTIRSIP;
+                    satir["STHAR_CARIKOD"] = ust.CariKod;
+                    satir["STHAR_GCKOD"] = SatisTarafi(FaturaTip) || FaturaTip == TFaturaTip.ftAmbarC ? "C" : "G";
+                }
+                KayitYazici.Ekle(sirket, cnn, tx, KalemTablo, satir);
                 foreach (KalemSeri s in k.Seriler)
                 {
                     Dictionary<string, object> d = Alanlar(s);
@@ -407,7 +420,7 @@ namespace NetOpenX50
                     a[0] = t[0] == UstTablo ? TipKodu(FaturaTip) : KalemTipKodu(FaturaTip);
                     string sql = numara == null
                         ? $"DELETE FROM {t[0]} WHERE {Anahtar(t[1], t[2], t[3], t[4])}"
-                        : $"UPDATE {t[0]} SET {t[2]} = @p4, {t[3]} = @p5 WHERE {Anahtar(t[1], t[2], t[3], t[4])}";
+                        : $"UPDATE {t[0]} SET {t[2]} = @p4, {t[3]} = @p5{(t[0] == "TBLSTHAR" ? ", FISNO = @p4, STHAR_CARIKOD = @p5" : "")} WHERE {Anahtar(t[1], t[2], t[3], t[4])}";
                     KayitYazici.Calistir(sirket, cnn, tx, sql, numara == null ? a : a.Concat(new object[] { numara, cariKod }).ToArray());
                 }
                 if (!string.IsNullOrEmpty(ust.KAYNAK_BELGE_NO))

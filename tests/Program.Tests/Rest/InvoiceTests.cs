@@ -56,6 +56,11 @@ namespace Program.Tests.Rest
                 JObject read = Ok(s.Call("GET", "ItemSlips/ftSFat;A00000000000001;C1"));
                 Assert.Equal("S2", (string)read["Data"]["Kalems"][1]["StokKodu"]);
                 Assert.False((bool)s.Call("GET", "ItemSlips/ftSFat;A00000000000009;C1")["IsSuccessful"]);
+
+                JToken moves = Ok(s.Call("GET", "ItemTransactions"))["Data"];
+                Assert.Equal(4, moves.Count());
+                Assert.Equal(new[] { "S2", "A00000000000001", "C" }, new[] { "STOK_KODU", "FISNO", "STHAR_GCKOD" }.Select(c => (string)moves[1][c]));
+                Assert.Equal(1.0, (double)moves[1]["STHAR_GCMIK"]);
             }
         }
 
