@@ -120,8 +120,8 @@ namespace Dorlevel.EFatura.DataObjects.Repository
                         tblearsiv.YEDEK2 = rdr["YEDEK2"] == DBNull.Value ? null : rdr["YEDEK2"].ToString().ConvertToTurkish();
                         tblearsiv.YEDEK3 = rdr["YEDEK3"] == DBNull.Value ? nullId : Convert.ToInt32(rdr["YEDEK3"]);
                         tblearsiv.YEDEK4 = rdr["YEDEK4"] == DBNull.Value ? nullId : Convert.ToInt32(rdr["YEDEK4"]);
-                        tblearsiv.YEDEK5 = rdr["YEDEK5"] == DBNull.Value ? nulltaxrate : Convert.ToInt32(rdr["YEDEK5"]);
-                        tblearsiv.YEDEK6 = rdr["YEDEK6"] == DBNull.Value ? nulltaxrate : Convert.ToInt32(rdr["YEDEK6"]);
+                        tblearsiv.YEDEK5 = rdr["YEDEK5"] == DBNull.Value ? nulltaxrate : Convert.ToSingle(rdr["YEDEK5"]);
+                        tblearsiv.YEDEK6 = rdr["YEDEK6"] == DBNull.Value ? nulltaxrate : Convert.ToSingle(rdr["YEDEK6"]);
                         tblearsiv.YEDEK7 = rdr["YEDEK7"] == DBNull.Value ? nullDate : (DateTime?)rdr["YEDEK7"];
                         tblearsiv.YEDEK8 = rdr["YEDEK8"] == DBNull.Value ? nullDate : (DateTime?)rdr["YEDEK8"];
                         tblearsiv.YEDEK9 = rdr["YEDEK9"] == DBNull.Value ? null : rdr["YEDEK9"].ToString().ConvertToTurkish();
@@ -695,8 +695,8 @@ namespace Dorlevel.EFatura.DataObjects.Repository
                         tblearsiv.YEDEK2 = rdr["YEDEK2"] == DBNull.Value ? null : rdr["YEDEK2"].ToString().ConvertToTurkish();
                         tblearsiv.YEDEK3 = rdr["YEDEK3"] == DBNull.Value ? nullId : Convert.ToInt32(rdr["YEDEK3"]);
                         tblearsiv.YEDEK4 = rdr["YEDEK4"] == DBNull.Value ? nullId : Convert.ToInt32(rdr["YEDEK4"]);
-                        tblearsiv.YEDEK5 = rdr["YEDEK5"] == DBNull.Value ? nulltaxrate : Convert.ToInt32(rdr["YEDEK5"]);
-                        tblearsiv.YEDEK6 = rdr["YEDEK6"] == DBNull.Value ? nulltaxrate : Convert.ToInt32(rdr["YEDEK6"]);
+                        tblearsiv.YEDEK5 = rdr["YEDEK5"] == DBNull.Value ? nulltaxrate : Convert.ToSingle(rdr["YEDEK5"]);
+                        tblearsiv.YEDEK6 = rdr["YEDEK6"] == DBNull.Value ? nulltaxrate : Convert.ToSingle(rdr["YEDEK6"]);
                         tblearsiv.YEDEK7 = rdr["YEDEK7"] == DBNull.Value ? nullDate : (DateTime?)rdr["YEDEK7"];
                         tblearsiv.YEDEK8 = rdr["YEDEK8"] == DBNull.Value ? nullDate : (DateTime?)rdr["YEDEK8"];
                         tblearsiv.YEDEK9 = rdr["YEDEK9"] == DBNull.Value ? null : rdr["YEDEK9"].ToString().ConvertToTurkish();
