@@ -184,8 +184,8 @@ namespace Dorlevel.EFatura.DataObjects.Repository
                         efatura.YEDEK2 = dr["YEDEK2"] == DBNull.Value ? null : dr["YEDEK2"].ToString().ConvertToTurkish();
                         efatura.YEDEK3 = dr["YEDEK3"] == DBNull.Value ? inckeyvalue : Convert.ToInt32(dr["YEDEK3"]);
                         efatura.YEDEK4 = dr["YEDEK4"] == DBNull.Value ? inckeyvalue : Convert.ToInt32(dr["YEDEK4"]);
-                        efatura.YEDEK5 = dr["YEDEK5"] == DBNull.Value ? floatValue : Convert.ToInt32(dr["YEDEK5"]);
-                        efatura.YEDEK6 = dr["YEDEK6"] == DBNull.Value ? floatValue : Convert.ToInt32(dr["YEDEK6"]);
+                        efatura.YEDEK5 = dr["YEDEK5"] == DBNull.Value ? floatValue : Convert.ToSingle(dr["YEDEK5"]);
+                        efatura.YEDEK6 = dr["YEDEK6"] == DBNull.Value ? floatValue : Convert.ToSingle(dr["YEDEK6"]);
                         efatura.YEDEK7 = dr["YEDEK7"] == DBNull.Value ? datenullvalue : (DateTime?)dr["YEDEK7"];
                         efatura.YEDEK8 = dr["YEDEK8"] == DBNull.Value ? datenullvalue : (DateTime?)dr["YEDEK8"];
                         efatura.YEDEK9 = dr["YEDEK9"] == DBNull.Value ? null : dr["YEDEK9"].ToString().ConvertToTurkish();
@@ -288,8 +288,8 @@ namespace Dorlevel.EFatura.DataObjects.Repository
                         efatura.YEDEK2 = dr["YEDEK2"] == DBNull.Value ? null : dr["YEDEK2"].ToString().ConvertToTurkish();
                         efatura.YEDEK3 = dr["YEDEK3"] == DBNull.Value ? inckeyvalue : Convert.ToInt32(dr["YEDEK3"]);
                         efatura.YEDEK4 = dr["YEDEK4"] == DBNull.Value ? inckeyvalue : Convert.ToInt32(dr["YEDEK4"]);
-                        efatura.YEDEK5 = dr["YEDEK5"] == DBNull.Value ? floatValue : Convert.ToInt32(dr["YEDEK5"]);
-                        efatura.YEDEK6 = dr["YEDEK6"] == DBNull.Value ? floatValue : Convert.ToInt32(dr["YEDEK6"]);
+                        efatura.YEDEK5 = dr["YEDEK5"] == DBNull.Value ? floatValue : Convert.ToSingle(dr["YEDEK5"]);
+                        efatura.YEDEK6 = dr["YEDEK6"] == DBNull.Value ? floatValue : Convert.ToSingle(dr["YEDEK6"]);
                         efatura.YEDEK7 = dr["YEDEK7"] == DBNull.Value ? datenullvalue : (DateTime?)dr["YEDEK7"];
                         efatura.YEDEK8 = dr["YEDEK8"] == DBNull.Value ? datenullvalue : (DateTime?)dr["YEDEK8"];
                         efatura.YEDEK9 = dr["YEDEK9"] == DBNull.Value ? null : dr["YEDEK9"].ToString().ConvertToTurkish();
