@@ -375,7 +375,7 @@ namespace Dorlevel.EFatura.DataObjects
 
         public static readonly string InserEfatKalemNote = "INSERT INTO {0}TBLEFATKALEMNOTES(EFATMASINC,INVOICELINEID,TAG,CAPTION,DESCRIPTION,NOTE) VALUES (@EFATMASINC,@INVOICELINEID,@TAG,@CAPTION,@DESCRIPTION,@NOTE)";
 
-        public static readonly string GetEArsivProfileId = "SELECT PATH FROM TBLEARSIVPRM WHERE SUBE_KODU=@SUBE_KODU";
+        public static readonly string GetEArsivProfileId = "SELECT PATH FROM {0}TBLEARSIVPRM WHERE SUBE_KODU=@SUBE_KODU";
 
         /// <summary>
         /// Updates every reply row with this YANITID.
