@@ -145,6 +145,8 @@ namespace Dorlevel.EFatura.DataObjects
                             // and the zip archive to the second.
                             string xmlTempUtf = GetTempFileName("xml");
                             string xmlTempBinary = GetTempFileName("zip");
+                            try
+                            {
                             // UTF8Encoding(false) writes UTF-8 without a byte order mark.
                             using (var stream = new XmlTextWriter(xmlTempUtf, new UTF8Encoding(false)))
                             {
@@ -179,8 +181,12 @@ namespace Dorlevel.EFatura.DataObjects
                             // The parameter value is the whole zip file's bytes, read after the
                             // archive stream has been closed.
                             tempParameter.Value = File.ReadAllBytes(xmlTempBinary);
-                            File.Delete(xmlTempUtf);
-                            File.Delete(xmlTempBinary);
+                            }
+                            finally
+                            {
+                                File.Delete(xmlTempUtf);
+                                File.Delete(xmlTempBinary);
+                            }
 
                         }
                     }
