@@ -62,6 +62,7 @@ namespace EFaturaContracts.Pkcs
         {
             _cryptokiVersion = ConvertUtils.CkVersionToString(ck_info.CryptokiVersion);
             _manufacturerId = ConvertUtils.BytesToUtf8String(ck_info.ManufacturerId, true);            
+            _flags = (uint)ck_info.Flags;
             _libraryDescription = ConvertUtils.BytesToUtf8String(ck_info.LibraryDescription, true);
             _libraryVersion = ConvertUtils.CkVersionToString(ck_info.LibraryVersion);
         }
