@@ -289,7 +289,10 @@ namespace NetOpenX.Rest.Dorlevel
                 {
                     cri.TransactSupport = false;
                 }
-                cri.kayitOku(NetOpenX50.TOkumaTipi.oktYorumsuz, $"CASABIT.CARI_KOD='{Id?.ToString().Replace("'", "''")}'");
+                if (!cri.kayitOku(NetOpenX50.TOkumaTipi.oktYorumsuz, $"CASABIT.CARI_KOD='{Id?.ToString().Replace("'", "''")}'"))
+                {
+                    throw new Exception("Cari record not found");
+                }
                 cri.kayitOku(NetOpenX50.TOkumaTipi.oktDuzenleme);
 
                 cri.kayitSil();
