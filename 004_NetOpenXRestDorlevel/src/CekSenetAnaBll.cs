@@ -60,7 +60,9 @@ namespace NetOpenX.Rest.Dorlevel
                                 // CheckAndPNotesMainParam. This loop therefore rebuilds Id for
                                 // each distinct SC_ALB_NO before the call.
                                 Id = type + ";" + row[distinctFieldName];
-                                lstObj.Add(GetInternalById().Data);
+                                var batch = GetInternalById();
+                                if (!batch.IsSuccessful) throw new Exception("Batch could not be read: " + row[distinctFieldName]);
+                                lstObj.Add(batch.Data);
                             }
                         }
                     }
@@ -142,6 +144,8 @@ namespace NetOpenX.Rest.Dorlevel
                 {
                     foreach (var item in Data.Evraklar)
                     {
+                        DisposeComObject(comObject2);
+                        comObject2 = null;
                         comObject2 = comObject.EvrakYeni();
                         item.ToCom(ref comObject2);
                     }
