@@ -100,9 +100,10 @@ namespace NetOpenX.Rest.Dorlevel
             // HandleId runs outside the try, so a malformed Id throws to the caller instead of
             // returning an error result.
             HandleId();
+            NetOpenX.Rest.Core.DB.Conn conn = null;
             try
             {
-                NetOpenX.Rest.Core.DB.Conn conn = GetConnection();
+                conn = GetConnection();
 
                 //Bellege ait Header
                 string cmd = Query.GenerateSingleQuery(typeof(NetOpenX.Rest.Model.NetOpenX.StatementsHeader), Id);
@@ -139,6 +140,14 @@ namespace NetOpenX.Rest.Dorlevel
             catch (Exception ex)
             {
                 return new TResult<NetOpenX.Rest.Model.NetOpenX.StatementsHeader>(NetOpenX.Rest.Core.Helper.ErrorHelper.ErrorCode.GeneralSql, ex);
+            }
+            finally
+            {
+                // conn is still null when GetConnection throws.
+                if (conn.isAssigned())
+                {
+                    conn.Dispose();
+                }
             }
         }
 
@@ -270,11 +279,15 @@ namespace NetOpenX.Rest.Dorlevel
                 {
                     // DekontTip must be set. A null value throws and fails the call before Tamamla
                     // runs.
+                    DisposeComObject(dekont);
+                    dekont = null;
                     dekont = dekomas.KalemEkle(k.DekontTip.Value);
                     k.ToCom(ref dekont);
                 }
             }
             dekomas.Tamamla();
+            DisposeComObject(dekont);
+            dekont = null;
 
             // The header and lines are read back from the completed document, so the response
             // shows saved values, such as the number drawn by YeniNumaraAl, rather than the
@@ -284,7 +297,15 @@ namespace NetOpenX.Rest.Dorlevel
             for (int i = 0; i < dekomas.KalemAdedi; i++)
             {
                 Statements k = new Statements();
-                k.ToJson(dekomas.Kalem(i));
+                var line = dekomas.Kalem(i);
+                try
+                {
+                    k.ToJson(line);
+                }
+                finally
+                {
+                    DisposeComObject(line);
+                }
                 ks.Add(k);
             }
             Data.Kalemler = ks;
