@@ -45,7 +45,11 @@ namespace NetOpenX.Rest.Dorlevel
                         {
                             hucreHareket = depoHareket.YeniHucreHareketKalem(w.HucreKodu);
                             w.ToCom(ref hucreHareket);
+                            DisposeComObject(hucreHareket);
+                            hucreHareket = null;
                         }
+                        DisposeComObject(depoHareket);
+                        depoHareket = null;
                     }
                 }
 
@@ -67,9 +71,14 @@ namespace NetOpenX.Rest.Dorlevel
                     for (int j = 0; j < depoHareket.HucreHareketAdedi; j++)
                     {
                         DynWarehsSlipCellLines dhh = new DynWarehsSlipCellLines();
-                        dhh.ToJson(depoHareket.get_HucreHareketKalem(j));
+                        hucreHareket = depoHareket.get_HucreHareketKalem(j);
+                        dhh.ToJson(hucreHareket);
                         dh.HucreHareketKalems.Add(dhh);
+                        DisposeComObject(hucreHareket);
+                        hucreHareket = null;
                     }
+                    DisposeComObject(depoHareket);
+                    depoHareket = null;
                 }
 
                 return new TResult<NetOpenX.Rest.Model.NetOpenX.DynamicWarehsSlips>(dch, Query.qpm);
@@ -80,7 +89,7 @@ namespace NetOpenX.Rest.Dorlevel
             }
             finally
             {
-                // Only the last line object and the last cell line object are still held here.
+                // Only a line object or cell line object still held when an error occurred remains here.
                 DisposeComObject(hucreHareket);
                 DisposeComObject(depoHareket);
                 DisposeComObject(depo);
