@@ -196,7 +196,8 @@ namespace NetOpenX.Rest.Dorlevel
                 doviz = Auth.NKernel.yeniDoviz(Auth.NSirket);
                 if (UseTrans) doviz.TransactSupport = false;
 
-                doviz.kayitOku(TOkumaTipi.otAc, $"DORLEVEL..KUR.SIRA={sira}");
+                if (!doviz.kayitOku(TOkumaTipi.otAc, $"DORLEVEL..KUR.SIRA={sira}"))
+                    return new TResult<string>(ErrorHelper.ErrorCode.E102, new Exception("Record not found."));
                 // The first record of the opened selection is the one that gets deleted.
                 doviz.kayitOku(TOkumaTipi.otIlk, "");
 
