@@ -169,6 +169,10 @@ namespace NetOpenX.Rest.Dorlevel
                     {
                         // Each detail line gets exactly one extension record, created right after
                         // it.
+                        DisposeComObject(ek);
+                        ek = null;
+                        DisposeComObject(detay);
+                        detay = null;
                         detay = fis.detayYeni();
                         x.ToCom(ref detay);
 
@@ -275,10 +279,14 @@ namespace NetOpenX.Rest.Dorlevel
         {
             info.ToJson(fis);
 
-            // detay and ek are overwritten on each pass. The caller's finally releases only what
-            // the refs hold after the last pass.
+            // detay and ek are released and overwritten on each pass. The caller's finally releases
+            // what the refs hold after the last pass.
             for (int i = 0; i < fis.detaySayisi(); i++)
             {
+                DisposeComObject(ek);
+                ek = null;
+                DisposeComObject(detay);
+                detay = null;
                 detay = fis.detayOku(i);
                 ek = detay.detayEkOku();
 
