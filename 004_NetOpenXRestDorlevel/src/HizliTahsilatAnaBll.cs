@@ -106,6 +106,8 @@ namespace NetOpenX.Rest.Dorlevel
                     foreach (MixedReceipts post in Data.Tahsilats)
                     {
                         // Every line is added before kayitYeni so it is saved with the header.
+                        DisposeComObject(oHizliTahsilat);
+                        oHizliTahsilat = null;
                         oHizliTahsilat = HizliTahsilatAnaNSnesne.tahsilatYeni();
                         post.ToCom(ref oHizliTahsilat);
                     }
