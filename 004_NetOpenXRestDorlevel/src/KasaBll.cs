@@ -47,7 +47,11 @@ namespace NetOpenX.Rest.Dorlevel
                             // its SIRA column, and entries it cannot find (null) are skipped.
                             // Otherwise the row is mapped directly.
                             if (Query.qpm.IsExpandLevelFull)
+                            {
+                                DisposeComObject(kasa);
+                                kasa = null;
                                 ozkaynak = GetByIdFromNox(k["SIRA"].ToString(), ref kasa);
+                            }
                             else
                                 ozkaynak.ToJson(k);
                             if(ozkaynak.isAssigned())
@@ -118,6 +122,8 @@ namespace NetOpenX.Rest.Dorlevel
                     {
                         yeniKasaKdv = kasa.KasaKalemYeni();
                         kdv.ToCom(ref yeniKasaKdv);
+                        DisposeComObject(yeniKasaKdv);
+                        yeniKasaKdv = null;
                     }
 
                 // C, F, M, T and B run through Islem. E and S run through CSKOdeme.
@@ -197,9 +203,10 @@ namespace NetOpenX.Rest.Dorlevel
                 if (UseTrans)
                     kasa.TransactSupport = false;
                 // This is the same two-step read as GetByIdFromNox: open with the SIRA filter,
-                // then read the next record. kiSil runs after both reads.
-                kasa.kayitOku(NetOpenX50.TOkumaTipi.tpForUpdate, $@"SIRA={sira}");
-                kasa.kayitOku(NetOpenX50.TOkumaTipi.tpSonrakiKayit);
+                // then read the next record. kiSil runs only when both reads succeed.
+                if (!kasa.kayitOku(NetOpenX50.TOkumaTipi.tpForUpdate, $@"SIRA={sira}") ||
+                    !kasa.kayitOku(NetOpenX50.TOkumaTipi.tpSonrakiKayit))
+                    return new DTO.TResult<string>(ErrorHelper.ErrorCode.ERR_GNRL_PREPARE, (Exception)null);
                 kasa.Islem(NetOpenX50.TKasaIslem.kiSil);
 
                 // On success Data is an empty string.
