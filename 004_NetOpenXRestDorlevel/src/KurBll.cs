@@ -231,7 +231,8 @@ namespace NetOpenX.Rest.Dorlevel
                 var keys = Id.Split(new[] { ';' });
 
 
-                kur.kayitOku(TOkumaTipi.oket_Anahtar, KeyFilter(keys));
+                if (!kur.kayitOku(TOkumaTipi.oket_Anahtar, KeyFilter(keys)))
+                    throw new Exception($"Record not found => {Id}");
                 kur.kayitOku(TOkumaTipi.oku_Ilk);
                 kur.kayitSil();
                 return new TResult<string>()
