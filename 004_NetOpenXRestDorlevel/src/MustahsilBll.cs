@@ -124,6 +124,8 @@ namespace NetOpenX.Rest.Dorlevel
                         // onto it.
                         mustahsilKalem = mustahsil.KalemEkle(kalem.Stra_Kod);
                         kalem.ToCom(ref mustahsilKalem);
+                        DisposeComObject(mustahsilKalem);
+                        mustahsilKalem = null;
                     }
                 }
 
@@ -146,7 +148,10 @@ namespace NetOpenX.Rest.Dorlevel
                 for (int i = 0; i < mustahsil.KalemAdedi; i++)
                 {
                     var kalem = new ProducerReceiptLines();
-                    kalem.ToJson(mustahsil.get_Kalem(i));
+                    mustahsilKalem = mustahsil.get_Kalem(i);
+                    kalem.ToJson(mustahsilKalem);
+                    DisposeComObject(mustahsilKalem);
+                    mustahsilKalem = null;
 
                     result.Kalems.Add(kalem);
                 }
