@@ -126,8 +126,9 @@ namespace NetOpenX.Rest.Dorlevel
                 com = Auth.NKernel.yeniProje(Auth.NSirket);
                 if (UseTrans) com.TransactSupport = false;
                 
-                com.kayitOku(NetOpenX50.TOkumaTipi.otAc, string.Format(@"PROJE_KODU='{0}'", string.Concat(Id).Replace("'", "''")));
-                com.kayitOku(NetOpenX50.TOkumaTipi.otIlk, "");
+                if (!com.kayitOku(NetOpenX50.TOkumaTipi.otAc, string.Format(@"PROJE_KODU='{0}'", string.Concat(Id).Replace("'", "''")))
+                    || !com.kayitOku(NetOpenX50.TOkumaTipi.otIlk, ""))
+                    return new TResult<Project>(null, Query.qpm) { IsSuccessful = false };
 
                 Data.ToComUpdated(ref com);
                 
@@ -153,8 +154,9 @@ namespace NetOpenX.Rest.Dorlevel
             {
                 com = Auth.NKernel.yeniProje(Auth.NSirket);
                 if (UseTrans) com.TransactSupport = false;
-                com.kayitOku(NetOpenX50.TOkumaTipi.otAc, string.Format(@"PROJE_KODU='{0}'", string.Concat(Id).Replace("'", "''")));
-                com.kayitOku(NetOpenX50.TOkumaTipi.otIlk, "");
+                if (!com.kayitOku(NetOpenX50.TOkumaTipi.otAc, string.Format(@"PROJE_KODU='{0}'", string.Concat(Id).Replace("'", "''")))
+                    || !com.kayitOku(NetOpenX50.TOkumaTipi.otIlk, ""))
+                    return new TResult<string>() { IsSuccessful = false };
                 com.kayitSil();
                 return new TResult<string>() { Data = "" };
                 
