@@ -167,7 +167,7 @@ namespace NetOpenX.Rest.Dorlevel
             isSelectStatement = false;
             var parser = new TSql110Parser(false);
 
-            using (System.IO.StringReader rdr = new System.IO.StringReader(queryString))
+            using (System.IO.StringReader rdr = new System.IO.StringReader(queryString ?? string.Empty))
             {
                 IList<ParseError> parseErrors = null;
                 var script = parser.Parse(rdr, out parseErrors) as TSqlScript;
