@@ -238,7 +238,7 @@ namespace NetOpenX.Rest.Dorlevel
                 // slip header end
 
                 if (!(resData.AltRecKullan.isAssigned() && ModelCommon.GetValue(resData.AltRecKullan)))
-                    resData.AltRecKullan = null;
+                    resData.AltRecNo = null;
 
                 resData.BAKIYE_DEPO = null;
 
