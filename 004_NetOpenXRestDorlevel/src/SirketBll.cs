@@ -94,8 +94,11 @@ namespace NetOpenX.Rest.Dorlevel
                 {
                     rs.Ac(Query.GenerateSingleQuery(typeof(CompaniesInfo), Id));
 
-                    res = new CompaniesInfo();
-                    res.ToJson(rs);
+                    if (!rs.EOF)
+                    {
+                        res = new CompaniesInfo();
+                        res.ToJson(rs);
+                    }
                 }
 
                 return new DTO.TResult<CompaniesInfo> { Data = res };
