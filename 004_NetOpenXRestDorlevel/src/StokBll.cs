@@ -145,8 +145,8 @@ namespace NetOpenX.Rest.Dorlevel
 
                 stokTmlBlg = stok.TemelBilgi();
                 stokEkBlg = stok.EkBilgi();
-                Data.StokTemelBilgi.ToJson(stokTmlBlg);
-                Data.StokEkBilgi.ToJson(stokEkBlg);
+                if (Data.StokTemelBilgi.isAssigned()) Data.StokTemelBilgi.ToJson(stokTmlBlg);
+                if (Data.StokEkBilgi.isAssigned()) Data.StokEkBilgi.ToJson(stokEkBlg);
 
                 return new TResult<Items>(Data, Query.qpm);
             }
@@ -188,8 +188,8 @@ namespace NetOpenX.Rest.Dorlevel
                     stokTmlBlg = stok.TemelBilgi();
                     stokEkBlg = stok.EkBilgi();
 
-                    Data.StokEkBilgi.ToJson(stokEkBlg);
-                    Data.StokTemelBilgi.ToJson(stokTmlBlg);
+                    if (Data.StokEkBilgi.isAssigned()) Data.StokEkBilgi.ToJson(stokEkBlg);
+                    if (Data.StokTemelBilgi.isAssigned()) Data.StokTemelBilgi.ToJson(stokTmlBlg);
                 }
                 // If no card matches Id, nothing is written and the request Data is returned as
                 // sent.
@@ -220,7 +220,10 @@ namespace NetOpenX.Rest.Dorlevel
             {
                 stok = ((Stok)Auth.NKernel.yeniStok(Auth.NSirket));
                 if (UseTrans) stok.TransactSupport = false;
-                stok.kayitOku(TOkumaTipi.otAc, string.Format("STSABIT.STOK_KODU='{0}'", EscapeSqlValue(Id)));
+                if (!stok.kayitOku(TOkumaTipi.otAc, string.Format("STSABIT.STOK_KODU='{0}'", EscapeSqlValue(Id))))
+                {
+                    return new TResult<string>(ErrorHelper.ErrorCode.ERR_DORLEVEL, new Exception("No stock card matches the given code."));
+                }
                 stok.kayitOku(TOkumaTipi.otIlk, "");
                 stok.kayitSil();
                 return new TResult<string>() { Data = "" };
