@@ -47,7 +47,11 @@ namespace EFaturaConsole
                         return;
                     }
                     int slotId;
-                    int.TryParse(args[3], out slotId);
+                    if (!int.TryParse(args[3], out slotId))
+                    {
+                        Console.WriteLine("Wrong type of arguments");
+                        return;
+                    }
                     DeviceProvider.GetSlotInfo(args[1], args[2], slotId);
                     break;
 
