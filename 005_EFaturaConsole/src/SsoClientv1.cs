@@ -23,16 +23,19 @@ namespace EFaturaConsole
         protected override string Msg_ServiceFaulted() { return "SSO servis bağlantısında hata.."; }
         protected override string GetEndPointAddress()
         {
-            RegistryKey user32 = Registry.CurrentUser.OpenSubKey("HKEY_CURRENT_USER\\Software\\Classes\\VirtualStore\\MACHINE\\SOFTWARE\\Wow6432Node\\Dorlevel", true);
+            RegistryKey user32 = Registry.CurrentUser.OpenSubKey("Software\\Classes\\VirtualStore\\MACHINE\\SOFTWARE\\Wow6432Node\\Dorlevel", true);
             if (user32 != null)
-                Registry.CurrentUser.DeleteSubKey("HKEY_CURRENT_USER\\Software\\Classes\\VirtualStore\\MACHINE\\SOFTWARE\\Wow6432Node\\Dorlevel");
+            {
+                user32.Dispose();
+                Registry.CurrentUser.DeleteSubKeyTree("Software\\Classes\\VirtualStore\\MACHINE\\SOFTWARE\\Wow6432Node\\Dorlevel");
+            }
 
             object obj = null;
             var regBase32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
             RegistryKey userSso = regBase32.OpenSubKey("Software\\Dorlevel\\9.0");
             if (userSso != null)
                 obj = userSso.GetValue("Sso", null);
-            else if (regBase32.OpenSubKey("Software\\Dorlevel\\8.0") != null)
+            else if (SubKeyExists(regBase32, "Software\\Dorlevel\\8.0"))
             {
                 userSso = regBase32.OpenSubKey("Software\\Dorlevel\\8.0");
                 if (userSso != null)
@@ -44,6 +47,9 @@ namespace EFaturaConsole
                 if (userSso != null)
                     obj = userSso.GetValue("Sso", null);
             }
+            if (userSso != null)
+                userSso.Dispose();
+            regBase32.Dispose();
 
             if (obj == null)
             {
@@ -51,6 +57,11 @@ namespace EFaturaConsole
             }
 
             return "net.tcp://" + obj;
+        }
+        private static bool SubKeyExists(RegistryKey baseKey, string name)
+        {
+            using (var key = baseKey.OpenSubKey(name))
+                return key != null;
         }
         protected override ISsoServiceImpl CreateChannel(string addr, TimeSpan? operationTimeout)
         {
