@@ -184,7 +184,7 @@ namespace BaseAlgorithm
                                                     {
 
                                                         availTime = matchKv.Key.AvailableTimeList.GetNextAvailableTimeAfterTime(ji.EndDate);
-                                                        opr = matchKv.Key.SampleMachine.OperationAfterTime(availTime.StartTime);
+                                                        opr = availTime != null ? matchKv.Key.SampleMachine.OperationAfterTime(availTime.StartTime) : null;
                                                     }
                                                     else
                                                     {
@@ -238,7 +238,7 @@ namespace BaseAlgorithm
                                                     {
 
                                                         availTime = mac.AvailableTimeList.GetNextAvailableTimeAfterTime(ji.EndDate);
-                                                        opr = mac.SampleMachine.OperationAfterTime(availTime.StartTime);
+                                                        opr = availTime != null ? mac.SampleMachine.OperationAfterTime(availTime.StartTime) : null;
 
                                                     }
                                                     else
