@@ -601,7 +601,8 @@ namespace BaseAlgorithm
         private static DateTime GetPrevDateOfSubContractor(IMachine pMachine, IAvailableTimeList pAvailableTimeList, DateTime pDate, ISubcontractorLogistic preSubContractorLogistic)
         {
             DateTime result = pDate;
-            result = GetDateFromSubContractorLogisticAfterTime(preSubContractorLogistic, pDate);
+            if (preSubContractorLogistic != null)
+                result = GetDateFromSubContractorLogisticBeforeTime(preSubContractorLogistic, pDate);
             IAvailableTime nextAvailableTime = pAvailableTimeList.GetNextAvailableTimeAfterTime(result);
             if (nextAvailableTime != null)
             {
