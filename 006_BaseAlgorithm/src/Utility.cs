@@ -205,6 +205,8 @@ namespace BaseAlgorithm
                                             avtTmp1.EndTime = avtTmp2.EndTime;
                                             avtTmp1.EndDateForAvailability = avtTmp2.EndDateForAvailability;
                                         }
+                                        else
+                                            avtTmp1.EndTime = avtTmp2.EndTime;
                                     }
 
                                     avtTmp1.Quantity += avtTmp2.Quantity;
