@@ -352,7 +352,7 @@ namespace Algorithm
                 Utility.SiparistenOncelikOkunsun = Utils.GetOptionValue(ScheduleOptionList, "SiparistenOncelikOkunsun", true);
                 Utility.PlanKayitlarindanOncelikOkunsun = Utils.GetOptionValue(ScheduleOptionList, "PlanKayitlarindanOncelikOkunsun", true);
                 Utility.CheckMetarialRequirementPlan = Utils.GetOptionValue(ScheduleOptionList, "MRPTedarikPlaniDikkateAlinsin", true);
-                Utility.CheckPreReqQuantiy = Utils.GetOptionValue(ScheduleOptionList, "DontCheckPreReqQuantiy", false);
+                Utility.CheckPreReqQuantiy = !Utils.GetOptionValue(ScheduleOptionList, "DontCheckPreReqQuantiy", false);
                 Utility.PlanMaintenanceOfOutOfLifetimeOfProdResource = Utils.GetOptionValue(ScheduleOptionList, "OmruBitenKaynaginBakimPlaniYapilsin", true);
                 // Resource control is on for every policy except the one whose underlying value is
                 // 0.
@@ -428,7 +428,7 @@ namespace Algorithm
                                 // At most one pinned operation per machine is scheduled per call.
                                 // It is removed from FixOperationProdResourceMachineInfos so it is
                                 // not picked again.
-                                OperationProdResourceMachineInfo oprmiFrOp = OperationProdResourceMachineInfoList1.First();
+                                OperationProdResourceMachineInfo oprmiFrOp = OperationProdResourceMachineInfoList1.Where(x => x.TotalWorkerNeeds <= AvailableWorkerCount).First();
                                 List<OperationProdResourceMachineInfo> OperationProdResourceMachineInfoList2 = new List<OperationProdResourceMachineInfo>();
                                 OperationProdResourceMachineInfoList2.Add(oprmiFrOp);
                                 frstMac.ScheduleOperationProdResourceMachineInfoItem(OperationProdResourceMachineInfoList2);
