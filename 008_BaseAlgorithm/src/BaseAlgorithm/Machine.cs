@@ -67,12 +67,12 @@ namespace BaseAlgorithm
             }
             else
             {
-                // With no matching slot, the candidate waits until the last slot in the list ends.
-                // With no slots at all, the given time stands.
+                // With no matching slot, the candidate waits until the last slot in the list ends,
+                // unless the given time is later. With no slots at all, the given time stands.
                 boilerStartEndDateItem = BoilerStartEndDateList.LastOrDefault();
                 if (boilerStartEndDateItem != null)
                 {
-                    return boilerStartEndDateItem.EndDate;
+                    return boilerStartEndDateItem.EndDate > pAvailableTime ? boilerStartEndDateItem.EndDate : pAvailableTime;
                 }
                 else
                 {
@@ -453,7 +453,7 @@ namespace BaseAlgorithm
                                     // the new combination's items are merged in by code.
                                     foreach (ProdResourceClass currentOperationProdResourceLifeTime in opmiItem.ProdResourceItems)
                                     {
-                                        opmiNewItem.AddToProdResourceItems(currentOperationProdResourceLifeTime);
+                                        opmiNewItem.AddToProdResourceItems(CopyProdResourceClass(currentOperationProdResourceLifeTime));
                                         opmiNewItem.MachineItem.Priority = currentOperationProdResourceLifeTime.Priority;
                                     }
                                     foreach (ProdResourceClass ichildItem in iterItem)
@@ -465,7 +465,7 @@ namespace BaseAlgorithm
                                             prd.SetRequiredProdResourceCount(prd.RequiredProdResourceCount + 1, true);
                                         }
                                         else
-                                            opmiNewItem.AddToProdResourceItems(ichildItem);
+                                            opmiNewItem.AddToProdResourceItems(CopyProdResourceClass(ichildItem));
 
                                         opmiNewItem.MachineItem.Priority = ichildItem.Priority;
                                     }
@@ -632,6 +632,13 @@ namespace BaseAlgorithm
                         }
                 }
             }
+        }
+
+        private ProdResourceClass CopyProdResourceClass(ProdResourceClass pSource)
+        {
+            ProdResourceClass copy = new ProdResourceClass(pSource.ProdResource, 1, pSource.LifetimeConsumption, pSource.Priority, pSource.SetNo);
+            copy.SetRequiredProdResourceCount(pSource.RequiredProdResourceCount, true);
+            return copy;
         }
 
         public int getMachinePriorty()
