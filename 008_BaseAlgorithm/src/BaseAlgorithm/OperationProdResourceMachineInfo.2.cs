@@ -61,7 +61,7 @@ namespace BaseAlgorithm
                             secondItemScheduleInfo = Utils.GetLastScheduleInfoOnMachine(scheduleList, AvailableMachine.SampleMachine.Code, true);
                             // The operation before pEndTime overlaps if its last entry on this
                             // machine ends after pStartTime.
-                            if (secondItemScheduleInfo.EndDateForAvailability > pStartTime)
+                            if ((secondItemScheduleInfo != null) && (secondItemScheduleInfo.EndDateForAvailability > pStartTime))
                             {
                                 result = true;
                                 BaseTime = secondItemScheduleInfo.EndDateForAvailability;
@@ -610,8 +610,8 @@ namespace BaseAlgorithm
         /// production resource are free together. The machine's next window is the starting
         /// candidate, and each resource narrows it. When a resource's window starts at or after the
         /// candidate's end there is no overlap, so BaseTime moves to that window's start and the
-        /// whole search restarts. If the machine has no list or no window after BaseTime, a
-        /// zero-length window at BaseTime is returned rather than null.
+        /// whole search restarts. If the machine has no list or no window after BaseTime, null is
+        /// returned.
         /// </summary>
         public AvailableTimeClass IntersectAvailableTimeOfMachineAndProdResources(DateTime BaseTime, TScheduleInfoType ScheduleInfoType)
         {
@@ -739,7 +739,7 @@ namespace BaseAlgorithm
                                                         }
 
                                                         GivenTimeOfTheInterSection.StartTime = GivenTimeOfTheInterSection.StartTime > startTimeForEmp ? GivenTimeOfTheInterSection.StartTime : startTimeForEmp;
-                                                        GivenTimeOfTheInterSection.EndTime = GivenTimeOfTheInterSection.EndTime < endTimeForEmp ? maxDayIAT.EndTime : endTimeForEmp;
+                                                        GivenTimeOfTheInterSection.EndTime = GivenTimeOfTheInterSection.EndTime < endTimeForEmp ? GivenTimeOfTheInterSection.EndTime : endTimeForEmp;
                                                     }
                                                 }
                                                 catch (Exception ex)
@@ -751,7 +751,7 @@ namespace BaseAlgorithm
                                         else
                                         {
                                             GivenTimeOfTheInterSection.StartTime = GivenTimeOfTheInterSection.StartTime > startTimeForEmp ? GivenTimeOfTheInterSection.StartTime : startTimeForEmp;
-                                            GivenTimeOfTheInterSection.EndTime = GivenTimeOfTheInterSection.EndTime < endTimeForEmp ? maxDayIAT.EndTime : endTimeForEmp;
+                                            GivenTimeOfTheInterSection.EndTime = GivenTimeOfTheInterSection.EndTime < endTimeForEmp ? GivenTimeOfTheInterSection.EndTime : endTimeForEmp;
                                         }
                                         outOfLoopByEmpGR = true;
                                     }
@@ -789,14 +789,18 @@ namespace BaseAlgorithm
                                             // On overlap, the candidate start moves forward to the
                                             // later of the two starts.
                                             GivenTimeOfTheInterSection.StartTime = GivenTimeOfTheInterSection.StartTime > maxDayPRIAT.StartTime ? GivenTimeOfTheInterSection.StartTime : maxDayPRIAT.StartTime;
-                                            GivenTimeOfTheInterSection.EndTime = GivenTimeOfTheInterSection.EndTime < maxDayPRIAT.EndTime ? maxDayIAT.EndTime : maxDayPRIAT.EndTime;
+                                            GivenTimeOfTheInterSection.EndTime = GivenTimeOfTheInterSection.EndTime < maxDayPRIAT.EndTime ? GivenTimeOfTheInterSection.EndTime : maxDayPRIAT.EndTime;
                                         }
                                     }
                                 }
                             }
                         }
+                        else
+                            return null;
                         #endregion "mine"
                     }
+                    else
+                        return null;
                 }
                 return GivenTimeOfTheInterSection;
             }
