@@ -506,8 +506,8 @@ namespace BaseAlgorithm
                 bool tryAgain = false;
                 bool firstIteration = true;
 
-                // Declared outside the retry loop, so it is not set back to true when a pass
-                // repeats.
+                // Declared outside the retry loop; it is set back to true whenever placement
+                // starts again from the full quantity.
                 bool firstPartOfContinouosMachine = true;
                 #endregion
 
@@ -518,6 +518,7 @@ namespace BaseAlgorithm
                     tryAgain = false;
                     firstIteration = true;
 
+                    firstPartOfContinouosMachine = true;
                     double quantityAsWillAdd = ProductionOperationQuantity;
                     Dictionary<PreRequirementInfo, List<CandidateUsageClass>> curStepQueueForUse_ = new Dictionary<PreRequirementInfo, List<CandidateUsageClass>>();
                     ClonePreReqCadideJobUsageDic(curStepQueueForUse_, preReqCandidaJobUsageDic_);
@@ -641,9 +642,9 @@ namespace BaseAlgorithm
                         tryAgain = false;
 
                         var timeItems = FindIntersectAvailableTimesOfRuntime(candidateUsageMachineRunTimeCalculatedMilliSeconds, candidateUsageQuantityFinded, ref minDateCanStartWork, firstIteration, ref tryAgain, TScheduleInfoType.sitSchedule, firstPartOfContinouosMachine);
-                        // The flag is cleared before tryAgain is checked. So after a failed
-                        // search, and in every later pass, all batches use the second-part run
-                        // time and pass false to the search.
+                        // The flag is cleared after the first batch search. A failed search or a
+                        // new pass sets it back to true, so the restarted first batch again uses
+                        // the full run time.
                         if (firstPartOfContinouosMachine)
                             firstPartOfContinouosMachine = false;
                         if (!tryAgain)
@@ -712,6 +713,7 @@ namespace BaseAlgorithm
                         else
                         {
                             quantityAsWillAdd = ProductionOperationQuantity;
+                            firstPartOfContinouosMachine = true;
                             ResetCandidateJobUsageAndClearAvailableTimeItems(globalAvailableTimeItems, usedCandidates, curStepQueueForUsageList, ref firstIteration, curStepQueueForUse_, preReqCandidaJobUsageDic_);
                             continue;
                         }
