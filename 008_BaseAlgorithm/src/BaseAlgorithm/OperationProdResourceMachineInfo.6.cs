@@ -113,6 +113,11 @@ namespace BaseAlgorithm
                                             "FindCandidateJobUsageAndAvailableTimesForInfinitySubcontractor");
                                     }
                                 }
+                                else
+                                {
+                                    throw new BaseAlgorithmException("Makine ve kaynaklar için ortak uygun zaman bulunamadı",
+                                        "FindCandidateJobUsageAndAvailableTimesForInfinitySubcontractor");
+                                }
                             }
                             else
                             {
