@@ -1290,7 +1290,7 @@ namespace BaseAlgorithm
                                                     if (fSchInfo != null)
                                                     {
                                                         availableTime = d.Key.AvailableTimeList.GetNextAvailableTimeAfterTime(fSchInfo.EndDate);
-                                                        op = d.Key.SampleMachine.OperationAfterTime(availableTime.StartTime);
+                                                        op = availableTime != null ? d.Key.SampleMachine.OperationAfterTime(availableTime.StartTime) : null;
                                                     }
                                                     else
                                                     {
@@ -1338,7 +1338,7 @@ namespace BaseAlgorithm
                                                     if (fSchInfo != null)
                                                     {
                                                         availableTime = fMachineList.AvailableTimeList.GetNextAvailableTimeAfterTime(fSchInfo.EndDate);
-                                                        op = fMachineList.SampleMachine.OperationAfterTime(availableTime.StartTime);
+                                                        op = availableTime != null ? fMachineList.SampleMachine.OperationAfterTime(availableTime.StartTime) : null;
                                                     }
                                                     else
                                                     {
@@ -1612,7 +1612,7 @@ namespace BaseAlgorithm
                                                     {
                                                         gr.AddMachine(rbmpr);
                                                     }
-                                                    gr.AvailableTimeList.AddRange(oprmi.AvailableTimeItems.Where(x => x.StartTime < tmpEmpUsage.EndTime));
+                                                    gr.AvailableTimeList.AddRange(oprmi.AvailableTimeItems.Where(x => x.StartTime < tmpEmpUsage3.EndTime));
                                                     tmpEmpUsage3.Group = gr;
                                                     oprmi.Group = gr;
                                                 }
@@ -2915,7 +2915,7 @@ namespace BaseAlgorithm
             System.DateTime pDate, ISubcontractorLogistic preSubContractorLogistic)
         {
             System.DateTime tmpDate1 = pDate;
-            tmpDate1 = GetDateFromSubContractorLogisticAfterTime(preSubContractorLogistic, pDate);
+            tmpDate1 = GetDateFromSubContractorLogisticBeforeTime(preSubContractorLogistic, pDate);
             ScheduleDataModel.IAvailableTime availableTimeItem = pAvailableTimeList.GetNextAvailableTimeAfterTime(tmpDate1);
 
             if (availableTimeItem != null)
@@ -3444,6 +3444,7 @@ namespace BaseAlgorithm
                         try
                         {
 
+                            job = null;
                             IJob jobInterface = jobList.GetJob(i);
                             if (jobInterface != null)
                             {
