@@ -705,7 +705,7 @@ namespace BaseAlgorithm
                     if (availableList != null)
                     {
                         IAvailableTime time = availableList.GetNextAvailableTimeAfterTime(pMinStartTime);
-                        if (DateTime.Compare(time.StartTime, startTime) == -1)
+                        if (time != null && DateTime.Compare(time.StartTime, startTime) == -1)
                         {
                             startTime = time.StartTime;
                             retMachine = machine;
@@ -774,8 +774,8 @@ namespace BaseAlgorithm
                                 JobOperation,
                                 Machine.Code,
                                 ProdResourceSetNo,
-                                AvailableTime.StartTime,
-                                AvailableTime.EndTime,
+                                AvlStartDate,
+                                AvlEndDate,
                                 0,
                                 TScheduleInfoType.sitSetupTime
                                 );
@@ -814,8 +814,8 @@ namespace BaseAlgorithm
                                 JobOperation,
                                 Machine.Code,
                                 ProdResourceSetNo,
-                                AvailableTime.StartTime,
-                                AvailableTime.EndTime,
+                                AvlStartDate,
+                                AvlEndDate,
                                 JobOperation.OperationQuantity * (AvlEndDate - AvlStartDate).TotalMilliseconds / firstRunTime,
                                 TScheduleInfoType.sitSchedule
                                 );
@@ -2196,7 +2196,7 @@ namespace BaseAlgorithm
                             for (int secondJsiCounter = jsiCounter + 1; secondJsiCounter < activeJsiList.JobScheduleInfoCount; secondJsiCounter++)
                             {
                                 IJobScheduleInfo secondJsi = activeJsiList.GetScheduleInfo(secondJsiCounter);
-                                if (secondJsi != null)
+                                if (secondJsi != null && secondJsi.MachineCode == activeJobOperationMachine.Code && secondJsi.ScheduleInfoType == TScheduleInfoType.sitSchedule)
                                 {
                                     double secondJsiExecTimeMilliSeconds = (secondJsi.EndDate - secondJsi.StartDate).TotalMilliseconds;
                                     if (Utils.CompareValue(jsi.OperationQuantity, secondJsi.OperationQuantity) == 0
@@ -2343,12 +2343,12 @@ namespace BaseAlgorithm
                                                 qq = qq - QuantityToNextOperationAsQuUnit1;
                                             }
                                             // A leftover below the lot size is emitted only while
-                                            // the list's final entry is being processed. If the
+                                            // this machine's last schedule record is being processed. If the
                                             // leftover covers the whole record, its end is the
                                             // record start plus one cycle per record piece.
                                             // Otherwise it is the lot start plus one cycle per
                                             // leftover piece.
-                                            if (i == (jsiList.JobScheduleInfoCount - 1) && Utils.CompareValue(qq, 0) == 1)
+                                            if (!HasLaterScheduleRecordOnMachine(jsiList, i, activeJobOperationMachine.Code) && Utils.CompareValue(qq, 0) == 1)
                                             {
                                                 var cju = new CandidateUsageClass(activeJob, activeJobOperation, activeJobOperationMachine.Code, jsi.UsingProcessorCount);
                                                 cju.StartDate = bolmeBaslangicZamani;
@@ -2386,6 +2386,17 @@ namespace BaseAlgorithm
                 }
             }
             return retList;
+        }
+
+        private static bool HasLaterScheduleRecordOnMachine(IJobScheduleInfoList list, int index, String machineCode)
+        {
+            for (int j = index + 1; j < list.JobScheduleInfoCount; j++)
+            {
+                IJobScheduleInfo next = list.GetScheduleInfo(j);
+                if (next != null && next.MachineCode == machineCode && next.ScheduleInfoType == TScheduleInfoType.sitSchedule && !next.IsUAKRecord)
+                    return true;
+            }
+            return false;
         }
 
         /// <summary>
@@ -2520,8 +2531,7 @@ namespace BaseAlgorithm
                                                     qq = qq - QuantityToNextOperationAsQuUnit1;
                                                 }
                                                 // A leftover is emitted only while the list's last
-                                                // entry is processed, as in the continuous-oven
-                                                // split.
+                                                // entry is processed.
                                                 if (i == (jsiList.JobScheduleInfoCount - 1) && Utils.CompareValue(qq, 0) == 1)
                                                 {
                                                     var cju = new CandidateUsageClass(activeJob, activeJobOperation, activeJobOperationMachine.Code, jsi.UsingProcessorCount);
