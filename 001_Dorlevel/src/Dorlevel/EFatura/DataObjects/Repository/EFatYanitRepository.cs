@@ -114,8 +114,8 @@ namespace Dorlevel.EFatura.DataObjects.Repository
 						efatYanit.YEDEK2 = reader["YEDEK2"] == DBNull.Value ? null : reader["YEDEK2"].ToString().ConvertToTurkish();
 						efatYanit.YEDEK3 = reader["YEDEK3"] == DBNull.Value ? yedek4_gslt_vki : Convert.ToInt32(reader["YEDEK3"]);
 						efatYanit.YEDEK4 = reader["YEDEK4"] == DBNull.Value ? yedek4_gslt_vki : Convert.ToInt32(reader["YEDEK4"]);
-						efatYanit.YEDEK5 = reader["YEDEK5"] == DBNull.Value ? ypgiden_v : Convert.ToInt32(reader["YEDEK5"]);
-						efatYanit.YEDEK6 = reader["YEDEK6"] == DBNull.Value ? ypgiden_v : Convert.ToInt32(reader["YEDEK6"]);
+						efatYanit.YEDEK5 = reader["YEDEK5"] == DBNull.Value ? ypgiden_v : Convert.ToSingle(reader["YEDEK5"]);
+						efatYanit.YEDEK6 = reader["YEDEK6"] == DBNull.Value ? ypgiden_v : Convert.ToSingle(reader["YEDEK6"]);
 						efatYanit.YEDEK7 = reader["YEDEK7"] == DBNull.Value ? yedek7_opl_bsv_tar : (DateTime?)reader["YEDEK7"];
 						efatYanit.YEDEK8 = reader["YEDEK8"] == DBNull.Value ? yedek7_opl_bsv_tar : (DateTime?)reader["YEDEK8"];
 						efatYanit.YEDEK9 = reader["YEDEK9"] == DBNull.Value ? null : reader["YEDEK9"].ToString().ConvertToTurkish();
@@ -176,8 +176,8 @@ namespace Dorlevel.EFatura.DataObjects.Repository
 						efatYanit.YEDEK2 = reader["YEDEK2"] == DBNull.Value ? null : reader["YEDEK2"].ToString().ConvertToTurkish();
 						efatYanit.YEDEK3 = reader["YEDEK3"] == DBNull.Value ? yedek4_gslt_vki : Convert.ToInt32(reader["YEDEK3"]);
 						efatYanit.YEDEK4 = reader["YEDEK4"] == DBNull.Value ? yedek4_gslt_vki : Convert.ToInt32(reader["YEDEK4"]);
-						efatYanit.YEDEK5 = reader["YEDEK5"] == DBNull.Value ? ypgiden_v : Convert.ToInt32(reader["YEDEK5"]);
-						efatYanit.YEDEK6 = reader["YEDEK6"] == DBNull.Value ? ypgiden_v : Convert.ToInt32(reader["YEDEK6"]);
+						efatYanit.YEDEK5 = reader["YEDEK5"] == DBNull.Value ? ypgiden_v : Convert.ToSingle(reader["YEDEK5"]);
+						efatYanit.YEDEK6 = reader["YEDEK6"] == DBNull.Value ? ypgiden_v : Convert.ToSingle(reader["YEDEK6"]);
 						efatYanit.YEDEK7 = reader["YEDEK7"] == DBNull.Value ? yedek7_opl_bsv_tar : (DateTime?)reader["YEDEK7"];
 						efatYanit.YEDEK8 = reader["YEDEK8"] == DBNull.Value ? yedek7_opl_bsv_tar : (DateTime?)reader["YEDEK8"];
 						efatYanit.YEDEK9 = reader["YEDEK9"] == DBNull.Value ? null : reader["YEDEK9"].ToString().ConvertToTurkish();
@@ -239,8 +239,8 @@ namespace Dorlevel.EFatura.DataObjects.Repository
 						efatYanit.YEDEK2 = reader["YEDEK2"] == DBNull.Value ? null : reader["YEDEK2"].ToString().ConvertToTurkish();
 						efatYanit.YEDEK3 = reader["YEDEK3"] == DBNull.Value ? yedek4_gslt_vki : Convert.ToInt32(reader["YEDEK3"]);
 						efatYanit.YEDEK4 = reader["YEDEK4"] == DBNull.Value ? yedek4_gslt_vki : Convert.ToInt32(reader["YEDEK4"]);
-						efatYanit.YEDEK5 = reader["YEDEK5"] == DBNull.Value ? ypgiden_v : Convert.ToInt32(reader["YEDEK5"]);
-						efatYanit.YEDEK6 = reader["YEDEK6"] == DBNull.Value ? ypgiden_v : Convert.ToInt32(reader["YEDEK6"]);
+						efatYanit.YEDEK5 = reader["YEDEK5"] == DBNull.Value ? ypgiden_v : Convert.ToSingle(reader["YEDEK5"]);
+						efatYanit.YEDEK6 = reader["YEDEK6"] == DBNull.Value ? ypgiden_v : Convert.ToSingle(reader["YEDEK6"]);
 						efatYanit.YEDEK7 = reader["YEDEK7"] == DBNull.Value ? yedek7_opl_bsv_tar : (DateTime?)reader["YEDEK7"];
 						efatYanit.YEDEK8 = reader["YEDEK8"] == DBNull.Value ? yedek7_opl_bsv_tar : (DateTime?)reader["YEDEK8"];
 						efatYanit.YEDEK9 = reader["YEDEK9"] == DBNull.Value ? null : reader["YEDEK9"].ToString().ConvertToTurkish();
