@@ -298,6 +298,8 @@ namespace BaseAlgorithm
                                             availableTimeItem.EndTime = availableTimeItem1.EndTime;
                                             availableTimeItem.EndDateForAvailability = availableTimeItem1.EndDateForAvailability;
                                         }
+                                        else
+                                            availableTimeItem.EndTime = availableTimeItem1.EndTime;
                                     }
                                     availableTimeItem.Quantity += availableTimeItem1.Quantity;
                                     bestAvailableTimeItems.RemoveAt(i);
