@@ -177,6 +177,8 @@ namespace NetOpenX.Rest.Dorlevel
                     for (int i = 0; i < fatura.KalemAdedi; i++)
                     {
                         ItemSlipLine = new ItemSlipLines();
+                        DisposeComObject(kalem);
+                        kalem = null;
                         kalem = fatura.get_Kalem(i);
                         ItemSlipLine.ToJson(kalem);
 
@@ -187,6 +189,8 @@ namespace NetOpenX.Rest.Dorlevel
                             ItemSlipSeries = new ItemSlipLineSeries();
                             // SeriOku is reached through the IFatKalem interface, not through
                             // FatKalem directly.
+                            DisposeComObject(kalemSeri);
+                            kalemSeri = null;
                             kalemSeri = ((IFatKalem)kalem).SeriOku(j);
                             ItemSlipSeries.ToJson(kalemSeri);
 
@@ -272,6 +276,8 @@ namespace NetOpenX.Rest.Dorlevel
                     {
                         // Each line is created from its stock code before its fields, serials,
                         // descriptions and assortments are applied, in input order.
+                        DisposeComObject(kalem);
+                        kalem = null;
                         kalem = fatura.kalemYeni(kalemR.StokKodu);
                         kalemR.ToCom(ref kalem);
 
@@ -316,6 +322,8 @@ namespace NetOpenX.Rest.Dorlevel
                 {
                     foreach (var tahs in Data.Tahsilats)
                     {
+                        DisposeComObject(hizliTahsilat);
+                        hizliTahsilat = null;
                         hizliTahsilat = fatura.tahsilatYeni();
                         tahs.ToCom(ref hizliTahsilat);
                     }
@@ -454,6 +462,8 @@ namespace NetOpenX.Rest.Dorlevel
                 {
                     foreach (var kalemR in Data.Kalems)
                     {
+                        DisposeComObject(kalem);
+                        kalem = null;
                         kalem = fatura.kalemYeni(kalemR.StokKodu);
                         kalemR.ToCom(ref kalem);
 
@@ -494,6 +504,8 @@ namespace NetOpenX.Rest.Dorlevel
                 {
                     foreach (var tahs in Data.Tahsilats)
                     {
+                        DisposeComObject(hizliTahsilat);
+                        hizliTahsilat = null;
                         hizliTahsilat = fatura.tahsilatYeni();
                         tahs.ToCom(ref hizliTahsilat);
                     }
@@ -516,6 +528,8 @@ namespace NetOpenX.Rest.Dorlevel
                 for (int i = 0; i < fatura.KalemAdedi; i++)
                 {
                     ItemSlipLine = new ItemSlipLines();
+                    DisposeComObject(kalem);
+                    kalem = null;
                     kalem = fatura.get_Kalem(i);
                     ItemSlipLine.ToJson(kalem);
 
@@ -524,6 +538,8 @@ namespace NetOpenX.Rest.Dorlevel
                     for (int j = 0; j < kalem.SeriSayisi; j++)
                     {
                         ItemSlipSeries = new ItemSlipLineSeries();
+                        DisposeComObject(seri);
+                        seri = null;
                         seri = ((IFatKalem)kalem).SeriOku(j);
                         ItemSlipSeries.ToJson(seri);
 
@@ -539,6 +555,8 @@ namespace NetOpenX.Rest.Dorlevel
                 for (int i = 0; i < fatura.KalemAdedi; i++)
                 {
                     ItemSlipYedekLine = new ItemSlipLines();
+                    DisposeComObject(kalem);
+                    kalem = null;
                     kalem = fatura.get_YedekKalem(i);
                     ItemSlipYedekLine.ToJson(kalem);
 
@@ -547,6 +565,8 @@ namespace NetOpenX.Rest.Dorlevel
                     for (int j = 0; j < kalem.SeriSayisi; j++)
                     {
                         ItemSlipSeries = new ItemSlipLineSeries();
+                        DisposeComObject(seri);
+                        seri = null;
                         seri = ((IFatKalem)kalem).SeriOku(j);
                         ItemSlipSeries.ToJson(seri);
 
