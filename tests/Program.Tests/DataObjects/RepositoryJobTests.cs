@@ -37,13 +37,17 @@ namespace Program.Tests.DataObjects
         public void InsertEnvelope_StoresEnvelopeResponsesAndInvoicesOrNothing()
         {
             var zarf = Envelope("Z-IN", 2);
+            zarf.YEDEK5 = 1.5f;
             var yanit = Response("Y-1", "Z-IN", null);
+            yanit.YEDEK5 = 2.25f;
             EFaturaRepository.InsertEnvelope(zarf, new List<TBLEFATYANIT> { yanit }, new List<TBLEFATURA> { Invoice("U-1", "Z-IN") });
 
             Assert.True(zarf.INCKEYNO > 0);
             Assert.Equal("Z-IN", EFaturaRepository.GetEnvelopeWithInckeyNo(zarf.INCKEYNO).ZARFID);
             Assert.Equal(zarf.INCKEYNO, EFaturaRepository.GetEnvelopeWithBranch("Z-IN", 0, 2).INCKEYNO);
             Assert.Equal("Y-1", new EFatYanitRepository().GetByYedek3(zarf.INCKEYNO).YANITID);
+            Assert.Equal(1.5f, EFaturaRepository.GetEnvelopeWithInckeyNo(zarf.INCKEYNO).YEDEK5);
+            Assert.Equal(2.25f, new EFatYanitRepository().GetByYedek3(zarf.INCKEYNO).YEDEK5);
             Assert.True(EFaturaRepository.GetEFaturaInckeyNo("U-1").InckeyNo > 0);
 
             EFaturaRepository.UpdateEnvelopeResponseState("Z-IN", 3, 0);

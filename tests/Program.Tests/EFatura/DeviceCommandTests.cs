@@ -165,6 +165,7 @@ namespace Program.Tests.EFatura
         [InlineData("getdeviceinfo")]
         [InlineData("getdeviceinfobypassword")]
         [InlineData("getslotInfo", "lib", "pin")]
+        [InlineData("getslotInfo", "lib", "pin", "x")]
         [InlineData("getlibraryinfo")]
         [InlineData("signdata", "data")]
         [InlineData("render", "a.xml")]

@@ -20,6 +20,7 @@ namespace Program.Tests.Rest
                 Assert.Equal(1, (int)list["TotalCount"]);
                 Assert.Equal("DEMO", (string)list["Data"][0]["SIRKET"]);
                 Assert.Equal("vtMSSQL", (string)s.Call("GET", "CompaniesInfo/DEMO")["Data"]["VT_TIPI"]);
+                Assert.Null(s.Call("GET", "CompaniesInfo/YOK")["Data"]);
             }
         }
 
@@ -96,6 +97,7 @@ namespace Program.Tests.Rest
         [InlineData("SELECT 1; SELECT 2", "errorTSQLParseOneStatement")]
         [InlineData("SELECT * FROM TBLPROJE ORDER BY (SELECT 1)", "not a valid data select")]
         [InlineData("EXEC('SELECT 1')", "Invalid statement")]
+        [InlineData(null, "errorTSQLParseOneStatement")]
         public void Query_RefusesWhatTheListsForbid(string sql, string reason)
         {
             using (var s = new RestSession())
