@@ -7,7 +7,7 @@ namespace Program.Tests.EFatura
 {
     public class RenderCommandTests
     {
-        private static readonly string Samples = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../005_EFaturaConsole/samples"));
+        private static readonly string Samples = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../EFaturaConsole/samples"));
 
         [Fact]
         public void Render_UsesTheStylesheetEmbeddedInTheInvoice()
