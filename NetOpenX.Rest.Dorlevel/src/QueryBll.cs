@@ -322,7 +322,7 @@ namespace NetOpenX.Rest.Dorlevel
 
                 foreach (TSqlParserToken t in orderTokens)
                 {
-                    if ((int)t.TokenType == 140 || (int)t.TokenType == 169 || (int)t.TokenType == 71 || !Enum.IsDefined(typeof(QueryWhiteListTokens), (int)t.TokenType))
+                    if (t.TokenType == TSqlTokenType.Select || t.TokenType == TSqlTokenType.Where || t.TokenType == TSqlTokenType.From || !Enum.IsDefined(typeof(QueryWhiteListTokens), (int)t.TokenType))
                     {
                         return "QueryHelper: not allowed in order by clause => " + result;
                     }
@@ -351,7 +351,7 @@ namespace NetOpenX.Rest.Dorlevel
 
                 foreach (TSqlParserToken t in groupbyTokens)
                 {
-                    if ((int)t.TokenType == 140 || (int)t.TokenType == 169 || (int)t.TokenType == 71 || !Enum.IsDefined(typeof(QueryWhiteListTokens), (int)t.TokenType))
+                    if (t.TokenType == TSqlTokenType.Select || t.TokenType == TSqlTokenType.Where || t.TokenType == TSqlTokenType.From || !Enum.IsDefined(typeof(QueryWhiteListTokens), (int)t.TokenType))
                     {
                         return "QueryHelper: not allowed in group by clause => " + result;
                     }
