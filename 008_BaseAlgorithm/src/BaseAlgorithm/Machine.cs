@@ -636,9 +636,7 @@ namespace BaseAlgorithm
 
         private ProdResourceClass CopyProdResourceClass(ProdResourceClass pSource)
         {
-            ProdResourceClass copy = new ProdResourceClass(pSource.ProdResource, 1, pSource.LifetimeConsumption, pSource.Priority, pSource.SetNo);
-            copy.SetRequiredProdResourceCount(pSource.RequiredProdResourceCount, true);
-            return copy;
+            return new ProdResourceClass(pSource.ProdResource, pSource.RequiredProdResourceCount, pSource.LifetimeConsumption, pSource.Priority, pSource.SetNo);
         }
 
         public int getMachinePriorty()
