@@ -578,7 +578,8 @@ namespace BaseAlgorithm
                                         else
                                         {
                                             // The crossing slot starts at or after the due date,
-                                            // so none of it is usable. Rounding is applied to the
+                                            // so none of it is usable. Rounding to whole lots,
+                                            // unless the lot policy is NONE, is applied to the
                                             // slots before it instead. When it is the first slot,
                                             // i becomes -1 and every slot is removed.
                                             if (i > 0)
@@ -587,7 +588,8 @@ namespace BaseAlgorithm
                                                 avtItemInList = OperationProdResourceMachineInfoItem.AvailableTimeItems.ElementAt(i);
                                                 double kalan = 0;
 
-                                                kalan = miktar % OperationProdResourceMachineInfoItem.QuantityToNextOperation;
+                                                if (LotValuePolicy != ELotValuePolicy.NONE)
+                                                    kalan = miktar % OperationProdResourceMachineInfoItem.QuantityToNextOperation;
 
                                                 while (Utils.CompareValue(kalan - avtItemInList.Quantity, 0d) >= 0 && i > 0)
                                                 {

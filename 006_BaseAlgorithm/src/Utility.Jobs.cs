@@ -45,7 +45,6 @@ namespace BaseAlgorithm
                 // No further free slot ends the sum.
                 if (pAvt != null)
                 {
-                    pAvt = pAvailableTimeList.GetNextAvailableTimeAfterTime(pAvt.EndTime);
                     totalTime += recursiveFunc(pMaxStartDateofAlternativeMachines, pAvailableTimeList, pAvt);
                 }
                 return totalTime;

@@ -460,8 +460,7 @@ namespace NetOpenX.Rest.Dorlevel
 
         private string IsValidDataModificationStatement(TSqlStatement statement, ref string queryString, string langCode)
         {
-            queryString = SqlPrint.GetString(statement);
-            return null;
+            return "QueryHelper: data modification statements are not allowed";
         }
         #endregion QueryConditions
 

@@ -194,7 +194,7 @@ namespace Algorithm
                     {
                         pinnedAndDynamicOPRMIList = AllPinnedAndDynamicOPRMIList.Where(x => !x.OperationItem.isFixed).ToList();
                         // Earliest delivery date among the non-fixed candidates.
-                        DateTime minDueDateTime = pinnedAndDynamicOPRMIList.Min(x => x.Job.ProductionOrder.Clc_DeliveryDate);
+                        DateTime minDueDateTime = pinnedAndDynamicOPRMIList.Select(x => x.Job.ProductionOrder.Clc_DeliveryDate).DefaultIfEmpty().Min();
                         Dictionary<string, List<OperationProdResourceMachineInfo>> keyOpPrMacList = pinnedAndDynamicOPRMIList.GroupBy(x => x.MachineItem.Machine.Code)
                             .ToDictionary(g => g.Key, g => g.ToList());
                         // Only machines holding at least one candidate due on the earliest
@@ -258,10 +258,10 @@ namespace Algorithm
                         }
 
 
-                        double minWorkerNeedsCount = pinnedAndDynamicOPRMIList.Min(x => x.TotalWorkerNeeds);
-                        // If even the cheapest candidate needs more workers than are free, nothing
-                        // is scheduled this round. Instead every machine is moved forward to a
-                        // time when a worker frees up, and the loop tries again.
+                        double minWorkerNeedsCount = pinnedAndDynamicOPRMIList.Select(x => x.TotalWorkerNeeds).DefaultIfEmpty(double.MaxValue).Min();
+                        // If no candidate is left, or even the cheapest one needs more workers than
+                        // are free, nothing is scheduled this round. Instead every machine is moved
+                        // forward to a time when a worker frees up, and the loop tries again.
                         if (minWorkerNeedsCount <= AvailableWorkerCount)
                         {
                             CalculateIndexValue(pinnedAndDynamicOPRMIList);

@@ -3345,7 +3345,6 @@ namespace BaseAlgorithm
                 }
                 if (pAvt != null)
                 {
-                    pAvt = pAvailableTimeList.GetNextAvailableTimeAfterTime(pAvt.EndTime);
                     completionTime += recursiveFunc(pMaxStartDateofAlternativeMachines, pAvailableTimeList, pAvt);
                 }
                 return completionTime;

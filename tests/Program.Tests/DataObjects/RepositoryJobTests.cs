@@ -157,8 +157,9 @@ namespace Program.Tests.DataObjects
             var ubl = new DataObjectsExample.Ubl(Sample("fatura.xml"));
             var fatura = ubl.ToInvoice(0, "Z-M", "1");
             var repo = new EFatRepository();
-            var external = new EfExternalSql { SqlText = "UPDATE TBLEFATURA SET YEDEK1='dış' WHERE INCKEYNO=:ID" };
+            var external = new EfExternalSql { SqlText = "UPDATE TBLEFATURA SET YEDEK1='dış:NOTE' WHERE INCKEYNO=:ID" };
             external.AddParameter(new EfSqlParameter { ParameterName = ":ID", ParameterPropertyName = "INCKEYNO" });
+            external.AddParameter(new EfSqlParameter { ParameterName = ":NOTE", ParameterPropertyName = "YEDEK2" });
             repo.AddExternalSql(external);
 
             int key = repo.SaveWithMas(fatura, ubl.ToHeader(0));

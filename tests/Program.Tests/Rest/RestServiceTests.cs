@@ -85,15 +85,12 @@ namespace Program.Tests.Rest
                 Assert.Equal("Birinci", (string)viaNetRS["Data"].Single()["PROJE_ACIKLAMA"]);
                 JObject ordered = s.Call("POST", "Query", "{\"TSql\":\"SELECT PROJE_KODU FROM TBLPROJE ORDER BY PROJE_KODU DESC\"}");
                 Assert.Equal(new[] { "P2", "P1" }, ordered["Data"].Select(r => (string)r["PROJE_KODU"]));
-                JObject update = s.Call("POST", "Query/PostNetRS", "{\"TSql\":\"UPDATE TBLPROJE SET PROJE_ACIKLAMA = N'Güncel' WHERE PROJE_KODU = 'P1'\"}");
-                Assert.Empty(update["Data"]);
-                Assert.Equal("Güncel", (string)s.Call("GET", "Project/P1")["Data"]["PROJE_ACIKLAMA"]);
-                Assert.Equal("İkinci", (string)s.Call("GET", "Project/P2")["Data"]["PROJE_ACIKLAMA"]);
             }
         }
 
         [Theory]
         [InlineData("DELETE FROM TBLPROJE", "Invalid statement")]
+        [InlineData("UPDATE TBLPROJE SET PROJE_ACIKLAMA = N'x'", "not a valid data modification")]
         [InlineData("SELECT 1; SELECT 2", "errorTSQLParseOneStatement")]
         [InlineData("SELECT * FROM TBLPROJE ORDER BY (SELECT 1)", "not a valid data select")]
         [InlineData("EXEC('SELECT 1')", "Invalid statement")]

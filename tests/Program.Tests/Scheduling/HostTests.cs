@@ -147,6 +147,22 @@ namespace Program.Tests.Scheduling
         }
 
         /// <summary>
+        /// Splitting to all alternatives: machine 1 is free three days before machine 2, so it
+        /// makes 270 ahead and the other 130 are shared, both machines ending on the 4th at 14:30.
+        /// </summary>
+        [Fact]
+        public void Run_SplittingToAllAlternatives_CountsEveryFreeDayBeforeTheOtherMachine()
+        {
+            string input = Input(Sample.Substring(0, Sample.IndexOf("order")).Replace("2024-01-12", "2024-01-31") +
+                "order IE-A MAMUL-A 270 2024-01-02T17:00 1\norder IE-B MAMUL-B 400 2024-01-03T17:00 2\n" +
+                "operation IE-A OP10 270 2\noperation IE-B OP10 400 1,2\noption IsBolmePolitikasi jsSplittingToAllAlternative\n");
+            int rc;
+            List<Record> split = Records(Host(out rc, "run", iupDir, "BaseAlgorithm", input)).Where(r => r.Order == "IE-B").ToList();
+            Assert.Equal(new[] { "65", "65" }, split.Where(r => r.Start.Day == 4).Select(r => r.Quantity));
+            Assert.All(split, r => Assert.True(r.End <= new DateTime(2024, 1, 4, 14, 30, 0)));
+        }
+
+        /// <summary>
         /// The plug-ins need numeric machine codes (the name is the machine's MachineInfo code);
         /// a letter in one ends the run in the algorithm's own message.
         /// </summary>

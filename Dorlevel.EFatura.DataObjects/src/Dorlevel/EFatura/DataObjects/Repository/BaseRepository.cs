@@ -359,10 +359,10 @@ namespace Dorlevel.EFatura.DataObjects.Repository
                         {
                             var idParameterValue = tableObj.GetType().GetProperty(sqlParameter.ParameterPropertyName).GetValue(tableObj, null);
                             // The value is pasted into the text as a literal by plain string
-                            // replacement, so the property must exist and be non-null. A name that
-                            // starts another, such as ":ID" inside ":IDX", is replaced within it
-                            // too.
-                            cmd.CommandText = cmd.CommandText.Replace(sqlParameter.ParameterName, idParameterValue.ToString());
+                            // replacement, so the property must exist; a null value is pasted as
+                            // empty text. A name that starts another, such as ":ID" inside ":IDX",
+                            // is replaced within it too.
+                            cmd.CommandText = cmd.CommandText.Replace(sqlParameter.ParameterName, Convert.ToString(idParameterValue));
                         }
                     }
                     cmd.ExecuteNonQuery();

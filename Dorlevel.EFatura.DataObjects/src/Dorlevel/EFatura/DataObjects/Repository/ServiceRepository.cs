@@ -255,7 +255,7 @@ namespace Dorlevel.EFatura.DataObjects.Repository
 						foreach (EfSqlParameter prm in sql.ParameterList)
 						{
 							var value = tableObj.GetType().GetProperty(prm.ParameterPropertyName).GetValue(tableObj, null);
-							cmd.CommandText = cmd.CommandText.Replace(prm.ParameterName, value.ToString().Replace("'", "''"));
+							cmd.CommandText = cmd.CommandText.Replace(prm.ParameterName, Convert.ToString(value).Replace("'", "''"));
 						}
 					}
 					cmd.ExecuteNonQuery();
