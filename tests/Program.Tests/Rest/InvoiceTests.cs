@@ -24,7 +24,7 @@ namespace Program.Tests.Rest
             Ok(s.Call("POST", "Items", "{\"StokTemelBilgi\":{\"Stok_Kodu\":\"S1\",\"SATIS_FIAT1\":10,\"ALIS_FIAT1\":8,\"KDV_ORANI\":20,\"DEPO_KODU\":1}}"));
             Ok(s.Call("POST", "Items", "{\"StokTemelBilgi\":{\"Stok_Kodu\":\"S2\"}}"));
             Ok(s.Call("POST", "Items", "{\"StokTemelBilgi\":{\"Stok_Kodu\":\"K1\",\"SATIS_FIAT1\":50,\"KDV_ORANI\":20}}"));
-            Ok(s.Call("POST", "Query/PostNetRS", "{\"TSql\":\"INSERT INTO TBLKOLIICERIK (KOLI_KODU, STOK_KODU, MIKTAR) SELECT 'K1', 'S1', 1 UNION ALL SELECT 'K1', 'S2', 2\"}"));
+            s.Execute("INSERT INTO TBLKOLIICERIK (KOLI_KODU, STOK_KODU, MIKTAR) SELECT 'K1', 'S1', 1 UNION ALL SELECT 'K1', 'S2', 2");
             return s;
         }
 
@@ -202,7 +202,7 @@ namespace Program.Tests.Rest
         {
             using (RestSession s = Open())
             {
-                Ok(s.Call("POST", "Query/PostNetRS", "{\"TSql\":\"INSERT INTO TBLBAGLANTI (BAGLANTI_NO, CARI_KOD, TUTAR) VALUES (5, 'T1', 100)\"}"));
+                s.Execute("INSERT INTO TBLBAGLANTI (BAGLANTI_NO, CARI_KOD, TUTAR) VALUES (5, 'T1', 100)");
                 Ok(s.Call("POST", "ItemSlips", "{\"FaturaTip\":\"ftASip\",\"FatUst\":{\"FATIRS_NO\":\"S1\",\"CariKod\":\"T1\",\"BAGLANTI_NO\":5}," + Lines + "}"));
                 Assert.Equal(74.75, (double)Ok(s.Call("POST", "ItemSlips/ContractsOpenPrice", "5"))["Data"], 2);
                 Assert.Equal("QUERY_ERROR", (string)s.Call("POST", "ItemSlips/ContractsOpenPrice", "6")["ErrorCode"]);

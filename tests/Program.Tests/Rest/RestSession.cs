@@ -18,6 +18,7 @@ namespace Program.Tests.Rest
     {
         private readonly string dir;
         private readonly RestDispatcher dispatcher;
+        private readonly string cs;
 
         public RestSession(JNVTTipi dbType = JNVTTipi.MSSQL)
         {
@@ -25,7 +26,7 @@ namespace Program.Tests.Rest
             Directory.CreateDirectory(dir);
             string db = Path.Combine(dir, "erp.db");
             DbStandInDatabase.Create(db, Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "schema"), "netopenx-*.sql"));
-            string cs = "Data Source=" + db;
+            cs = "Data Source=" + db;
             DbProviderFactory factory = DbStandInFactory.Instance;
             var kernel = new Kernel();
             Sirket sirket = kernel.yeniSirket(TVTTipi.vtMSSQL, "DEMO", "ADMIN", 0, factory, cs);
@@ -41,6 +42,19 @@ namespace Program.Tests.Rest
         }
 
         public int LastStatus { get; private set; }
+
+        /// <summary>Runs a statement on the session's database itself, for rows that no resource writes.</summary>
+        public void Execute(string sql)
+        {
+            using (DbConnection cn = DbStandInFactory.Instance.CreateConnection())
+            {
+                cn.ConnectionString = cs;
+                cn.Open();
+                DbCommand cmd = cn.CreateCommand();
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+            }
+        }
 
         /// <summary>Calls the service; query is "a=1&amp;b=2" (unescaped values).</summary>
         public JObject Call(string verb, string path, string body = null, string query = null)
